@@ -1,0 +1,31 @@
+namespace Zalnodor.Controls
+{
+  partial class IxdavoLibraryTargetTreeView
+  {
+    /// <summary>
+    /// 必要なデザイナー変数です。
+    /// </summary>
+    private System.ComponentModel.IContainer components;
+
+    /// <summary>
+    /// 使用中のリソースをすべてクリーンアップします。
+    /// </summary>
+    /// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing && components != null)
+      {
+        components.Dispose();
+      }
+      base.Dispose(disposing);
+    }
+
+    /// <summary>
+    /// デザイナー サポートに必要なメソッドです。
+    /// </summary>
+    private void InitializeComponent()
+    {
+      components = new System.ComponentModel.Container();
+    }
+  }
+}
