@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Zalnodor.Win32.Win32API;
+using static Zalnodor.Win32.Win32API;
 
 #endregion
 

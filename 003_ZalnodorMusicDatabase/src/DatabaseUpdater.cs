@@ -4,6 +4,8 @@ using System.IO;
 
 namespace Zalnodor.Music.Database
 {
+    using File = System.IO.File;
+
     /// <summary>
     /// データベースファイルのフォーマット更新を行うクラス
     /// </summary>

@@ -9,6 +9,8 @@ using Zalnodor.Music.Types;
 using Zalnodor.Utility;
 
 namespace Zalnodor.Music.Database {
+    using File = System.IO.File;
+
     /// <summary>
     ///    ﾏｽﾀｰDBｵﾌﾞｼﾞｪｸﾄ 3rd minor
     /// </summary>

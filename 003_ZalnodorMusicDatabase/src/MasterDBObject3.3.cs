@@ -18,16 +18,6 @@ namespace Zalnodor.Music.Database
     public partial class MasterDBObject3 : IMasterDatabase2, IUSBDatabase2, IMasterDatabaseBase, IDisposable
     {
         #region Consts
-        /// <summary>
-        /// ID of the device currently chosen in the view; getViewingTargetID falls back to 0, the
-        /// master library, when no target is selected.
-        /// </summary>
-        protected uint _currentTergetID;
-        /// <summary>
-        /// Cached by getSongDataViewForFind and sorted by SONG_ID so that Find can look up songs by
-        /// key.
-        /// </summary>
-        protected DataView _view_T_SONG_MASTER;
         #endregion
 
         #region protected メソッド

@@ -23,38 +23,6 @@ namespace Zalnodor.Music.Database
 
         private static DBInitParameter _initParam = new DBInitParameter("3.0", null);
 
-        /// <summary>
-        /// データベースへの接続オブジェクト
-        /// </summary>
-        protected DbConnection _conn = null;
-
-        /// <summary>
-        /// 現在アクセス対象にしているデータベースのターゲットID
-        /// </summary>
-        protected uint _currentTergetID = 0;
-
-        /// <summary>
-        /// アクセス対象のデータベースをターゲットUSBやターゲットマウントフォルダで指定しているかどうか。
-        /// </summary>
-        /// <remarks>
-        /// lockオブジェクトは必ずレコードセットアクセッサの_syncObjを使う
-        /// </remarks>
-        protected bool _bTargetSelected = false;
-
-		/// <summary>
-		/// _view_T_SONGATT : T_SONGATTテーブルを検索するためのビュー。
-		/// SONG_IDによる絞り込みを高速に行えるように、SONG_IDによるソートを行ったビュー。
-		/// </summary>
-		protected DataView _view_T_SONGATT = null;
-		/// <summary>
-		/// _view_T_PLAYLISTATT
-		/// </summary>
-		protected DataView _view_T_PLAYLISTATT = null;
-
-		/// <summary>
-		/// T_INFOテーブルを検索するためのビュー
-		/// </summary>
-		protected DataView _view_T_INFO = null;
 
 		#region 画像取得・設定
 		/// <summary>

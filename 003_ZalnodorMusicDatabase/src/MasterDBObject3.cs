@@ -76,7 +76,7 @@ namespace Zalnodor.Music.Database
 		/// Shared by every instance because it is static, and created once when the class is first
 		/// used.
 		/// </summary>
-		private static RowCompDelegate _rowCompare = new RowCompDelegate(v.Evaluate);
+		private static RowCompDelegate _rowCompare = new RowCompDelegate(compareSongRow);
 		#endregion
 	}
 }

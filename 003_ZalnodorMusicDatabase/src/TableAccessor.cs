@@ -58,7 +58,7 @@ namespace Zalnodor.Music.Database
             return new DataTable(tableName);
         }
 
-        protected DbDataAdapter _getAdapter()
+        protected internal DbDataAdapter _getAdapter()
         {
             if (_adapter == null)
             {

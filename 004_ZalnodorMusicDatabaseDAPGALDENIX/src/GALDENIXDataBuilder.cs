@@ -14,6 +14,8 @@ using Zalnodor.Utility;
 
 namespace Zalnodor.Music.Database.DAP.GALDENIX
 {
+    using File = System.IO.File;
+
     /// <summary>
     /// GALDENIX Data Base builder based on meta data.
     /// </summary>
@@ -185,7 +187,7 @@ namespace Zalnodor.Music.Database.DAP.GALDENIX
                             // Images are saved next to the output file on this machine. The device
                             // path stored in the string table points to the matching folder on the
                             // device.
-                            string path = string.Format("{0}\\dbupdateresponse.files", Path.GetDirectoryName(fileOutput));
+                            string path = Path.Combine(Path.GetDirectoryName(fileOutput), "dbupdateresponse.files");
                             if (!Directory.Exists(path))
                             {
                                 Directory.CreateDirectory(path);

@@ -42,12 +42,14 @@ namespace Zalnodor
             try
             {
                 // A bare letter, or a letter with a colon, is turned into a root path: "E" and
-                // "E:" both become "E:\". Any other value is used unchanged.
+                // "E:" both become "E:\". A folder path gets a trailing separator.
                 rootDir = driveLetter;
                 if (rootDir.Length == 1)
                     rootDir += ":\\";
                 else if (rootDir.EndsWith(":"))
                     rootDir += @"\";
+                else if (!rootDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    rootDir += Path.DirectorySeparatorChar;
 
                 if (Directory.Exists(rootDir) == false)
                     return false;
@@ -273,7 +275,7 @@ namespace Zalnodor
                                 // The folder is stored relative to the drive with forward slashes,
                                 // so "E:\Music\Rock" becomes "Music/Rock/". A file at the root
                                 // gives an empty folder, which gets no trailing slash.
-                                folder = folder.Replace(rootDir, "");
+                                folder = (folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar).Replace(rootDir, "");
                                 folder = folder.Replace("\\", "/");
                                 if (folder != string.Empty && !folder.EndsWith("/"))
                                     folder += "/";
@@ -417,6 +419,10 @@ namespace Zalnodor
                     case DataBaseOutputResult.NoMusicFile:
                         strMessage = Zalnodor.Properties.Resources.String_Progress_NoSongFiles;
                         this.DialogResult = DialogResult.No;
+                        break;
+                    case DataBaseOutputResult.Canceled:
+                        strMessage = Zalnodor.Properties.Resources.String_Progress_DatabaseCreationWasCanceled;
+                        this.DialogResult = DialogResult.Cancel;
                         break;
                     case DataBaseOutputResult.Failed:
                     case DataBaseOutputResult.DataBaseOutputError:

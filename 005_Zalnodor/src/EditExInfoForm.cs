@@ -276,6 +276,24 @@ namespace Zalnodor {
 					}
 				}
 			}
+			// AMG属性の行がない曲は、取り込み時と同じ初期値で行を作ってから書き換える
+			List<string> noRowSongs = new List<string>();
+			foreach (KeyValuePair<string, DataRow> pair in dictSongRowMap) {
+				if (pair.Value == null) {
+					noRowSongs.Add(pair.Key);
+				}
+			}
+			foreach (string songId in noRowSongs) {
+				db.SetSongAtt(songId, 1004, 1, new int[] { 0, 0, 0, 0, 0 }, new string[] { "", "", "", "", "" });
+			}
+			if (noRowSongs.Count > 0) {
+				foreach (DataRow row in songAttTable.Select(selStr)) {
+					string songId = (string) row["SONG_ID"];
+					if (noRowSongs.Contains(songId)) {
+						dictSongRowMap[songId] = row;
+					}
+				}
+			}
 
 			FunctionDelegate<IDbTransaction> beginTran = delegate() {
 				var db3 = db as MasterDBObject3;

@@ -9,11 +9,9 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using Zalnodor.DataManager;
-using Zalnodor.Dialog;
 using Zalnodor.Lasso;
 using Zalnodor.Lasso.Types;
 using Zalnodor.Music.Database;
-using Zalnodor.Music.Database.DAP;
 using Zalnodor.Music.Types;
 using Zalnodor.Win32;
 using System.ComponentModel;
@@ -2107,7 +2105,7 @@ namespace Zalnodor
                 if (!string.IsNullOrEmpty(amgTrackId))
                 {
                     // The track ID is placed inside single quotes, so it must not contain one.
-                    string xpath = string.Format("//discs/disc/tracks/track[trackID = '{0}']", amgTrackId);
+                    string xpath = string.Format("discs/disc/tracks/track[trackID = '{0}']", amgTrackId);
 
                     XmlNode selectedTrackNode = albumValue.SelectSingleNode(xpath);
 
@@ -2278,9 +2276,12 @@ namespace Zalnodor
         private void _fpAnalyzer_NotifyComposerCompletedEvent()
         {
             // The reference is dropped at once, so later progress notifications see null and are
-            // ignored.
-            this.composetRequestProgressForm.FormCloseAfterWait(1000);
-            this.composetRequestProgressForm = null;
+            // ignored. After a failure has already closed the form there is nothing to close.
+            if (this.composetRequestProgressForm != null)
+            {
+                this.composetRequestProgressForm.FormCloseAfterWait(1000);
+                this.composetRequestProgressForm = null;
+            }
         }
         #endregion
 

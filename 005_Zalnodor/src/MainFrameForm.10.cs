@@ -14,10 +14,7 @@ using Zalnodor.Controls;
 using Zalnodor.Utility;
 using Zalnodor.Music.Types;
 using Zalnodor.Music.Database;
-using Zalnodor.Music.Database.SQLite;
-using Zalnodor.Music.Media;
 using Zalnodor.Music.Player;
-using Zalnodor.Music.Player.Forms;
 using Zalnodor.Music.File;
 using Zalnodor.Win32;
 
@@ -553,15 +550,15 @@ namespace Zalnodor {
             var currentThreadId = Thread.CurrentThread.ManagedThreadId;
             // Grid events raised on a worker thread are queued to the UI thread with BeginInvoke.
             // This way the controls are only touched from the thread that created them.
-            if (this.MainThreadID != currentThreadId)
+            if (MainThreadID != currentThreadId)
             {
-                this.BeginInvoke(new EventHandler(_timerFileListSelect_Tick),
+                this.BeginInvoke(new EventHandler(timerFileListSelect_Tick),
                     new object[] { fileListDataGridView, new EventArgs() });
                 return;
             }
             
             // メインスレッドのとき
-            _timerFileListSelect_Tick(fileListDataGridView, new EventArgs());
+            timerFileListSelect_Tick(fileListDataGridView, new EventArgs());
         }
         #endregion
 

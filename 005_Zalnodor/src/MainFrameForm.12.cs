@@ -28,7 +28,7 @@ namespace Zalnodor
         #region constructor
         public MainFrameForm()
         {
-            Music.File.CrossFadeFileBuilder.CrossFadeFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Zalnodor_Corporation\KMEEX\" + "KmeCrossFade";
+            Music.File.CrossFadeFileBuilder.CrossFadeFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "KmeCrossFade");
 
             //スプラッシュスクリーンを表示する
             SplashScreenShow();
@@ -381,7 +381,7 @@ namespace Zalnodor
 
             //TocRequestFileRecordのファイル群を取得する
             string[] files = ReadTocRequest(driveName[0]);
-            if (files.Length <= 0)
+            if (files == null || files.Length <= 0)
             {
                 //要求ファイルが確認できなかった
                 return true; //続行可
@@ -491,12 +491,12 @@ namespace Zalnodor
         /// <summary>
         /// データベースファイルのパス
         /// </summary>
-        private string _localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Zalnodor_Corporation\KMEEX\zalnodor.db";
+        private string _localAppDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
 
         /// <summary>
         /// 旧バージョンのデータベースファイルのパス
         /// </summary>
-        private string _localAppDataPathOld = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Zalnodor_Corporation\zalnodor.db";
+        private string _localAppDataPathOld = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "zalnodor.db");
 
         private UserSettingAccesser _userSettingAccesser = new UserSettingAccesser();
         private bool _initializingDeviceManager = true;
@@ -875,7 +875,7 @@ namespace Zalnodor
             if (!System.IO.File.Exists(_dbConnectionString))
             {
                 string startupDbPath = Application.StartupPath;
-                startupDbPath += @"\zalnodor.db";
+                startupDbPath = Path.Combine(startupDbPath, "zalnodor.db");
                 if (System.IO.File.Exists(startupDbPath))
                 {
                     _dbConnectionString = startupDbPath;
@@ -890,7 +890,7 @@ namespace Zalnodor
             {
                 // Only a missing database is created here. Any other open error is rethrown
                 // unchanged.
-                if (ex.errorType == MusicDatabaseException.ErrorType.DatabaseNotFound)
+                if (ex.errorType == MusicDatabaseException.ErrorType.FileNotFound)
                 {
                     if (!Directory.Exists(Path.GetDirectoryName(_dbConnectionString)))
                     {

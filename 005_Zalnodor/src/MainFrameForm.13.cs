@@ -680,7 +680,7 @@ namespace Zalnodor
         {
             // The help file is looked up next to the executable, and its existence is checked
             // before launch so that a missing file produces a message instead of a process error.
-            string exePath = Application.StartupPath + @"\" + Properties.Resources.String_HelpFileName;
+            string exePath = Path.Combine(Application.StartupPath, Properties.Resources.String_HelpFileName);
             if (System.IO.File.Exists(exePath) == true)
             {
                 executeProcess.StartInfo.FileName = exePath;

@@ -878,8 +878,8 @@ namespace Zalnodor
         }
 
         /// <summary>
-        /// This reports progress, then checks the cancel flag under lock. When cancel is set and bg
-        /// exists, bg is invoked on its owning thread if needed. The worker then blocks on the wait
+        /// This reports progress, then checks the cancel flag under lock. When cancel is set and OnConfirmSyncAbortShowDialog
+        /// exists, OnConfirmSyncAbortShowDialog is invoked on its owning thread if needed. The worker then blocks on the wait
         /// handle until it is signalled, and re-reads the flag, so a cancel that is withdrawn
         /// during the wait lets the sync continue.
         /// </summary>
@@ -898,18 +898,18 @@ namespace Zalnodor
                     isContinue = false;
                 }
             }
-            if (isContinue == false && bg != null)
+            if (isContinue == false && OnConfirmSyncAbortShowDialog != null)
             {
-                ISynchronizeInvoke isync = bg.Target as ISynchronizeInvoke;
+                ISynchronizeInvoke isync = OnConfirmSyncAbortShowDialog.Target as ISynchronizeInvoke;
                 if (isync != null && isync.InvokeRequired)
                 {
-                    isync.BeginInvoke(bg, (object[])null);
+                    isync.BeginInvoke(OnConfirmSyncAbortShowDialog, (object[])null);
                 }
                 else
                 {
-                    bg();
+                    OnConfirmSyncAbortShowDialog();
                 }
-                // This waits with no timeout. Whatever bg starts must eventually set
+                // This waits with no timeout. Whatever OnConfirmSyncAbortShowDialog starts must eventually set
                 // _syncConfirmSyncStopWaitHandle, or the sync worker never returns.
                 _syncConfirmSyncStopWaitHandle.WaitOne();
                 lock (this)

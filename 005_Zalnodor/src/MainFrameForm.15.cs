@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using ApplicationBase = Zalnodor.Properties.Resources;
 using Zalnodor.Controls;
 using Zalnodor.Music.Database;
 using Zalnodor.Music.Database.DAP;

@@ -12,15 +12,11 @@ using System.Runtime.Serialization.Formatters.Soap;
 using Zalnodor;
 using Zalnodor.PlatformInvoke;
 using Zalnodor.DataManager;
-using Zalnodor.DataManager.Compatible;
-using Zalnodor.Music;
 using Zalnodor.Music.Database;
 using Zalnodor.Music.Database.DAP;
 using Zalnodor.Music.Player;
 using Zalnodor.Music.Types;
 using Zalnodor.Music.File;
-using Live365.SDK;
-using ExpandedProductivity;
 using Zalnodor.Utility;
 using Zalnodor.Controls;
 using Zalnodor.Win32;
@@ -35,12 +31,9 @@ namespace Zalnodor
 			SyncProcWorkerThreadArgs syncArgs = (SyncProcWorkerThreadArgs)e.Argument;
 			Common.ConfirmOverwriteState syncConfirmOverwriteState = InitialConfirmOverwriteState((Zalnodor.DataManager.TrnasSettingSameName)_userSettingAccesser.SameNameSetting);
 			Zalnodor.DataManager.TrnasSettingNotTrnas caseOfNotTransferedSettting = (Zalnodor.DataManager.TrnasSettingNotTrnas)_userSettingAccesser.NotTransferSetting;
-			ProgressDelegate cbProgressEvent = new ProgressDelegate(this.Progress);
-			FileSyncCallback cbCheckConfirmAnser = new FileSyncCallback(delegate(string filePath)
-			{
-				FileSyncAnswer answer = SyncConfirmOverwrite(filePath, ref syncConfirmOverwriteState);
-				return answer;
-			});
+			ProgressDelegate cbProgressEvent = new ProgressDelegate(this.ReportSyncProgress);
+			FileSyncProblemHandler problemHandler = new FileSyncProblemHandler { owner = this, syncConfirmOverwriteState = syncConfirmOverwriteState, caseOfNotTransferedSettting = caseOfNotTransferedSettting };
+			FileSyncCallback cbCheckConfirmAnser = new FileSyncCallback(problemHandler.Handle);
 			try
 			{
 				// シンクライブラリに渡すパラメータ設定

@@ -20,16 +20,11 @@ using Zalnodor.Music.Types;
 using Zalnodor.Music.Database;
 using Zalnodor.Music.File;
 using Zalnodor.Win32;
-using Zalnodor.Collections.Generic;
 using Zalnodor.DataManager;
-using Zalnodor.Music.Database.DataAccess;
 using AMG.Lasso;
-using Zalnodor.Receiver;
-using Zalnodor.Receiver.Remote;
 using Zalnodor.Music.COM;
 using Zalnodor.Music.Player;
 using Zalnodor.Utility;
-using Zalnodor.Utility.MusicApps;
 using Zalnodor.Music.Database.DAP;
 
 namespace Zalnodor
@@ -146,10 +141,8 @@ namespace Zalnodor
 
         public void WriteOnlyTargetDeviceConfigSetting(string basePath, ITargetDevice deviceSetup)
         {
-            // Paths are joined with a literal backslash, so basePath should not end in one or the
-            // result contains a doubled separator.
-            string dirPath = basePath + @"\" + TargetDeviceSettingDefines.ManagementFolderName;
-            string filePath = dirPath + @"\" + TargetDeviceSettingDefines.ConfigSettingFileName;
+            string dirPath = Path.Combine(basePath, TargetDeviceSettingDefines.ManagementFolderName);
+            string filePath = Path.Combine(dirPath, TargetDeviceSettingDefines.ConfigSettingFileName);
 
             if (!Directory.Exists(dirPath))
             {

@@ -7,8 +7,6 @@ namespace Zalnodor
     using Zalnodor.Music.Database.DAP;
     using Zalnodor.Music.File;
     using Zalnodor.Music.Player;
-    using Zalnodor.Music.Player.Asio;
-    using Zalnodor.Music.Player.Wasapi.Native.WIN32;
     using Zalnodor.Music.Types;
     using Zalnodor.Utility;
     using System;
@@ -287,7 +285,7 @@ namespace Zalnodor
         {
             // Despite the variable name, this is the user's Personal (Documents) folder.
             string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            string filePath = String.Format("{0}\\kme_exception_log.txt", localAppData);
+            string filePath = System.IO.Path.Combine(localAppData, "kme_exception_log.txt");
             TextWriter logWriter = new StreamWriter(new FileStream(filePath, FileMode.Append));
             return logWriter;
         }
@@ -332,7 +330,7 @@ namespace Zalnodor
         {
             // A fatal result ends the application once the user has been told. Nothing further is
             // updated for this notification.
-            if (e.Result == BackAnalyisResult.アプリケーション致命的でエラー終了)
+            if (e.Result == BackAnalyisResult.FatalError)
             {
                 String message;
                 using (StringWriter sw = new StringWriter())
@@ -479,14 +477,14 @@ namespace Zalnodor
                             AnalzeStatus stat = AnalzeStatus.None;
                             switch (result)
                             {
-                                case BackAnalyisResult.正常終了:
+                                case BackAnalyisResult.Successed:
                                     stat = AnalzeStatus.AnalyzeFinished;
                                     break;
-                                case BackAnalyisResult.対象外と判定:
+                                case BackAnalyisResult.Failed:
                                     stat = AnalzeStatus.AnalysisOutOfTarget;
                                     category = -1;
                                     break;
-                                case BackAnalyisResult.一時的エラーで終了:
+                                case BackAnalyisResult.Canceled:
                                     // On a temporary error the row keeps its current status.
                                     // Results not listed in the switch set the status to None.
                                     stat = (AnalzeStatus)row["_SOM_STAT"];
@@ -499,7 +497,7 @@ namespace Zalnodor
                             // Category, the analyzed flag and zap time are written only on normal
                             // completion. The out-of-target case sets category to -1, but that
                             // value is never written.
-                            if (result == BackAnalyisResult.正常終了)
+                            if (result == BackAnalyisResult.Successed)
                             {
                                 row["_SOM_X"] = category;
                                 row["_ANA_F"] = (int)AnalysisFlag.Analyzed;

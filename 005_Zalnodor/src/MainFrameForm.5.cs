@@ -16,27 +16,16 @@ using System.Xml.XPath;
 using AMG.Lasso;
 using AMG.Lasso.Types;
 
-using CHANGEBITRATE.BitEng.ZalnodorLib;
-using comDD;
 
-using TsudaKageyu;
 
-using AutoScrollMultiLineTextBoxTest;
-using Zalnodor.BasicView;
-using Zalnodor.Enum;
 using Zalnodor.Utility;
-using Zalnodor.Listener;
 using Zalnodor.Music.COM;
 using Zalnodor.Music.Database;
 using Zalnodor.Music.Database.DAP;
 using Zalnodor.Music.Database.DAP.GALDENIX;
 using Zalnodor.Music.File;
 using Zalnodor.Music.Player;
-using Zalnodor.Music.PhysicalFormat;
-using Zalnodor.Music.Settings;
 using Zalnodor.Music.Types;
-using Zalnodor.MLCom.Shared.Data.Request;
-using Zalnodor.MLCom.Shared.Data.Response;
 using Zalnodor.Win32;
 using Zalnodor.Win32.VolumeInformation;
 

@@ -4,26 +4,15 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Xml.Xsl;
 
-using WMPLib;
 using Zalnodor.Win32;
 using Zalnodor.Controls;
 using Zalnodor.Music.Player;
 using Zalnodor.Music.Database;
-using Zalnodor.Music.Database.Condition;
-using Zalnodor.Music.Database.Query;
-using Zalnodor.Music.Database.Table;
 using Zalnodor.Music.Types;
 using Zalnodor.Music.File;
-using Zalnodor.Music.Attribute;
-using Zalnodor.Music.Converter;
-using Zalnodor.Music.Streaming;
 using AMG.Lasso;
-using Zalnodor.Music.Gracenote;
-using Zalnodor.StaticMethods;
-using Zalnodor.Music.Database.Table.TreeViewHelper;
 using Zalnodor.Music.COM;
 using Zalnodor.Music.Database.DAP;
-using AMG.Lasso.PDQ;
 
 namespace Zalnodor
 {

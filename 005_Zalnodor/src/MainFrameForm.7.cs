@@ -9,12 +9,10 @@ using Zalnodor.Utility;
 using Zalnodor.Controls;
 using Zalnodor.Music.Types;
 using Zalnodor.Music.Player;
-using Zalnodor.Music.DataBase;
 using Zalnodor.Music.File;
 using System.Collections.Generic;
 using AMG.Lasso;
 using System.Threading;
-using Zalnodor.Music.DataBase.DAP;
 
 namespace Zalnodor
 {
@@ -1962,36 +1960,5 @@ namespace Zalnodor
             this.ResumeLayout(false);
             this.PerformLayout();
         }
-
-        #region IMessageFilter メンバ
-
-        /// <summary>
-        /// メッセージのフィルタリングを行います。
-        /// </summary>
-        /// <param name="m">[in]処理するWindowsメッセージ。</param>
-        /// <returns>メッセージを処理しない場合は false を、それ以外の場合は true を返します。</returns>
-        public bool PreFilterMessage(ref Message m)
-        {
-            // Converts the screen cursor position into menu-relative coordinates to find which
-            // child lies under the pointer.
-            string clientName = mainMenu.GetChildAtPoint(new Point(
-                Cursor.Position.X - mainMenu.Parent.Location.X - this.Location.X,
-                Cursor.Position.Y - mainMenu.Parent.Location.Y - mainMenu.Location.Y)).ToString();
-
-            // Moves focus to the file list on a mouse wheel message only while the grid focus flag
-            // is set and the cursor is the default arrow, so wheel scrolling reaches the grid.
-            if (m.Msg == IxdavoPlayerWin32API.WM_MOUSEWHEEL && 
-                isDataGridFocusSet && clientName == this.GetType().ToString() + ", Items: 5" &&
-                this.Cursor == System.Windows.Forms.Cursors.Default)
-            {
-                fileListDataGridView.Focus();
-            }
-
-            // Always returns false so every message, including the wheel message, is still
-            // dispatched normally after this check.
-            return false;
-        }
-
-        #endregion
     }
 }

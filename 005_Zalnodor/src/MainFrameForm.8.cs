@@ -4,31 +4,14 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
-using Zalnodor.IdentifierUserInterface;
 using Zalnodor.Utility;
-using Zalnodor.Utility.FileAccess;
 using Zalnodor.Music.Types;
 using Zalnodor.Music.File;
-using Zalnodor.Music.File.Wav;
-using Zalnodor.Music.File.Aiff;
-using Zalnodor.Music.File.Frac;
-using Zalnodor.Music.File.Frac.MP4;
-using Zalnodor.Music.File.Frac.FLAC;
-using Zalnodor.Music.File.APE;
 using Zalnodor.Music.Database;
-using Zalnodor.Music.Database.Util;
-using Zalnodor.Music.Database.Media;
-using Zalnodor.Music.Database.Exporter;
-using Zalnodor.Music.Database.Importer;
-using Zalnodor.Music.Database.Media.iTunes;
-using Zalnodor.Music.Database.Media.WindowsMedia;
 using Zalnodor.Music.Player;
-using Zalnodor.Music.Amg;
 using Zalnodor.Controls;
 using Zalnodor.Win32;
 using Zalnodor.Music.COM;
-using Zalnodor.Music.COM.AmrGenEngine;
-using Zalnodor.Music.COM.TheExternSoft;
 using Zalnodor.Music.Database.DAP;
 
 namespace Zalnodor
@@ -438,7 +421,7 @@ namespace Zalnodor
                 // The stored import folder is resolved to a real folder, then the file name is
                 // appended. A row whose file is missing on disk is marked with the not-found icon
                 // and skipped, and the database is never queried for it.
-                realPath += @"\" + (string)dataRow.Cells["FILE_NAME"].Value;
+                realPath = Path.Combine(realPath, (string)dataRow.Cells["FILE_NAME"].Value);
                 if(File.Exists(realPath)) {
                     string songID = (string)dataRow.Cells["SONG_ID"].Value;
                     uint targetID = fileListDataGridView.NowTargetID;

@@ -1,12 +1,9 @@
 using Zalnodor.Controls;
-using Zalnodor.IPod;
 using Zalnodor.Music.Database;
-using Zalnodor.Music.Database.AMG;
 using Zalnodor.Music.Database.DAP;
 using Zalnodor.Music.Player;
 using Zalnodor.Music.Types;
 using Zalnodor.Properties;
-using Zalnodor.ServiceUtility;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,12 +14,8 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using WPath = Zalnodor.IO.Path;
 using Zalnodor.Win32;
-using MetadataException = Zalnodor.Music.Database.CDDB.MetadataException;
 using Zalnodor.Music.File;
-using Zalnodor.Music.MTP;
-using Zalnodor.COM;
 
 namespace Zalnodor
 {

@@ -9,7 +9,6 @@ using System.Security.Cryptography.X509Certificates;
 
 using Zalnodor.Common;
 using Zalnodor.Controls;
-using Zalnodor.Music.Base;
 using Zalnodor.Music.COM;
 using Zalnodor.Music.Database;
 using Zalnodor.Music.File;
@@ -18,8 +17,6 @@ using Zalnodor.Music.Types;
 using Zalnodor.Utility;
 using Zalnodor.Win32;
 using AMG.Lasso;
-using Zalnodor.Music.Database.Backup;
-using MusicEditorEx.Common;
 using System.Web;
 using System.Runtime.Serialization.Formatters.Soap;
 using Zalnodor.Lasso;
@@ -31,109 +28,6 @@ namespace Zalnodor
 	/// </summary>
 	public partial class MainFrameForm : Form, IMessageFilter
 	{
-		#region ConfirmOverwriteShowDialogDelegate
-
-		/// <summary>
-		/// OnConfirmOverwriteShowDialog
-		/// </summary>
-		/// <param name="list"></param>
-		/// <returns></returns>
-		private delegate Common.ConfirmDialogResult ConfirmOverwriteShowDialogDelegate(IList<string> list);
-
-		private ConfirmOverwriteShowDialogDelegate _confirmOverwriteShowDialogHandler;
-
-		/// <summary>
-		/// These are custom event accessors over a private field, so the field can be tested for
-		/// null to decide whether a handler needs registering.
-		/// </summary>
-		private event ConfirmOverwriteShowDialogDelegate OnConfirmOverwriteShowDialog
-		{
-			add
-			{
-				// Delegate.Combine does not remove duplicates. Adding the same handler twice makes
-				// it run twice.
-				_confirmOverwriteShowDialogHandler = (ConfirmOverwriteShowDialogDelegate)System.Delegate.Combine(_confirmOverwriteShowDialogHandler, value);
-			}
-			remove
-			{
-				// Delegate.Remove drops the last matching entry. Removing an absent handler leaves
-				// the field unchanged.
-				_confirmOverwriteShowDialogHandler = (ConfirmOverwriteShowDialogDelegate)System.Delegate.Remove(_confirmOverwriteShowDialogHandler, value);
-			}
-		}
-
-		#endregion
-
-		#region ConfirmSyncWriteErrorShowDialogDelegate
-
-		/// <summary>
-		/// ConfirmSyncWriteErrorShowDialogDelegate
-		/// </summary>
-		/// <param name="list"></param>
-		/// <returns></returns>
-		private delegate Common.ConfirmDialogResult ConfirmSyncWriteErrorShowDialogDelegate(IList<string> list);
-
-		private ConfirmSyncWriteErrorShowDialogDelegate _confirmSyncWriteErrorShowDialogHandler;
-
-		private event ConfirmSyncWriteErrorShowDialogDelegate OnConfirmSyncWriteErrorShowDialog
-		{
-			add
-			{
-				_confirmSyncWriteErrorShowDialogHandler = (ConfirmSyncWriteErrorShowDialogDelegate)System.Delegate.Combine(_confirmSyncWriteErrorShowDialogHandler, value);
-			}
-			remove
-			{
-				_confirmSyncWriteErrorShowDialogHandler = (ConfirmSyncWriteErrorShowDialogDelegate)System.Delegate.Remove(_confirmSyncWriteErrorShowDialogHandler, value);
-			}
-		}
-
-		#endregion
-
-		#region ConfirmSyncAbortShowDialogDelegate
-
-		/// <summary>
-		/// ConfirmSyncAbortShowDialogDelegate
-		/// </summary>
-		/// <returns></returns>
-		private delegate Common.ConfirmDialogResult ConfirmSyncAbortShowDialogDelegate();
-
-		private ConfirmSyncAbortShowDialogDelegate _confirmSyncAbortShowDialogHandler;
-
-		private event ConfirmSyncAbortShowDialogDelegate OnConfirmSyncAbortShowDialog
-		{
-			add
-			{
-				_confirmSyncAbortShowDialogHandler = (ConfirmSyncAbortShowDialogDelegate)System.Delegate.Combine(_confirmSyncAbortShowDialogHandler, value);
-			}
-			remove
-			{
-				_confirmSyncAbortShowDialogHandler = (ConfirmSyncAbortShowDialogDelegate)System.Delegate.Remove(_confirmSyncAbortShowDialogHandler, value);
-			}
-		}
-
-		#endregion
-
-		#region IOErrorShowDialogDelegate
-
-		/// <summary>
-		/// IOErrorShowDialogDelegate
-		/// </summary>
-		private delegate void IOErrorShowDialogDelegate();
-
-		private IOErrorShowDialogDelegate _ioErrorShowDialogHandler;
-
-		private event IOErrorShowDialogDelegate OnIOErrorShowDialog
-		{
-			add
-			{
-				_ioErrorShowDialogHandler = (IOErrorShowDialogDelegate)System.Delegate.Combine(_ioErrorShowDialogHandler, value);
-			}
-			remove
-			{ 
-				_ioErrorShowDialogHandler = (IOErrorShowDialogDelegate)System.Delegate.Remove(_ioErrorShowDialogHandler, value);
-			}
-		}
-		#endregion
 
 		private STABackgroundWorker backgroundWorkerSync;
 
@@ -163,7 +57,7 @@ namespace Zalnodor
 		/// </summary>
 		private bool _IsOnePassCompleted;
 
-		private Timer _amazonTimer = new Timer();
+		private Timer _amazonTimer = null;
 
 		/// <summary>
 		/// オブジェクトを破棄するのに必要なデザイナ変数です。
@@ -202,11 +96,6 @@ namespace Zalnodor
 		/// メインコントローラ
 		/// </summary>
 		private SplitContainerMainController _splitConMainController;
-
-		/// <summary>
-		/// リムーバブル書込み
-		/// </summary>
-		private CDBurn _cdBurn;
 
 		/// <summary>
 		/// スプラッシュ画面
@@ -525,22 +414,22 @@ namespace Zalnodor
 			}
 
 			// OnConfirmOverwriteShowDialogの再登録チェック
-			if (this._confirmOverwriteShowDialogHandler == null)
+			if (this.OnConfirmOverwriteShowDialog == null)
 			{
 				OnConfirmOverwriteShowDialog += new ConfirmOverwriteShowDialogDelegate(this.ConfirmOverwriteShowDialog);
 			}
 			// OnConfirmSyncAbortShowDialogの再登録チェック
-			if (this._confirmSyncAbortShowDialogHandler == null)
+			if (this.OnConfirmSyncAbortShowDialog == null)
 			{
 				OnConfirmSyncAbortShowDialog += new ConfirmSyncAbortShowDialogDelegate(this.ConfirmSyncAbortShowDialog);
 			}
 			// OnConfirmSyncWriteErrorShowDialogの再登録チェック
-			if (this._confirmSyncWriteErrorShowDialogHandler == null)
+			if (this.OnConfirmSyncWriteErrorShowDialog == null)
 			{
 				OnConfirmSyncWriteErrorShowDialog += new ConfirmSyncWriteErrorShowDialogDelegate(this.ConfirmWriteErrorShowDialog);
 			}
 			// OnIOErrorShowDialogの再登録チェック
-			if (this._ioErrorShowDialogHandler == null)
+			if (this.OnIOErrorShowDialog == null)
 			{
 				OnIOErrorShowDialog += new IOErrorShowDialogDelegate(this.SyncIOErrorShowDialog);
 			}
@@ -581,7 +470,7 @@ namespace Zalnodor
 						tmpInfo.Sync_Store(Assembly.GetExecutingAssembly().GetName().Version, 1);
 
 						//メモリ上の不整合を修正
-						this.SetTargetExtendInfo(mcInfo, tmpInfo);
+						SetTargetExtendInfo(mcInfo, tmpInfo);
 
 						//復旧したので、リストアの必要性はなし→Status1に
 						_dbMaster.UpdateDevice(mcInfo);

@@ -370,6 +370,7 @@ namespace Zalnodor
 			string beforeDir = "";
 
 			KeyValuePair<string, IPictureContents> folderePictureCache = new KeyValuePair<string, IPictureContents>( string.Empty, null );
+			List<string> importedSongIds = new List<string>();
 
 			try
 			{
@@ -742,6 +743,7 @@ namespace Zalnodor
 
 						// インポートファイルカウント
 						this._importedFileCount++;
+						importedSongIds.Add( isModified ? songInfo.SONG_ID : song_ID_String );
 
 						// 使用したリソース開放
 						songFile = null;
@@ -802,6 +804,12 @@ namespace Zalnodor
 				this._dbMaster.FilteredView.EndInit();
 			}
 
+			// ドロップ先のプレイリストに取り込んだ曲を追加
+			if ( this._IsDragDrop && !string.IsNullOrEmpty( this._playlistName ) && 0 < importedSongIds.Count )
+			{
+				this._dbMaster.AddPlaylistSongs( 0, this._playlistName, 0, importedSongIds, null );
+			}
+
 			try
 			{
 				// Checks whether 1 MB can be reserved. If it cannot, a collection runs before the
@@ -811,6 +819,10 @@ namespace Zalnodor
 			catch ( System.InsufficientMemoryException )
 			{
 				System.GC.Collect();
+			}
+			catch ( System.NotImplementedException )
+			{
+				// Mono には MemoryFailPoint が無いので確認せずに終える
 			}
 		}
 

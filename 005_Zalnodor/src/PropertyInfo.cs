@@ -41,6 +41,8 @@ namespace Zalnodor
         }
     }
 
+    public delegate void PropertyAutoCompleteDataRequestEventHandler(object sender, PropertyAutoCompleteDataRequestArgs e);
+
     public class PropertyAutoCompleteDataRequestArgs : System.EventArgs
     {
         private AutoCompleteDataType _type;

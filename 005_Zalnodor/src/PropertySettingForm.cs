@@ -347,7 +347,7 @@ namespace Zalnodor
 
             string cDate = info.row.Cells["CREATED"].Value.ToString();
             resisteredDayValue.Text = MusicFileInfoUtility.ToDateTimeDiplayString(cDate);
-			if (info.row.Cells["CREATED"].Value.Equals(true))
+			if (info.row.Cells["IS_PROTECTED"].Value.Equals(true))
 			{
 				protecedValue.Text = Resources.String_DRM_Valid;
 			}
@@ -356,7 +356,7 @@ namespace Zalnodor
 				protecedValue.Text = Resources.String_DRM_Invalid;
 			}
 
-            int fileSize = (int)info.row.Cells["FILE_SIZE"].Value;
+            long fileSize = Convert.ToInt64(info.row.Cells["FILE_SIZE"].Value);
             fileSizeValue.Text = Zalnodor.Utility.MemorySizeUtility.ToDisplayString(fileSize);
 
 			codecValue.Text = info.row.Cells["ENC_TYPE"].Value.ToString().ToUpper();	// 大文字で統一
@@ -377,7 +377,7 @@ namespace Zalnodor
 			string fileDir = _managedPathContext.GetRealPath(songInfo.FILE_DIR);
 			if ((fileDir != "") & (fileDir != null))
 			{
-				fileDir = fileDir + "\\" + songInfo.FILE_NAME;
+				fileDir = System.IO.Path.Combine(fileDir, songInfo.FILE_NAME);
 				if( System.IO.File.Exists(fileDir) )
 				{
 					filePathValue.Text = fileDir;

@@ -122,7 +122,7 @@ namespace Zalnodor
         private void SetPlaylistEditMode()
         {
             // オートプレイリスト名の有無で、ウィンドウサイズを変更
-            if (_editMode == AutoplaylistEditMode.Create)
+            if (_editMode == AutoplaylistEditMode.New)
             {
                 // Create
                 groupBoxPlyalistInfo.Enabled = false;
@@ -250,7 +250,7 @@ namespace Zalnodor
             }
 
             // プレイリスト名
-            if (_editMode == AutoplaylistEditMode.Create)
+            if (_editMode == AutoplaylistEditMode.New)
             {
                 // 自動生成
                 PlaylistName = CreateDefaultPlaylistName(_editProperty);

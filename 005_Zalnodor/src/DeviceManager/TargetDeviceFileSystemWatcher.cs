@@ -58,6 +58,7 @@ namespace Zalnodor.DeviceManager
             {
                 this._fileSystemWatcher.Path = path;
             }
+            _availableFreeArea = new DriveInfo(path).AvailableFreeSpace;
             // Adds Size to the default filter so a file growing during a copy raises Changed.
             this._fileSystemWatcher.NotifyFilter |= NotifyFilters.Size;
             this._fileSystemWatcher.EnableRaisingEvents = true;
@@ -145,6 +146,7 @@ namespace Zalnodor.DeviceManager
             if (_counter == _holdCounter)
             {
                 timerWatcher.Stop();
+                _availableFreeArea = new DriveInfo(_fileSystemWatcher.Path).AvailableFreeSpace;
                 if (FreeAreaChanged != null)
                 {
                     // Raised only if the first handler's target is an ISynchronizeInvoke such as a

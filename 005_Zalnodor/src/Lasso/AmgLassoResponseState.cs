@@ -6,11 +6,14 @@ namespace Zalnodor.Lasso
 	public enum AmgLassoResponseState
 	{
 		None,
-		Completed,
+		/// <summary>
+		/// 2 and 3 are also the "found" / "not found" codes stored in the lookup attributes.
+		/// </summary>
+		Completed = 2,
 		/// <summary>
 		/// Distinct from Failed: the lookup finished but found nothing.
 		/// </summary>
-		NoData,
-		Failed,
+		NoData = 4,
+		Failed = 3,
 	}
 }

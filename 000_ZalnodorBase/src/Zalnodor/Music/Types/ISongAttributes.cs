@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Zalnodor.Music.Types
+{
+    public interface ISongAttributes : IEnumerable<ISongAttribute>
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Zalnodor.Utility
+{
+    public delegate T FunctionDelegate<T>();
+}

@@ -1,0 +1,6 @@
+namespace Zalnodor.Utility
+{
+    public delegate void SubDelegate();
+
+    public delegate void SubDelegate<T>(T arg);
+}

@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace Zalnodor.Controls
+{
+    /// <summary>
+    /// ボタンとして使うイメージセル
+    /// </summary>
+    public class IxdavoBasicImageButtonCell : DataGridViewImageCell
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zalnodor.Controls
+{
+    /// <summary>
+    /// ツリービューノードのタグ基本クラス
+    /// </summary>
+    public class IxdavoBasicTreeViewNodeTag
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace Zalnodor.Controls
+{
+    /// <summary>
+    /// 条件パネルのチェックボックス
+    /// </summary>
+    public class IxdavoFocusCheckBox : CheckBox
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace Zalnodor.Controls
+{
+    /// <summary>
+    /// ダイアログの基本フォーム
+    /// </summary>
+    public class IxdavoForm : Form
+    {
+    }
+}

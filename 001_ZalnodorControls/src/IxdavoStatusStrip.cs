@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace Zalnodor.Controls
+{
+    /// <summary>
+    /// ステータスバー
+    /// </summary>
+    public class IxdavoStatusStrip : StatusStrip
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zalnodor.Music.Database
+{
+    public enum AutoplaylistEditMode
+    {
+        Create,
+        New,
+        Propery,
+    }
+}

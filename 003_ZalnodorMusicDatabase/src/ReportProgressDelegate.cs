@@ -1,0 +1,4 @@
+namespace Zalnodor.Music.Database
+{
+    public delegate void ReportProgressDelegate(int now, int max);
+}

@@ -1,0 +1,4 @@
+namespace Zalnodor.Music.Database
+{
+    public delegate void RowCopyDelegate(System.Data.DataRow rowDst, System.Data.DataRow rowSrc);
+}

@@ -1,0 +1,4 @@
+namespace Zalnodor.Music.Database
+{
+    public delegate void SmartPlaylistAutoCompleteDataRequestEventHandler(object sender, SmartPlaylistAutoCompleteDataRequestEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace Zalnodor.Music.Database
+{
+    public enum SmartPlaylistDateUnit
+    {
+        None,
+        Day,
+        Week,
+        Month,
+    }
+}

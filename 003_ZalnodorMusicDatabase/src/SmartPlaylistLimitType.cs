@@ -1,0 +1,14 @@
+namespace Zalnodor.Music.Database
+{
+    public enum SmartPlaylistLimitType
+    {
+        Song,
+        Songs = Song,
+        Minutes,
+        Hours,
+        Megabytes,
+        MB = Megabytes,
+        Gigabytes,
+        GB = Gigabytes,
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the player of the QuickTime-driven Zalnodor.Music.Player, which this machine
+// doesn't have: see MusicPlayer.cs.
+namespace Zalnodor.Music.Player
+{
+    /// <summary>
+    /// プレイヤーの再生状態。
+    /// The files read the state under several names; names of the same state share one value.
+    /// </summary>
+    public enum PlayState
+    {
+        Unset,
+        None = Unset,
+        SetOk,
+        Stopped,
+        停止中 = Stopped,
+        PlayStarted,
+        Playing = PlayStarted,
+        ZapPlayStarted,
+        Paused,
+        Pause = Paused,
+        PAUSE = Paused,
+        ZapPaused,
+        FReverse,
+        FForward,
+    }
+}
