@@ -68,7 +68,7 @@ namespace Zalnodor.Tests
                         file = SongFinder.find(paths[songID])[0];
                         return info != null;
                     },
-                    db.GetInfoTable(), db.GetTable("T_SONG_MASTER"),
+                    db.GetInfoTable(), _MasterDatabaseAccessor2.GetTable(db, "T_SONG_MASTER"),
                     delegate(IList<BackgroundFingerPrintAnalyzer.TableUpdateData> list)
                     {
                         using (IDbTransaction trans = db.BeginTrans())

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Xml.Serialization;
@@ -147,6 +148,8 @@ namespace Zalnodor.Music.Database
                 _conn = null;
                 SQLiteConnection.ClearAllPools();
             }
+            _finalFilteredView = null;
+            _targetDevices = null;
             _bMemoryDatabase = false;
             _databasePath = null;
             __tOpenedThread = null;
@@ -197,6 +200,8 @@ namespace Zalnodor.Music.Database
             T_TARGET = new MasterTableAccessor(conn, "T_TARGET");
             T_DBATT = new MasterTableAccessor(conn, "T_DBATT");
             T_WATCHFOLDER = new MasterTableAccessor(conn, "T_WATCHFOLDER");
+            _targetDevices = null;
+            defineExpressions();
         }
 
         private MasterTableAccessor[] allAccessors()
@@ -261,7 +266,11 @@ namespace Zalnodor.Music.Database
             using (this.Lock())
             {
                 ParamsView view = new ParamsView();
-                setupDataViewParam(view, targetID, playlistName, artistNames, albumNames, 0, string.Empty);
+                SmartPlaylistProperty sp = setupDataViewParam(view, targetID, playlistName, artistNames, albumNames, 0, string.Empty);
+                if (sp != null && sp.ExceedLimit)
+                {
+                    return limitedView(view, sp);
+                }
                 return view;
             }
         }
@@ -417,8 +426,26 @@ namespace Zalnodor.Music.Database
                 row["CREATED"] = TableUtilitiy.CurrentDateTimeStr();
                 deviceToRow(row, dev);
                 table.Rows.Add(row);
-                T_TARGET.Update();
+                // 既定のコンテナ(デバイスのすべての曲)はPLAYLIST_ID=ターゲットIDで名前のないプレイリストです
+                DataRow container = T_PLAYLIST.Table.NewRow();
+                container["TARGET_ID"] = (int)dev.TargetID;
+                container["PLAYLIST_ID"] = Const.GetDefaultContainerID(dev.TargetID);
+                container["PLAYLIST_NAME"] = string.Empty;
+                container["SYNC_ACTION"] = (int)SyncAction.Nothing;
+                container["CREATED"] = container["MODIFIED"] = row["CREATED"];
+                T_PLAYLIST.Table.Rows.Add(container);
+                using (IDbTransaction tx = BeginTrans())
+                {
+                    T_TARGET.Update();
+                    T_PLAYLIST.Update();
+                    tx.Commit();
+                }
+                if (_targetDevices != null)
+                {
+                    _targetDevices[dev.TargetID] = dev;
+                }
             }
+            safeInvoke(TargetInserted);
         }
 
         /// <summary>
@@ -436,7 +463,12 @@ namespace Zalnodor.Music.Database
                 }
                 deviceToRow(rows[0], dev);
                 T_TARGET.Update();
+                if (_targetDevices != null)
+                {
+                    _targetDevices[dev.TargetID] = dev;
+                }
             }
+            safeInvoke(TargetUpdated);
         }
 
         /// <summary>
@@ -452,6 +484,7 @@ namespace Zalnodor.Music.Database
                     ITargetDevice dev = deviceFromRow(row);
                     result.Add(dev.TargetID, dev);
                 }
+                _targetDevices = result;
                 return result;
             }
         }
@@ -799,6 +832,753 @@ namespace Zalnodor.Music.Database
         public LockProc Lock()
         {
             return new LockProc(new LockMe(this, "MasterDBObject3"));
+        }
+        #endregion
+
+        #region 表示中のビュー(選択・検索)
+        private ITargetDictionary _targetDevices;
+
+        /// <summary>
+        /// 表示中の曲のビュー(初回はライブラリ全体)
+        /// </summary>
+        public DataView FilteredView
+        {
+            get
+            {
+                if (_finalFilteredView == null)
+                {
+                    RefreshFilteredViewWithoutEvent();
+                }
+                return _finalFilteredView;
+            }
+        }
+
+        public IList<string> ArtistNames
+        {
+            get { return _artistNames; }
+        }
+
+        public IList<string> AlbumNames
+        {
+            get { return _albumNames; }
+        }
+
+        /// <summary>
+        /// 表示中のターゲット(0はライブラリ)
+        /// </summary>
+        public uint TargetDevice
+        {
+            get { return _currentTergetID; }
+            set
+            {
+                _currentTergetID = value;
+                bool bSelected = value != 0;
+                if (bSelected != _bTargetSelected)
+                {
+                    _bTargetSelected = bSelected;
+                    safeInvoke(bSelected ? TargetSelected : TargetUnselected);
+                }
+            }
+        }
+
+        public ITargetDictionary TargetDevices
+        {
+            get
+            {
+                if (_targetDevices == null)
+                {
+                    ReadDevices();
+                }
+                return _targetDevices;
+            }
+        }
+
+        public string PlaylistName
+        {
+            get { return _currentPlaylist; }
+            set { _currentPlaylist = value ?? string.Empty; }
+        }
+
+        public string TargetPlaylistName
+        {
+            get { return _currentTargetPlaylist; }
+            set { _currentTargetPlaylist = value ?? string.Empty; }
+        }
+
+        public SearchColumn SearchColumn
+        {
+            get { return _searchColumn; }
+            set { _searchColumn = value; }
+        }
+
+        public string SearchKeyword
+        {
+            get { return _searchKeyword; }
+            set { _searchKeyword = value ?? string.Empty; }
+        }
+
+        /// <summary>
+        /// 表示中のビューとアーティスト・アルバムの一覧を作り直します。
+        /// </summary>
+        public void RefreshView()
+        {
+            RefreshFilteredViewWithoutEvent();
+        }
+
+        public void SelectArtists(string[] names)
+        {
+            _selectedArtistNames = names ?? EMPTY_STRINGS;
+            RefreshFilteredViewWithoutEvent();
+        }
+
+        public void SelectAlbums(string[] names)
+        {
+            _selectedAlbumNames = names ?? EMPTY_STRINGS;
+            RefreshFilteredViewWithoutEvent();
+        }
+
+        public IList<string> GetSelectedArtists()
+        {
+            return new List<string>(_selectedArtistNames);
+        }
+
+        public IList<string> GetSelectedAlbums()
+        {
+            return new List<string>(_selectedAlbumNames);
+        }
+
+        /// <summary>
+        /// スマートプレイリストの上限(曲数、時間、サイズ)を適用したビュー
+        /// </summary>
+        private static DataView limitedView(DataView view, SmartPlaylistProperty sp)
+        {
+            AutomaticLimitedTable.ILimitOperation op;
+            if (sp.LimitType == SmartPlaylistLimitType.Song)
+            {
+                AutomaticLimitedTable.LimitCountOperation count = new AutomaticLimitedTable.LimitCountOperation();
+                count.LimitCount = sp.LimitValue;
+                op = count;
+            }
+            else
+            {
+                bool bTime = sp.LimitType == SmartPlaylistLimitType.Minutes || sp.LimitType == SmartPlaylistLimitType.Hours;
+                AutomaticLimitedTable.LimitValueOperation value = new AutomaticLimitedTable.LimitValueOperation(bTime ? "DURATION" : "FILE_SIZE");
+                switch (sp.LimitType)
+                {
+                    case SmartPlaylistLimitType.Minutes: value.LimitValue = sp.LimitValue * 60L; break;
+                    case SmartPlaylistLimitType.Hours: value.LimitValue = sp.LimitValue * 3600L; break;
+                    case SmartPlaylistLimitType.Megabytes: value.LimitValue = sp.LimitValue * 1024L * 1024L; break;
+                    default: value.LimitValue = sp.LimitValue * 1024L * 1024L * 1024L; break;
+                }
+                op = value;
+            }
+            AutomaticLimitedTable table = new AutomaticLimitedTable(view);
+            table.LimitOperation = op;
+            return new DataView(table);
+        }
+        #endregion
+
+        #region 曲
+        private const UpdateSongsMask ALL_SONG_COLUMNS = unchecked((UpdateSongsMask)(-1L));
+
+        /// <summary>
+        /// 曲をライブラリに登録してSONG_IDを返します。同じファイルが登録済みなら、confirmが認めたときだけ
+        /// その曲を書き換えて、そのSONG_IDを返します。targetIDがデバイスならその既定のコンテナにも入れます。
+        /// </summary>
+        public string AddSong_NoEvent(uint targetID, ISongInfo info, OverWriteConfirmDelegate confirm)
+        {
+            using (this.Lock())
+            {
+                string songID;
+                DataRow[] same = _T_SONG_MASTER.Table.Select(string.Format(
+                    "IMPORT_FOLDER='{0}' and FILE_NAME='{1}' and SYNC_ACTION <> {2}",
+                    TableUtilitiy.dbEsc(info.FILE_DIR.ManagedPath, false), TableUtilitiy.dbEsc(info.FILE_NAME, false), (int)SyncAction.DELETE));
+                if (0 < same.Length)
+                {
+                    songID = (string)same[0]["SONG_ID"];
+                    if (confirm != null && confirm(songFromRow(same[0]), info))
+                    {
+                        info.SONG_ID = songID;
+                        updateSongsCore(new string[] { songID }, ALL_SONG_COLUMNS & ~UpdateSongsMask.MASK_SONG_ID, info, true);
+                    }
+                }
+                else
+                {
+                    if (string.IsNullOrEmpty(info.SONG_ID) || 0 <= findSongByID(info.SONG_ID))
+                    {
+                        info.SONG_ID = Guid.NewGuid().ToString("D").ToUpper();
+                    }
+                    songID = info.SONG_ID;
+                    using (IDbTransaction tx = BeginTrans())
+                    {
+                        addPicture(info.PICT_ID);
+                        DataRow row = _T_SONG_MASTER.Table.NewRow();
+                        songToRow(row, ALL_SONG_COLUMNS, info);
+                        row["TARGET_ID"] = 0;
+                        row["SYNC_ACTION"] = (int)SyncAction.Nothing;
+                        row["CREATED"] = row["MODIFIED"] = TableUtilitiy.CurrentDateTimeStr();
+                        _T_SONG_MASTER.Table.Rows.Add(row);
+                        _T_SONG_MASTER.Update();
+                        if (info.SONGATT != null)
+                        {
+                            replaceAttributes(0, songID, info.SONGATT);
+                        }
+                        tx.Commit();
+                    }
+                }
+                if (targetID != 0)
+                {
+                    AddPlaylistSongs(targetID, string.Empty, 0, new string[] { songID }, null);
+                }
+                return songID;
+            }
+        }
+
+        public void UpdateSong(uint targetID, ISongInfo info, UpdateSongsMask mask)
+        {
+            UpdateSongs(targetID, new string[] { info.SONG_ID }, mask, info);
+        }
+
+        /// <summary>
+        /// 曲のタグを書き換えます。デバイスの同期が変更に気づくよう、T_PLAYLIST_SONGの行のMODIFIEDも曲に合わせます。
+        /// </summary>
+        public void UpdateSongs(uint targetID, IList<string> songIDs, UpdateSongsMask mask, ISongInfo info)
+        {
+            using (this.Lock())
+            {
+                updateSongsCore(songIDs, mask, info, false);
+                stampPlaylistSongs(songIDs);
+            }
+        }
+
+        /// <summary>
+        /// ライブラリ(targetID=0)からは曲とその属性・プレイリストの行を、デバイスからはそのターゲットの
+        /// プレイリスト(既定のコンテナを含む)の行を消します。
+        /// </summary>
+        public void DeleteSongs(uint targetID, IList<string> songIDs, ProgressDelegate progress)
+        {
+            using (this.Lock())
+            using (IDbTransaction tx = BeginTrans())
+            {
+                Dictionary<string, bool> ids = new Dictionary<string, bool>();
+                foreach (string id in songIDs)
+                {
+                    ids[id] = true;
+                }
+                foreach (DataRow row in T_PLAYLIST_SONG.Table.Select(targetID == 0 ? string.Empty : string.Format("TARGET_ID={0}", (int)targetID)))
+                {
+                    if (ids.ContainsKey((string)row["SONG_ID"]))
+                    {
+                        row.Delete();
+                    }
+                }
+                T_PLAYLIST_SONG.Update();
+                if (targetID == 0)
+                {
+                    List<string> pictIDs = new List<string>();
+                    int count = 0;
+                    foreach (string id in songIDs)
+                    {
+                        int index = findSongByID(id);
+                        if (0 <= index)
+                        {
+                            DataRow song = getSongDataViewForFind()[index].Row;
+                            pictIDs.Add((string)song["PICT_ID"]);
+                            foreach (DataRow att in T_SONGATT.Table.Select(string.Format("SONG_ID='{0}'", TableUtilitiy.dbEsc(id, false))))
+                            {
+                                att.Delete();
+                            }
+                            song.Delete();
+                        }
+                        if (progress != null && !progress(++count, songIDs.Count))
+                        {
+                            break;
+                        }
+                    }
+                    _T_SONG_MASTER.Update();
+                    T_SONGATT.Update();
+                    foreach (string pictID in pictIDs)
+                    {
+                        deleteNoUsePicture(pictID);
+                    }
+                }
+                tx.Commit();
+            }
+        }
+
+        /// <summary>
+        /// 指定の曲のうち、そのターゲットのどのプレイリストにも入っていないものを消します。
+        /// </summary>
+        public void DeleteSpecifiedSongWhichIsNotPlaylist(uint targetID, IList<string> songIDs, ProgressDelegate progress)
+        {
+            using (this.Lock())
+            {
+                Dictionary<string, bool> inPlaylist = new Dictionary<string, bool>();
+                foreach (DataRow row in T_PLAYLIST_SONG.Table.Select(string.Format(
+                    "TARGET_ID={0} and PLAYLIST_ID <> '{1}'", (int)targetID, Const.GetDefaultContainerID(targetID))))
+                {
+                    inPlaylist[(string)row["SONG_ID"]] = true;
+                }
+                List<string> ids = new List<string>();
+                foreach (string id in songIDs)
+                {
+                    if (!inPlaylist.ContainsKey(id))
+                    {
+                        ids.Add(id);
+                    }
+                }
+                DeleteSongs(targetID, ids, progress);
+            }
+        }
+
+        /// <summary>
+        /// 登録済みのファイル(実際のパス)とその更新日時(UTC)
+        /// </summary>
+        public IDictionary<string, DateTime> GetFileDateTimeDictionary(ProgressDelegate progress)
+        {
+            using (this.Lock())
+            {
+                ManagedPathContext ctx = ManagedPathContext.Create();
+                Dictionary<string, DateTime> result = new Dictionary<string, DateTime>();
+                DataTable table = _T_SONG_MASTER.Table;
+                int count = 0;
+                foreach (DataRow row in table.Rows)
+                {
+                    if (row.RowState != DataRowState.Deleted && (int)row["SYNC_ACTION"] != (int)SyncAction.DELETE)
+                    {
+                        string path = Path.Combine(ctx.GetRealPath(new ManagedFilePath((string)row["IMPORT_FOLDER"])), (string)row["FILE_NAME"]);
+                        result[path] = DateTime.ParseExact((string)row["FILE_DATE"], "yyyy'-'MM'-'dd' 'HH':'mm':'ss",
+                            DateTimeFormatInfo.InvariantInfo, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+                    }
+                    if (progress != null && !progress(++count, table.Rows.Count))
+                    {
+                        break;
+                    }
+                }
+                return result;
+            }
+        }
+
+        public void SetSongAtt(string songID, int attID, int subID, IList<int> intValues, IList<string> strValues)
+        {
+            setSongAttCore(songID, attID, subID, intValues, strValues);
+        }
+
+        public DataTable GetSongAttTable()
+        {
+            return T_SONGATT.Table;
+        }
+
+        public DataTable GetPlaylistAttTable()
+        {
+            return T_PLAYLISTATT.Table;
+        }
+
+        public DataTable GetTable(string tableName)
+        {
+            return _MasterDatabaseAccessor2.GetTable(this, tableName);
+        }
+
+        public IList<string> ReadWatchFolders()
+        {
+            using (this.Lock())
+            {
+                List<string> folders = new List<string>();
+                foreach (DataRow row in T_WATCHFOLDER.Table.Rows)
+                {
+                    if (row.RowState != DataRowState.Deleted)
+                    {
+                        folders.Add((string)row["FOLDER_PATH"]);
+                    }
+                }
+                return folders;
+            }
+        }
+        #endregion
+
+        #region プレイリスト
+        /// <summary>
+        /// プレイリスト名→PLAYLIST_ID(既定のコンテナと削除予定のものを除く)
+        /// </summary>
+        public Dictionary<string, string> GetAllPlaylistNames(uint targetID)
+        {
+            using (this.Lock())
+            {
+                Dictionary<string, string> names = new Dictionary<string, string>();
+                foreach (string name in readPlaylists(targetID))
+                {
+                    if (name != string.Empty)
+                    {
+                        names[name] = getPlaylistID(targetID, name);
+                    }
+                }
+                return names;
+            }
+        }
+
+        public string GetPlaylistID(uint targetID, string playlistName)
+        {
+            return getPlaylistID(targetID, playlistName);
+        }
+
+        /// <summary>
+        /// 空のプレイリストを作ります。同じ名前があればMusicRecordException(SameName)です。
+        /// </summary>
+        public void AddNewPlaylist(uint targetID, string playlistName)
+        {
+            using (this.Lock())
+            {
+                if (getPlaylistTableRow(targetID, playlistName) != null)
+                {
+                    throw new MusicRecordException(_databasePath, "T_PLAYLIST", MusicRecordException.ErrorType.SameName,
+                        string.Format("PLAYLIST_NAME='{0}' already exists.", playlistName));
+                }
+                DataRow row = T_PLAYLIST.Table.NewRow();
+                row["TARGET_ID"] = (int)targetID;
+                row["PLAYLIST_ID"] = Guid.NewGuid().ToString("D").ToUpper();
+                row["PLAYLIST_NAME"] = playlistName;
+                row["SYNC_ACTION"] = (int)(targetID == 0 ? SyncAction.Nothing : SyncAction.Add);
+                row["CREATED"] = row["MODIFIED"] = TableUtilitiy.CurrentDateTimeStr();
+                T_PLAYLIST.Table.Rows.Add(row);
+                T_PLAYLIST.Update();
+            }
+        }
+
+        /// <summary>
+        /// プレイリストの名前を変えます。新しい名前がすでにあればMusicRecordException(SameName)です。
+        /// </summary>
+        public void RenamePlaylist(uint targetID, string oldName, string newName)
+        {
+            using (this.Lock())
+            using (IDbTransaction tx = BeginTrans())
+            {
+                if (getPlaylistTableRow(targetID, newName) != null)
+                {
+                    throw new MusicRecordException(_databasePath, "T_PLAYLIST", MusicRecordException.ErrorType.SameName,
+                        string.Format("PLAYLIST_NAME='{0}' already exists.", newName));
+                }
+                DataRow row = playlistRow(targetID, oldName);
+                row["PLAYLIST_NAME"] = newName;
+                markPlaylistChanged(row);
+                T_PLAYLIST.Update();
+                stampPlaylist(targetID, (string)row["PLAYLIST_ID"], newName);
+                tx.Commit();
+            }
+        }
+
+        /// <summary>
+        /// プレイリストとその曲・属性を消します。デバイスのプレイリストの行は次の同期で消えるよう印を付けます。
+        /// </summary>
+        public void DeletePlaylist(uint targetID, string playlistName)
+        {
+            using (this.Lock())
+            using (IDbTransaction tx = BeginTrans())
+            {
+                DataRow row = playlistRow(targetID, playlistName);
+                string playlistID = (string)row["PLAYLIST_ID"];
+                string filter = string.Format("PLAYLIST_ID='{0}'", TableUtilitiy.dbEsc(playlistID, false));
+                foreach (DataRow song in T_PLAYLIST_SONG.Table.Select(filter))
+                {
+                    song.Delete();
+                }
+                foreach (DataRow att in T_PLAYLISTATT.Table.Select(filter))
+                {
+                    att.Delete();
+                }
+                if (targetID == 0)
+                {
+                    row.Delete();
+                }
+                else
+                {
+                    row["SYNC_ACTION"] = (int)SyncAction.Delete;
+                    row["MODIFIED"] = TableUtilitiy.CurrentDateTimeStr();
+                }
+                T_PLAYLIST_SONG.Update();
+                T_PLAYLISTATT.Update();
+                T_PLAYLIST.Update();
+                tx.Commit();
+            }
+        }
+
+        /// <summary>
+        /// プレイリストを曲と属性ごと別のターゲットに写します。写し先に同じ名前があればMusicRecordException(SamePlaylistName)です。
+        /// </summary>
+        public void CopyPlaylist(uint toTarget, uint fromTarget, string playlistName)
+        {
+            using (this.Lock())
+            using (IDbTransaction tx = BeginTrans())
+            {
+                if (getPlaylistTableRow(toTarget, playlistName) != null)
+                {
+                    throw new MusicRecordException(_databasePath, "T_PLAYLIST", MusicRecordException.ErrorType.SamePlaylistName,
+                        string.Format("PLAYLIST_NAME='{0}' already exists.", playlistName));
+                }
+                string fromID = (string)playlistRow(fromTarget, playlistName)["PLAYLIST_ID"];
+                IList<string> songIDs = readPlaylistSongCore(fromTarget, fromID);
+                AddNewPlaylist(toTarget, playlistName);
+                AddPlaylistSongs(toTarget, playlistName, fromTarget, songIDs, null);
+                string toID = getPlaylistID(toTarget, playlistName);
+                foreach (DataRow att in T_PLAYLISTATT.Table.Select(string.Format("PLAYLIST_ID='{0}'", TableUtilitiy.dbEsc(fromID, false))))
+                {
+                    List<int> intValues = new List<int>();
+                    List<string> strValues = new List<string>();
+                    for (int i = 1; i <= 5; i++)
+                    {
+                        if (!att.IsNull("INT_VALUE" + i)) intValues.Add((int)att["INT_VALUE" + i]);
+                        if (!att.IsNull("STR_VALUE" + i)) strValues.Add((string)att["STR_VALUE" + i]);
+                    }
+                    setPlaylistAttCore(toTarget, toID, (int)att["ATT_ID"], (int)att["ATT_SUB_ID"], intValues, strValues);
+                }
+                tx.Commit();
+            }
+        }
+
+        /// <summary>
+        /// プレイリスト(""はデバイスの既定のコンテナ)の末尾に曲を足します。デバイスの名前付きプレイリストに
+        /// 足した曲は既定のコンテナにも入れます。既定のコンテナには同じ曲を二度入れません。
+        /// </summary>
+        public void AddPlaylistSongs(uint destTargetID, string playlistName, uint srcTargetID, IList<string> songIDs, ProgressDelegate progress)
+        {
+            using (this.Lock())
+            {
+                if (destTargetID != 0 && playlistName != string.Empty)
+                {
+                    AddPlaylistSongs(destTargetID, string.Empty, srcTargetID, songIDs, null);
+                }
+                DataRow row = playlistRow(destTargetID, playlistName);
+                string playlistID = (string)row["PLAYLIST_ID"];
+                List<string> list = new List<string>(readPlaylistSongCore(destTargetID, playlistID));
+                foreach (string id in songIDs)
+                {
+                    if (playlistName != string.Empty || !list.Contains(id))
+                    {
+                        list.Add(id);
+                    }
+                }
+                replacePlaylistSongCore(destTargetID, playlistID, list, progress);
+                markPlaylistChanged(row);
+                T_PLAYLIST.Update();
+                stampPlaylist(destTargetID, playlistID, playlistName);
+            }
+        }
+
+        /// <summary>
+        /// プレイリストの曲を指定の順に並べ替えます(入れ替えます)。
+        /// </summary>
+        public void ReplacePlaylistSong(uint targetID, string playlistName, IList<string> songIDs)
+        {
+            using (this.Lock())
+            {
+                DataRow row = playlistRow(targetID, playlistName);
+                string playlistID = (string)row["PLAYLIST_ID"];
+                replacePlaylistSongCore(targetID, playlistID, songIDs, null);
+                markPlaylistChanged(row);
+                T_PLAYLIST.Update();
+                stampPlaylist(targetID, playlistID, playlistName);
+            }
+        }
+
+        public void DeletePlaylistSong(uint targetID, string playlistName, IList<int> listSongIDs)
+        {
+            using (this.Lock())
+            {
+                DataRow row = playlistRow(targetID, playlistName);
+                deletePlaylistSongCore(targetID, (string)row["PLAYLIST_ID"], listSongIDs, null);
+                markPlaylistChanged(row);
+                T_PLAYLIST.Update();
+            }
+        }
+
+        /// <summary>
+        /// T_PLAYLISTの行。なければMusicRecordException(RECORD_NOT_FOUND)です。
+        /// </summary>
+        private DataRow playlistRow(uint targetID, string playlistName)
+        {
+            DataRow row = getPlaylistTableRow(targetID, playlistName);
+            if (row == null)
+            {
+                throw new MusicRecordException(_databasePath, "T_PLAYLIST", MusicRecordException.ErrorType.RECORD_NOT_FOUND,
+                    string.Format("PLAYLIST_NAME='{0}' not found.", playlistName));
+            }
+            return row;
+        }
+
+        /// <summary>
+        /// プレイリストの行に変更の時刻を付け、デバイスのものは次の同期で書き換わるようにします。
+        /// </summary>
+        private static void markPlaylistChanged(DataRow row)
+        {
+            row["MODIFIED"] = TableUtilitiy.CurrentDateTimeStr();
+            if ((int)row["TARGET_ID"] != 0 && (int)row["SYNC_ACTION"] == (int)SyncAction.Nothing)
+            {
+                row["SYNC_ACTION"] = (int)SyncAction.Change;
+            }
+        }
+
+        /// <summary>
+        /// プレイリストの曲の行にプレイリスト名を入れ、既定のコンテナの行のMODIFIEDを曲のMODIFIEDに合わせます
+        /// (同期はこれで曲の変更を見分けます)。
+        /// </summary>
+        private void stampPlaylist(uint targetID, string playlistID, string playlistName)
+        {
+            bool bContainer = playlistID == Const.GetDefaultContainerID(targetID);
+            string now = TableUtilitiy.CurrentDateTimeStr();
+            DataView songs = getSongDataViewForFind();
+            foreach (DataRow row in T_PLAYLIST_SONG.Table.Select(string.Format("PLAYLIST_ID='{0}'", TableUtilitiy.dbEsc(playlistID, false))))
+            {
+                string modified = now;
+                if (bContainer)
+                {
+                    int index = songs.Find((string)row["SONG_ID"]);
+                    modified = index < 0 ? (string)row["MODIFIED"] : (string)songs[index]["MODIFIED"];
+                }
+                else if (row.RowState == DataRowState.Unchanged && (string)row["PLAYLIST_NAME"] == playlistName)
+                {
+                    continue;
+                }
+                if ((string)row["PLAYLIST_NAME"] != playlistName) row["PLAYLIST_NAME"] = playlistName;
+                if ((string)row["MODIFIED"] != modified) row["MODIFIED"] = modified;
+                if (row.RowState == DataRowState.Added) row["CREATED"] = now;
+            }
+            T_PLAYLIST_SONG.Update();
+        }
+
+        /// <summary>
+        /// 書き換えた曲の、デバイスの既定のコンテナの行のMODIFIEDを曲に合わせます。
+        /// </summary>
+        private void stampPlaylistSongs(IList<string> songIDs)
+        {
+            DataView songs = getSongDataViewForFind();
+            Dictionary<string, bool> ids = new Dictionary<string, bool>();
+            foreach (string id in songIDs)
+            {
+                ids[id] = true;
+            }
+            foreach (DataRow row in T_PLAYLIST_SONG.Table.Rows)
+            {
+                if (row.RowState == DataRowState.Deleted || !ids.ContainsKey((string)row["SONG_ID"])
+                    || (string)row["PLAYLIST_ID"] != Const.GetDefaultContainerID((uint)(int)row["TARGET_ID"]))
+                {
+                    continue;
+                }
+                int index = songs.Find((string)row["SONG_ID"]);
+                if (0 <= index && (string)row["MODIFIED"] != (string)songs[index]["MODIFIED"])
+                {
+                    row["MODIFIED"] = songs[index]["MODIFIED"];
+                }
+            }
+            T_PLAYLIST_SONG.Update();
+        }
+        #endregion
+
+        #region 計算列
+        private const string REL_SONG_SONGATT = "REL_SONG_SONGATT";
+        private const string REL_SONG_PLAYLISTSONG = "REL_SONG_PLAYLISTSONG";
+        private const string REL_PLAYLISTSONG_SONGATT = "REL_PLAYLISTSONG_SONGATT";
+        private const string REL_PLAYLIST_PLAYLISTATT = "REL_PLAYLIST_PLAYLISTATT";
+
+        /// <summary>
+        /// ビューが使う計算列を定義して付けます。曲の属性(T_SONGATT)とプレイリストの属性(T_PLAYLISTATT)の
+        /// 1行をそれぞれ列にし(AMG 1004/1、分析 1001/0、クロスフェード 2001/1、スマートプレイリスト 2002/1)、
+        /// T_PLAYLIST_SONGには曲の列をT_SONG_MASTERから引きます。
+        /// </summary>
+        private void defineExpressions()
+        {
+            DataSet ds = new DataSet();
+            foreach (MasterTableAccessor ta in new MasterTableAccessor[] { _T_SONG_MASTER, T_SONGATT, T_PLAYLIST, T_PLAYLIST_SONG, T_PLAYLISTATT })
+            {
+                ds.Tables.Add(ta.Table);
+            }
+            DataTable song = _T_SONG_MASTER.Table;
+            DataTable listSong = T_PLAYLIST_SONG.Table;
+            ds.Relations.Add(new DataRelation(REL_SONG_SONGATT, song.Columns["SONG_ID"], T_SONGATT.Table.Columns["SONG_ID"], false));
+            ds.Relations.Add(new DataRelation(REL_SONG_PLAYLISTSONG, song.Columns["SONG_ID"], listSong.Columns["SONG_ID"], false));
+            ds.Relations.Add(new DataRelation(REL_PLAYLISTSONG_SONGATT, listSong.Columns["SONG_ID"], T_SONGATT.Table.Columns["SONG_ID"], false));
+            ds.Relations.Add(new DataRelation(REL_PLAYLIST_PLAYLISTATT, T_PLAYLIST.Table.Columns["PLAYLIST_ID"], T_PLAYLISTATT.Table.Columns["PLAYLIST_ID"], false));
+
+            // 属性の1行の値だけを持つ列(他の行はnull)
+            string[,] songAtt = {
+                { "_A1004_I1", "1004", "1", "INT_VALUE1" }, { "_A1004_I2", "1004", "1", "INT_VALUE2" }, { "_A1004_I3", "1004", "1", "INT_VALUE3" },
+                { "_A1004_S1", "1004", "1", "STR_VALUE1" }, { "_A1004_S2", "1004", "1", "STR_VALUE2" }, { "_A1004_S4", "1004", "1", "STR_VALUE4" },
+                { "_A1001_I1", "1001", "0", "INT_VALUE1" }, { "_A1001_I3", "1001", "0", "INT_VALUE3" }, { "_A1001_I4", "1001", "0", "INT_VALUE4" },
+            };
+            for (int i = 0; i < songAtt.GetLength(0); i++)
+            {
+                T_SONGATT.TableDirect.Define(songAtt[i, 0], songAtt[i, 3].StartsWith("INT") ? typeof(int) : typeof(string),
+                    string.Format("IIF(ATT_ID={0} AND ATT_SUB_ID={1}, {2}, NULL)", songAtt[i, 1], songAtt[i, 2], songAtt[i, 3]), null);
+            }
+            T_PLAYLISTATT.TableDirect.Define("_P2002_I1", typeof(int), "IIF(ATT_ID=2002 AND ATT_SUB_ID=1, INT_VALUE1, NULL)", null);
+            T_PLAYLISTATT.TableDirect.Define("_P2002_S1", typeof(string), "IIF(ATT_ID=2002 AND ATT_SUB_ID=1, STR_VALUE1, NULL)", null);
+            T_PLAYLISTATT.TableDirect.Define("_P2001_I1", typeof(int), "IIF(ATT_ID=2001 AND ATT_SUB_ID=1, INT_VALUE1, NULL)", null);
+            T_PLAYLIST.TableDirect.Define("_DYN_MOD", typeof(int), string.Format("Max(Child({0})._P2002_I1)", REL_PLAYLIST_PLAYLISTATT), null);
+            T_PLAYLIST.TableDirect.Define("_DYN_DAT", typeof(string), string.Format("Max(Child({0})._P2002_S1)", REL_PLAYLIST_PLAYLISTATT), null);
+            T_PLAYLIST.TableDirect.Define("_CFD_ON", typeof(int), string.Format("Max(Child({0})._P2001_I1)", REL_PLAYLIST_PLAYLISTATT), null);
+
+            // T_PLAYLIST_SONGにない曲の列
+            foreach (DataColumn col in song.Columns)
+            {
+                if (!listSong.Columns.Contains(col.ColumnName))
+                {
+                    T_PLAYLIST_SONG.TableDirect.Define(col.ColumnName, col.DataType,
+                        string.Format("Parent({0}).{1}", REL_SONG_PLAYLISTSONG, col.ColumnName), null);
+                }
+            }
+            string[,] songCols = {
+                { "_AMG_TRK_STS", "_A1004_I1" }, { "_AMG_ALB_STS", "_A1004_I2" }, { "_AMG_ART_STS", "_A1004_I3" },
+                { "_AMG_TRK_ID", "_A1004_S1" }, { "_AMG_ART_ID", "_A1004_S2" }, { "_AMG_ALB_ID", "_A1004_S4" },
+                { "_SOM_X", "_A1001_I1" }, { "_ZAP_S", "_A1001_I3" }, { "_ANA_F", "_A1001_I4" },
+            };
+            foreach (MasterTableAccessor ta in new MasterTableAccessor[] { _T_SONG_MASTER, T_PLAYLIST_SONG })
+            {
+                string rel = ta == _T_SONG_MASTER ? REL_SONG_SONGATT : REL_PLAYLISTSONG_SONGATT;
+                for (int i = 0; i < songCols.GetLength(0); i++)
+                {
+                    ta.TableDirect.Define(songCols[i, 0], songCols[i, 1].StartsWith("_A1004_S") ? typeof(string) : typeof(int),
+                        string.Format("Max(Child({0}).{1})", rel, songCols[i, 1]), null);
+                }
+                // 分析の状態: 1001/0の行がない=分析できなかった、フラグがAnalyzed=分析済み、それ以外=未分析
+                ta.TableDirect.Define("_SOM_STAT", typeof(int), string.Format(
+                    "IIF(IsNull(_ANA_F, -1) = -1, 5, IIF(_ANA_F = {0}, 4, 1))", (int)AnalysisFlag.Analyzed), null);
+            }
+            foreach (MasterTableAccessor ta in new MasterTableAccessor[] { T_SONGATT, T_PLAYLISTATT, _T_SONG_MASTER, T_PLAYLIST_SONG, T_PLAYLIST })
+            {
+                ta.TableDirect.SetAllExpression(_initParam.EnableFunction);
+            }
+        }
+
+        /// <summary>
+        /// BeginTransと同じですが、曲の計算列を外しておき(大量の書き換えが速くなります)、終わったら付け直します。
+        /// </summary>
+        public IDbTransaction BeginTrans2()
+        {
+            LockProc lockProc = Lock();
+            _T_SONG_MASTER.TableDirect.ClearAllExpression();
+            T_PLAYLIST_SONG.TableDirect.ClearAllExpression();
+            return new AutoOpenCloseTransaction3(this, new ExpressionRestorer(this, lockProc), _conn);
+        }
+
+        private class ExpressionRestorer : IDisposable
+        {
+            private MasterDBObject3 _db;
+            private LockProc _lock;
+
+            public ExpressionRestorer(MasterDBObject3 db, LockProc lockProc)
+            {
+                _db = db;
+                _lock = lockProc;
+            }
+
+            public void Dispose()
+            {
+                if (_lock != null)
+                {
+                    _db._T_SONG_MASTER.TableDirect.SetAllExpression(_initParam.EnableFunction);
+                    _db.T_PLAYLIST_SONG.TableDirect.SetAllExpression(_initParam.EnableFunction);
+                    _lock.Dispose();
+                    _lock = null;
+                }
+            }
         }
         #endregion
     }

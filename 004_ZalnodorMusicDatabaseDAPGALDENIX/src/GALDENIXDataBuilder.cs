@@ -30,7 +30,7 @@ namespace Zalnodor.Music.Database.DAP.GALDENIX
             public readonly string TocStr;
             public readonly string AlbumID;
             public readonly int MediaNum;
-            public readonly Bitmap AlbumArt;
+            public Bitmap AlbumArt;
 
             public CDTocEntry(string tocStr, string albumID, int mediaNum, Bitmap albumArt)
             {
@@ -38,6 +38,14 @@ namespace Zalnodor.Music.Database.DAP.GALDENIX
                 AlbumID = albumID;
                 MediaNum = mediaNum;
                 AlbumArt = albumArt;
+            }
+
+            /// <summary>
+            /// Lassoで取得したジャケット画像。AlbumArt を置き換えます。
+            /// </summary>
+            public AMG.Lasso.Types.BinaryData JacketImage
+            {
+                set { AlbumArt = new Bitmap(new MemoryStream(value.Value)); }
             }
         }
         

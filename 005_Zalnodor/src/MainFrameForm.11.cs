@@ -376,7 +376,7 @@ namespace Zalnodor
                         
                         try
                         {
-                            ITargetDevice newDevice = makeUSBTargetInfo(targetSettingInfo, driveInfo, _managedPathContext);
+                            ITargetDevice newDevice = makeUSBTargetInfo(targetSettingInfo, driveInfo, sDriveLetter, _managedPathContext);
                             var targetExtendInfo = GetTargetExtendInfo(newDevice);
                             this.Refresh();
                             Cursor = Cursors.WaitCursor;
@@ -485,12 +485,12 @@ namespace Zalnodor
             return result;
         }
 
-        private static ITargetDevice makeUSBTargetInfo( TargetSettingInfo setupInfo, DriveInfo driveInfo, ManagedPathContext _managedPathContext)
+        private static ITargetDevice makeUSBTargetInfo( TargetSettingInfo setupInfo, DriveInfo driveInfo, string sDriveLetter, ManagedPathContext _managedPathContext)
         {
             // Shifting right by 20 turns bytes into whole MiB, rounded down. For example,
             // 16,013,942,784 bytes gives 15,272.
             uint totalSizeMB = (uint)(driveInfo.TotalSize >> 20);
-            IManagedFilePath targetAccessPath = _managedPathContext.GetManagedPathForRemovableTarget(driveInfo.RootDirectory.FullName);
+            IManagedFilePath targetAccessPath = _managedPathContext.GetManagedPathForRemovableTarget(sDriveLetter);
             ITargetDevice result = StandardTargetDevice.CreateUSBDevice(
                 setupInfo.targetName,
                 targetAccessPath,

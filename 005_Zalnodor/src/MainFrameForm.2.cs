@@ -70,8 +70,8 @@ namespace Zalnodor
 
 				// シンクライブラリのメイン関数呼び出し
 				DAPTransferor dapTransferor = new DAPTransferor();
-				// The device database is deleted before it is opened with the create flag, so
-				// every sync starts from an empty device database.
+				// The player's database files are deleted before the sync; the device database
+				// that the sync works on is kept, and the player files are written again after it.
 				dapTransferor.DeleteDapDB(device);
 				IUSBDatabase2 usbDb = DatabaseObjectBuilder.OpenUSBDatabase(device, true);
 				try

@@ -7,13 +7,13 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using System.Xml.Serialization;
 using Zalnodor.Common;
 using Zalnodor.Controls;
 using Zalnodor.DataManager;
 using Zalnodor.Music.Database;
 using Zalnodor.Music.Types;
 using Zalnodor.Utility;
+using Zalnodor.Win32.VolumeInformation;
 
 namespace Zalnodor
 {
@@ -221,74 +221,16 @@ namespace Zalnodor
         #region ターゲットデバイス
 
         /// <summary>
-        /// ターゲットの拡張情報(TargetID毎)。T_TARGET.EXTEND_PROPERTY と同じ内容を保持する。
+        /// ターゲットの拡張情報。UpdateDevice/AddDevice で T_TARGET.EXTEND_PROPERTY に保存される。
         /// </summary>
-        private static readonly Dictionary<uint, TargetExtendInfo> _targetExtendInfos = new Dictionary<uint, TargetExtendInfo>();
-        private static IMasterDatabase2 _extendInfoDatabase;
-
         private TargetExtendInfo GetTargetExtendInfo(ITargetDevice device)
         {
-            _extendInfoDatabase = _dbMaster;
-            TargetExtendInfo info;
-            lock (_targetExtendInfos)
-            {
-                if (_targetExtendInfos.TryGetValue(device.TargetID, out info))
-                {
-                    return info;
-                }
-            }
-            info = new TargetExtendInfo();
-            DataRow row = FindTargetRow(device.TargetID);
-            if (row != null && !row.IsNull("EXTEND_PROPERTY") && ((string)row["EXTEND_PROPERTY"]).Length > 0)
-            {
-                try
-                {
-                    using (StringReader reader = new StringReader((string)row["EXTEND_PROPERTY"]))
-                    {
-                        info = (TargetExtendInfo)new XmlSerializer(typeof(TargetExtendInfo)).Deserialize(reader);
-                    }
-                }
-                catch (InvalidOperationException)
-                {
-                }
-            }
-            lock (_targetExtendInfos)
-            {
-                _targetExtendInfos[device.TargetID] = info;
-            }
-            return info;
+            return ((StandardTargetDevice)device).ExtendInfo;
         }
 
         public static void SetTargetExtendInfo(ITargetDevice device, TargetExtendInfo info)
         {
-            lock (_targetExtendInfos)
-            {
-                _targetExtendInfos[device.TargetID] = info;
-            }
-            DataRow row = FindTargetRow(device.TargetID);
-            if (row != null)
-            {
-                using (StringWriter writer = new StringWriter())
-                {
-                    new XmlSerializer(typeof(TargetExtendInfo)).Serialize(writer, info);
-                    row["EXTEND_PROPERTY"] = writer.ToString();
-                }
-            }
-        }
-
-        private static DataRow FindTargetRow(uint targetId)
-        {
-            if (_extendInfoDatabase == null || targetId == 0)
-            {
-                return null;
-            }
-            DataTable table = _MasterDatabaseAccessor2.GetTable(_extendInfoDatabase, "T_TARGET");
-            if (table == null || !table.Columns.Contains("EXTEND_PROPERTY"))
-            {
-                return null;
-            }
-            DataRow[] rows = table.Select("TARGET_ID = " + targetId.ToString());
-            return rows.Length > 0 ? rows[0] : null;
+            ((StandardTargetDevice)device).ExtendInfo = info;
         }
 
         /// <summary>
@@ -395,24 +337,32 @@ namespace Zalnodor
         /// </summary>
         private void InitializeTargetDeviceManager()
         {
-            _extendInfoDatabase = _dbMaster;
             _targetFileSystemWatcher.FreeAreaChanged += (s, e) => UpdateTargetFreeSpace();
             libraryTargetTreeView.BeginUpdateTreeView();
             foreach (ITargetDevice device in _dbMaster.TargetDevices.Values)
             {
                 string root = _managedPathContext.GetRealPath(device.TargetFolder);
-                string drive = string.IsNullOrEmpty(root) ? null : Path.GetPathRoot(root);
+                string drive = string.IsNullOrEmpty(root) ? null : root.TrimEnd(Path.DirectorySeparatorChar);
                 libraryTargetTreeView.AddTargetNode(device.TargetName, device.TargetID, device.Icon != null ? device.Icon.CreateBitmap() : Properties.CommonImageResource.unknown_device, drive, null);
                 RefreshTargetPlaylist(device.TargetID, null);
             }
             libraryTargetTreeView.EndUpdateTreeView();
-            foreach (DriveInfo drive in DriveInfo.GetDrives())
+            foreach (string folder in DeviceFolders())
             {
-                if (drive.DriveType == DriveType.Removable && drive.IsReady)
+                if (Directory.Exists(folder))
                 {
-                    DeviceArrived(drive.Name);
+                    DeviceArrived(folder);
                 }
             }
+        }
+
+        /// <summary>
+        /// プレーヤーのドライブの代わりになるフォルダ(環境変数 ZALNODOR_DEVICES、':'区切り)
+        /// </summary>
+        private static string[] DeviceFolders()
+        {
+            string folders = Environment.GetEnvironmentVariable("ZALNODOR_DEVICES") ?? "";
+            return Array.ConvertAll(folders.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries), f => Path.GetFullPath(f).TrimEnd(Path.DirectorySeparatorChar));
         }
 
         private const int DBT_DEVICEARRIVAL = 0x8000;
@@ -430,7 +380,13 @@ namespace Zalnodor
             {
                 return;
             }
-            string drive = FirstDriveFromMask((uint)Marshal.ReadInt32(lParam, 12)) + @":\";
+            // ユニットマスクの n 番目のビットは ZALNODOR_DEVICES の n 番目のフォルダ
+            int index = FirstDriveFromMask((uint)Marshal.ReadInt32(lParam, 12))[0] - 'A';
+            if (index >= DeviceFolders().Length)
+            {
+                return;
+            }
+            string drive = DeviceFolders()[index];
             _managedPathContext.Refresh();
             if (eventType == DBT_DEVICEARRIVAL)
             {
@@ -461,7 +417,7 @@ namespace Zalnodor
             foreach (ITargetDevice device in _dbMaster.TargetDevices.Values)
             {
                 string root = _managedPathContext.GetRealPath(device.TargetFolder);
-                if (!string.IsNullOrEmpty(root) && string.Equals(Path.GetPathRoot(root), drive, StringComparison.OrdinalIgnoreCase))
+                if (!string.IsNullOrEmpty(root) && string.Equals(root.TrimEnd(Path.DirectorySeparatorChar), drive, StringComparison.OrdinalIgnoreCase))
                 {
                     IxdavoLibraryTargetTreeNode node = libraryTargetTreeView.GetTargetNode(device.TargetID);
                     if (node != null && node.IsFlashUpdateNode)
@@ -476,14 +432,14 @@ namespace Zalnodor
             {
                 return;
             }
-            DriveInfo info = new DriveInfo(drive);
-            string name = string.IsNullOrEmpty(info.VolumeLabel) ? Properties.Resources.String_NoTargetName : info.VolumeLabel;
+            string label = VolumeInformationData.GetVolumeLabel(drive);
+            string name = string.IsNullOrEmpty(label) ? Properties.Resources.String_NoTargetName : label;
             libraryTargetTreeView.AddUnregistTarget(name, drive, 0, Properties.CommonImageResource.unknown_device);
             using (ConfirmTargetRegistrationForm f = new ConfirmTargetRegistrationForm())
             {
                 if (f.ShowDialog(this) == DialogResult.Yes)
                 {
-                    execTargetRegistWidzerd_USB(drive, "0", name, f.OperationMode);
+                    execTargetRegistWidzerd_USB(drive, VolumeInformationData.GetVolumeSerialNumber(drive).ToString(), name, f.OperationMode);
                 }
             }
         }

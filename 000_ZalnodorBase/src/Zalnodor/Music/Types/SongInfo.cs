@@ -6,7 +6,7 @@ namespace Zalnodor.Music.Types
     /// 曲情報。文字列は空文字列、属性は空の集まりで始まります。
     /// </summary>
     [Serializable]
-    public class SongInfo : ISongInfo
+    public class SongInfo : ISongInfo, IDisposable
     {
         public string SONG_ID { get; set; } = string.Empty;
         public string SONG_NAME { get; set; } = string.Empty;
@@ -38,5 +38,13 @@ namespace Zalnodor.Music.Types
         public IManagedFilePath FILE_DIR { get; set; }
         public IPictureContents PICT_ID { get; set; }
         public ISongAttributes SONGATT { get; set; } = new SongAttributes();
+
+        /// <summary>
+        /// 大量の取り込み中にメモリを空けるため、画像を手放します。
+        /// </summary>
+        public void Dispose()
+        {
+            PICT_ID = null;
+        }
     }
 }
