@@ -123,7 +123,11 @@ namespace Zalnodor.Controls
             }
 
             bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
-            if (selected && (Focused || !_hideSelection))
+            if (!selected)
+            {
+                e.Paint(e.CellBounds, e.PaintParts);
+            }
+            else if (Focused || !_hideSelection)
             {
                 Rectangle rowBounds = new Rectangle(0, e.CellBounds.Top, ClientSize.Width, e.CellBounds.Height);
                 using (LinearGradientBrush brush = Focused
@@ -132,15 +136,22 @@ namespace Zalnodor.Controls
                 {
                     e.Graphics.FillRectangle(brush, e.CellBounds);
                 }
+                e.PaintContent(e.CellBounds);
             }
             else
             {
-                // 非選択（または選択を隠す）の場合は通常の色で描く
-                e.CellStyle.SelectionBackColor = e.CellStyle.BackColor;
-                e.CellStyle.SelectionForeColor = e.CellStyle.ForeColor;
+                // 選択を隠す場合は非選択の色で描く
                 e.PaintBackground(e.CellBounds, false);
+                if (e.FormattedValue is string)
+                {
+                    TextRenderer.DrawText(e.Graphics, (string)e.FormattedValue, e.CellStyle.Font, e.CellBounds, e.CellStyle.ForeColor,
+                        TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+                }
+                else
+                {
+                    e.PaintContent(e.CellBounds);
+                }
             }
-            e.PaintContent(e.CellBounds);
 
             using (Pen pen = new Pen(_columnGridColor))
             {
