@@ -140,6 +140,7 @@ namespace Zalnodor.Music.Database
 			public void ReplaceAt(DataRow newRow, int pos, DataTable outputTable, DataView inputView)
 			{
 				DataRow row = outputTable.Rows[pos];
+				row.ItemArray = newRow.ItemArray;
 			}
 		}
 

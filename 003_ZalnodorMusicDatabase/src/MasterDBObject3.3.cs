@@ -562,7 +562,7 @@ namespace Zalnodor.Music.Database
                 }
                 else
                                                                 if (playlistName == Zalnodor.Music.Database.Properties.Resources.String_SN_Urban
-                                                                || playlistName == "2814e8da-0cd1-4187-a24b-43c71f545a20")
+                                                                || playlistName == "A22D02D1-8F6E-4a17-A493-D221E962A9BC")
                 {
                     strSoundNavigator = TableUtilitiy.GenerateSoundNavigator(SmartPlaylistSelectableValue.Urban);
                 }

@@ -992,7 +992,7 @@ namespace Zalnodor.Music.Database
 
 				DataRow[] songRows = T_SONGATT.Table.Select(filter);
 
-				filter = string.Format("{0}={1}",
+				filter = string.Format("{0}={1} and ({2}={3} or {4}={5} or {6}={7})",
 					DataTables.T_INFO.COLNAME_ATT_ID, (int)AttIDType.ID_1004,
 					DataTables.T_INFO.COLNAME_ATT_SUB_ID, (int)AttSubID.AMG_RELATING_ARTIST_ID_BEGIN,
 					DataTables.T_INFO.COLNAME_ATT_SUB_ID, (int)AttSubID.AMG_LASSO_ID_ARTIST,
@@ -1030,10 +1030,8 @@ namespace Zalnodor.Music.Database
 				});
 				deleteLassoInfoTableCore(infoRows, delegate(int p, int max)
 				{
-					// The second phase reports per-call counts from 1 upward, and adding each one
-					// onto currCount makes the running total grow by more than one per row. For
-					// example, with 2 song rows and 3 info rows, the reports are 3, 5 and 8.
-					currCount = p + currCount;
+					// The second phase counts on from the number of song rows.
+					currCount = songRows.Length + p;
 					if (reportProgress != null)
 					{
 						reportProgress((int)currCount, (int)totalCount);

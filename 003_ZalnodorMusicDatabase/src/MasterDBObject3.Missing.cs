@@ -201,7 +201,66 @@ namespace Zalnodor.Music.Database
             T_DBATT = new MasterTableAccessor(conn, "T_DBATT");
             T_WATCHFOLDER = new MasterTableAccessor(conn, "T_WATCHFOLDER");
             _targetDevices = null;
+            foreach (MasterTableAccessor ta in allAccessors())
+            {
+                setDefaultValues(conn, ta);
+            }
             defineExpressions();
+        }
+
+        /// <summary>
+        /// 新しい行の列にスキーマの既定値(DEFAULT)を入れます。Fillは既定値を読まないので、入れないと
+        /// NOT NULLの列にnullが書かれます。デバイス用のデータベースにないテーブルは読みません。
+        /// </summary>
+        private static void setDefaultValues(DbConnection conn, MasterTableAccessor ta)
+        {
+            Dictionary<string, string> defaults = new Dictionary<string, string>();
+            bool bOpen = conn.State != ConnectionState.Open;
+            if (bOpen)
+            {
+                conn.Open();
+            }
+            using (DbCommand cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = string.Format("PRAGMA table_info({0})", ta.TableName);
+                using (DbDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        if (!reader.IsDBNull(4))
+                        {
+                            defaults[reader.GetString(1)] = reader.GetString(4);
+                        }
+                    }
+                }
+            }
+            if (bOpen)
+            {
+                conn.Close();
+            }
+            if (defaults.Count == 0)
+            {
+                return;
+            }
+            foreach (DataColumn col in ta.Table.Columns)
+            {
+                string text;
+                if (defaults.TryGetValue(col.ColumnName, out text))
+                {
+                    if (col.DataType == typeof(string))
+                    {
+                        col.DefaultValue = text.Trim('\'');
+                    }
+                    else if (col.DataType == typeof(bool))
+                    {
+                        col.DefaultValue = text != "0";
+                    }
+                    else
+                    {
+                        col.DefaultValue = Convert.ChangeType(text, col.DataType, CultureInfo.InvariantCulture);
+                    }
+                }
+            }
         }
 
         private MasterTableAccessor[] allAccessors()
@@ -914,7 +973,7 @@ namespace Zalnodor.Music.Database
         public string SearchKeyword
         {
             get { return _searchKeyword; }
-            set { _searchKeyword = value ?? string.Empty; }
+            set { _searchKeyword = value ?? string.Empty; RefreshFilteredViewWithoutEvent(); }
         }
 
         /// <summary>
@@ -1540,7 +1599,12 @@ namespace Zalnodor.Music.Database
                 // 分析の状態: 1001/0の行がない=分析できなかった、フラグがAnalyzed=分析済み、それ以外=未分析
                 ta.TableDirect.Define("_SOM_STAT", typeof(int), string.Format(
                     "IIF(IsNull(_ANA_F, -1) = -1, 5, IIF(_ANA_F = {0}, 4, 1))", (int)AnalysisFlag.Analyzed), null);
+                // ファイルリストが読む列: ライブラリの曲のID、再生状態(画面が書き込む列)
+                ta.TableDirect.Define("MASTER_SONG_ID", typeof(string), "SONG_ID", null);
+                ta.TableDirect.Define("PLAY_STATUS", typeof(int), null, null);
             }
+            // ライブラリの曲はリスト内の曲IDを持たない
+            _T_SONG_MASTER.TableDirect.Define("LISTSONG_ID", typeof(int), "0", null);
             foreach (MasterTableAccessor ta in new MasterTableAccessor[] { T_SONGATT, T_PLAYLISTATT, _T_SONG_MASTER, T_PLAYLIST_SONG, T_PLAYLIST })
             {
                 ta.TableDirect.SetAllExpression(_initParam.EnableFunction);

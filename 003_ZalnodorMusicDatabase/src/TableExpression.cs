@@ -58,8 +58,10 @@ namespace Zalnodor.Music.Database
         public void ClearAllExpression()
         {
             DataTable table = _accessor.Table;
-            foreach (Definition def in _definitions)
+            // later columns may refer to earlier ones, so they go first
+            for (int i = _definitions.Count - 1; 0 <= i; i--)
             {
+                Definition def = _definitions[i];
                 if (table.Columns.Contains(def.Name) && table.Columns[def.Name].Expression != string.Empty)
                 {
                     table.Columns.Remove(def.Name);

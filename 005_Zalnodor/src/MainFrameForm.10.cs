@@ -1133,6 +1133,7 @@ namespace Zalnodor {
                         {
                             // リスト表示更新
                             this.UpdatePlayerPanelInfoByPropertySetting();
+                            this._dbMaster.RefreshView();
                             this.RefreshViewWithoutTargetView();
                         }
                     }

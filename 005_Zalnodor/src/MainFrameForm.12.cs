@@ -521,7 +521,7 @@ namespace Zalnodor
                     break;
                 // WM_USER + 1 is a private message whose WParam is passed on as an int to the
                 // library update handler.
-                case 0x0401: // WM_USER + 1
+                case WM_USER_UPDATE_LIBRARY: // WM_USER + 1
                     UpUpdateLibraryUserMessaheHandler(m.WParam.ToInt32());
                     break;
             }
@@ -843,9 +843,9 @@ namespace Zalnodor
         {
             int number = 0;
             string playlistName = candidateName;
-            // Existing names are checked against the dictionary values, not the keys. Numbering
+            // Existing names are the dictionary keys. Numbering
             // starts at 1, so "Name", "Name(1)" and "Name(2)" are used in turn.
-            while (dictPlaylistName.ContainsValue(playlistName))
+            while (dictPlaylistName.ContainsKey(playlistName))
             {
                 number++;
                 playlistName = candidateName + "(" + number.ToString() + ")";

@@ -46,6 +46,8 @@ namespace Zalnodor
             SetAllColumnUnvisible();
             // リスト用の列名をセット
             SetFileListViewColumnHeaderName();
+            // 保存された列の表示・幅・並びを戻す
+            SetDisplayedColumnInfo(_userSettingAccesser.Items);
             // 強調表示する列を指定する
             SetSortedColumnToFileList();
 
@@ -118,6 +120,8 @@ namespace Zalnodor
 
         private void MainFrameForm_FormClosed(object sender, FormClosedEventArgs e)
         {
+            // アイドル処理(静的イベント)の登録を外す: 閉じたデータベースを読まない
+            Application.Idle -= new EventHandler(this.Application_Idle);
             try
             {
                 // Any failure while closing the database at shutdown is swallowed so that the form
@@ -616,6 +620,22 @@ namespace Zalnodor
                     // Files that were imported without analysis extend the background module's
                     // progress maximum, so its progress bar covers them.
                     _backgroundAnalyzeModule.AddMaxProgressValue(unanalyzedFileNumber);
+                }
+                // 監視フォルダから無くなったファイルの曲はライブラリから除く
+                List<string> removedSongIds = new List<string>();
+                foreach (DataRow row in _MasterDatabaseAccessor2.GetTable(_dbMaster, "T_SONG_MASTER").Select("TARGET_ID = 0"))
+                {
+                    string file = Path.Combine(_managedPathContext.GetRealPath(new ManagedFilePath((string)row["IMPORT_FOLDER"])) ?? string.Empty, (string)row["FILE_NAME"]);
+                    if (!System.IO.File.Exists(file) && new List<string>(watchFolders).Exists(folder => file.StartsWith(folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar)))
+                    {
+                        removedSongIds.Add((string)row["SONG_ID"]);
+                    }
+                }
+                if (0 < removedSongIds.Count)
+                {
+                    _dbMaster.DeleteSongs(0, removedSongIds, null);
+                    _dbMaster.RefreshView();
+                    RefreshViewWithoutTargetView();
                 }
                 UpdatePlayerPanelInfoByPropertySetting();
             }

@@ -85,7 +85,10 @@ namespace Zalnodor
                 _dbMaster.RefreshView();
                 RefreshViewWithoutTargetView(IsSelectedNodeChanged);
             }
-            SetTargetInfo(node);
+            if (_dbMaster.TargetDevices.ContainsKey(node.TargetID))
+            {
+                SetTargetInfo(node);
+            }
             UpdateTargetFreeSpace();
             UpdateCreatePlaylistMenuEnabled();
         }
@@ -112,10 +115,12 @@ namespace Zalnodor
                 else if (node.Type == IxdavoLibraryTargetTreeViewNodeType.TargetPlaylist || node.Type == IxdavoLibraryTargetTreeViewNodeType.Playlist)
                 {
                     string oldName = node.Text;
-                    _dbMaster.TargetDevice = node.TargetID;
-                    _dbMaster.TargetPlaylistName = oldName;
-                    _dbMaster.TargetPlaylistName = e.Label;
-                    PlaybackPlaylistNameChanged(node.TargetID, oldName, e.Label);
+                    _dbMaster.RenamePlaylist(node.TargetID, oldName, e.Label);
+                    if (_dbMaster.TargetDevice == node.TargetID && _dbMaster.TargetPlaylistName == oldName)
+                    {
+                        _dbMaster.TargetPlaylistName = e.Label;
+                    }
+                    PlaybackPlaylistNameChanged(node.TargetID, e.Label, oldName);
                 }
                 else
                 {
@@ -403,7 +408,7 @@ namespace Zalnodor
         private void RefreshTargetInfoPanelOfSelectedNode()
         {
             IxdavoLibraryTargetTreeNode node = libraryTargetTreeView.GetSelectedNode();
-            if (node != null)
+            if (node != null && _dbMaster.TargetDevices.ContainsKey(node.TargetID))
             {
                 SetTargetInfo(node);
             }
@@ -448,14 +453,24 @@ namespace Zalnodor
 
         #region ライブラリ更新(起動時)
 
-        private const int WM_USER_UPDATE_LIBRARY = 0x0401;
+        // WM_USER + 1 (0x0401) は Mono では WM_MOUSE_ENTER に使われているため、別の番号を使う
+        private const int WM_USER_UPDATE_LIBRARY = 0x0400 + 0x0101;
 
         /// <summary>
         /// 起動後にライブラリの更新を行わせる(メッセージループに積む)
         /// </summary>
         private void PostMessageForUpdateLibrary()
         {
-            BeginInvoke(new Action<int>(UpUpdateLibraryUserMessaheHandler), 0);
+            // PostMessage と同じく、閉じられたウィンドウには何もしない
+            if (!IsHandleCreated)
+            {
+                return;
+            }
+            BeginInvoke(new MethodInvoker(() =>
+            {
+                Message m = Message.Create(Handle, WM_USER_UPDATE_LIBRARY, IntPtr.Zero, IntPtr.Zero);
+                WndProc(ref m);
+            }));
         }
 
         /// <summary>
@@ -558,7 +573,8 @@ namespace Zalnodor
         /// </summary>
         private void FileListContext_Favarite_Click_EventHandler(object sender, EventArgs e)
         {
-            IxdavoToolStripFavariteMenuItem item = sender as IxdavoToolStripFavariteMenuItem;
+            // 「なし」は星の無い普通の項目なので、星の数は Tag("0"～"5") から読む
+            ToolStripItem item = sender as ToolStripItem;
             if (item == null)
             {
                 return;
@@ -569,7 +585,7 @@ namespace Zalnodor
                 return;
             }
             SongInfo info = new SongInfo();
-            info.USER_RATING = item.StarCount;
+            info.USER_RATING = int.Parse((string)item.Tag);
             _dbMaster.UpdateSongs(fileListDataGridView.NowTargetID, songIds, UpdateSongsMask.USER_RATING, info);
             _dbMaster.RefreshView();
             RefreshFileListView();
@@ -851,7 +867,7 @@ namespace Zalnodor
                     writer.WriteLine("#EXTM3U");
                     foreach (string songId in _dbMaster.ReadPlaylistSong(targetId, playlistName))
                     {
-                        DataRow[] rows = songs.Select("TARGET_ID = " + targetId.ToString() + " AND SONG_ID = '" + songId.Replace("'", "''") + "'");
+                        DataRow[] rows = songs.Select("SONG_ID = '" + songId.Replace("'", "''") + "'");
                         if (rows.Length == 0)
                         {
                             continue;

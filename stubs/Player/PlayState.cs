@@ -10,9 +10,10 @@ namespace Zalnodor.Music.Player
     {
         Unset,
         None = Unset,
+        // 停止中: nothing playing or paused (the Play menu and the crossfade preview start playback from it)
+        停止中 = Unset,
         SetOk,
         Stopped,
-        停止中 = Stopped,
         PlayStarted,
         Playing = PlayStarted,
         ZapPlayStarted,
