@@ -67,6 +67,8 @@ namespace Zalnodor.Tests
             info.ModelType = modelType;
             info.ModelName = modelType;
             ((StandardTargetDevice)dev).ExtendInfo = info;
+            // the program makes the device's management folder when it registers and syncs it
+            Directory.CreateDirectory(ManagedPathContext.Create().GetRealPath(dev.SystemFolder));
             return dev;
         }
 
@@ -149,7 +151,7 @@ namespace Zalnodor.Tests
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 200 };
                 timer.Tick += delegate
                 {
-                    foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                    foreach (System.Windows.Forms.Form f in new System.Collections.ArrayList(System.Windows.Forms.Application.OpenForms))
                     {
                         if (f != form && f.Modal) f.Close();
                     }

@@ -149,6 +149,8 @@ public class DialogTests : IDisposable
             Find<CheckBox>(f, "checkBoxArtist").Checked = true;
             Find<TextBox>(f, "textBoxArtist").Text = "Same";
             Find<TextBox>(f, "textBoxAlbum").Text = "Not written";
+            // typing ticks the field: untick it again
+            Find<CheckBox>(f, "checkBoxAlbum").Checked = false;
             Find<Button>(f, "buttonOk").PerformClick();
         }
         foreach (DataRow row in Songs().Rows)

@@ -59,11 +59,14 @@ public class MainFrameTests
             Stopwatch clock = Stopwatch.StartNew();
             timer.Tick += (s, e) =>
             {
-                // dialogs of the start (QuickTime notice ...) are answered with Cancel
+                // dialogs of the start (QuickTime notice ...) are answered with Cancel; the window is closed
+                // at a later tick, after their modal loop has ended (Mono's Application.Run misses a close made inside it)
+                bool dialogs = false;
                 foreach (Form open in new List<Form>(Application.OpenForms.Cast()))
                 {
-                    if (open != form) open.Close();
+                    if (open != form) { open.Close(); dialogs = true; }
                 }
+                if (dialogs) return;
                 DataGridView grid = (DataGridView)typeof(MainFrameForm).GetField("fileListDataGridView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
                 if (form.Visible && grid.Rows.Count > 0 || clock.Elapsed.TotalSeconds > 60)
                 {

@@ -84,9 +84,14 @@ public class MainWindowFileEditViewTests
         w.OnDialog = null;
     }
 
+    private static MainWindow Open(string home = null)
+    {
+        return (home == null ? new MainWindow() : new MainWindow(home)).Start();
+    }
+
     private static MainWindow StartWithSongs()
     {
-        MainWindow w = new MainWindow().Start();
+        MainWindow w = Open();
         ImportFolder(w, MakeSongs(w));
         return w;
     }
@@ -155,7 +160,7 @@ public class MainWindowFileEditViewTests
     [Fact]
     public void ImportedFilesAndFolderShowInTheArtistAlbumAndFileLists()
     {
-        using (MainWindow w = new MainWindow().Start())
+        using (MainWindow w = Open())
         {
             string folder = MakeSongs(w);
             string other = Path.Combine(w.Home, "other");
@@ -182,7 +187,7 @@ public class MainWindowFileEditViewTests
     [Fact]
     public void CdrFolderTargetGetsNewPlaylistAndAutoPlaylist()
     {
-        using (MainWindow w = new MainWindow().Start())
+        using (MainWindow w = Open())
         {
             uint target = AddCdrTarget(w, "My CD");
             Assert.True(target > 0);
@@ -344,7 +349,7 @@ public class MainWindowFileEditViewTests
     public void ChosenColumnsAreKeptAfterExitAndRestart()
     {
         string home;
-        using (MainWindow w = new MainWindow().Start())
+        using (MainWindow w = Open())
         {
             home = w.Home;
             bool shown = w.Do(f => Ctl<DataGridView>(f, "fileListDataGridView").Columns["GENRE_NAME"].Visible);
@@ -356,7 +361,7 @@ public class MainWindowFileEditViewTests
             for (int i = 0; i < 100 && !w.Form.IsDisposed; i++) Thread.Sleep(100);
             Assert.True(w.Form.IsDisposed);
 
-            using (MainWindow again = new MainWindow(home).Start())
+            using (MainWindow again = Open(home))
             {
                 Assert.Equal(!shown, again.Do(f => Ctl<DataGridView>(f, "fileListDataGridView").Columns["GENRE_NAME"].Visible));
             }

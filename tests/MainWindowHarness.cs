@@ -21,6 +21,8 @@ public sealed class MainWindow : IDisposable
     /// <summary>Answers a dialog (on the UI thread); false closes it (Cancel).</summary>
     public Func<Form, bool> OnDialog;
     private readonly ManualResetEvent _shown = new ManualResetEvent(false);
+    private Thread _ui;
+    private static readonly FieldInfo InvokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
 
     public MainWindow() : this(Path.Combine(Path.GetTempPath(), "zalnodor-home-" + Guid.NewGuid().ToString("N"))) { }
 
@@ -36,12 +38,19 @@ public sealed class MainWindow : IDisposable
     public MainWindow Start()
     {
         Exception error = null;
-        Thread ui = new Thread(() =>
+        Thread ui = _ui = new Thread(() =>
         {
             try
             {
                 Application.EnableVisualStyles();
+                // Mono hands the results of every BackgroundWorker to one control that the first UI thread of the
+                // process made, and the window class keeps its first thread as the UI thread: each window of the
+                // tests runs on a new thread, so both are set to this one.
+                Control control = new Control();
+                IntPtr handle = control.Handle;
+                InvokeControl.SetValue(null, control);
                 Form = new MainFrameForm();
+                typeof(MainFrameForm).GetField("MainThreadID", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Thread.CurrentThread.ManagedThreadId);
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
                 timer.Tick += (s, e) =>
                 {
@@ -109,6 +118,12 @@ public sealed class MainWindow : IDisposable
             OnDialog = null;
             Form.BeginInvoke((Action)(() => Form.Close()));
         }
+        // the next window reads the same start values of the window class and the same home
+        if (_ui != null) _ui.Join(TimeSpan.FromSeconds(30));
+        // the window's thread has ended: what is handed on from now on goes to this thread
+        Control control = new Control();
+        IntPtr handle = control.Handle;
+        InvokeControl.SetValue(null, control);
     }
 
     /// <summary>Writes a silent 16-bit stereo WAV file with tags.</summary>

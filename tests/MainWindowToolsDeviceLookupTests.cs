@@ -91,4 +91,159 @@ public class MainWindowToolsDeviceLookupTests
             Assert.Empty(Titles(w));
         }
     }
+
+    /// <summary>Songs in the library the window opens (made before the start).</summary>
+    static List<string> LibraryWithSongs(MainWindow w, params string[] titles)
+    {
+        string dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
+        Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
+        DatabaseObjectBuilder.Setup(new DBInitParameter("3.0", null));
+        IMasterDatabase2 db = DatabaseObjectBuilder.CreateMasterDBObject2();
+        db.CreateDatabase(dbPath);
+        db.OpenDatabase(dbPath);
+        List<string> ids = new List<string>();
+        foreach (string title in titles)
+        {
+            string wav = MainWindow.MakeSong(Path.Combine(w.Home, "lib", title + ".wav"), title, "Band", "First");
+            ids.Add(db.AddSong_NoEvent(0, Zalnodor.Music.File.SongFinder.GetSongFile(wav).readSongInfo(), null));
+        }
+        db.CloseDatabase();
+        return ids;
+    }
+
+    [Fact]
+    public void DeviceFolderAtStartIsRegisteredAndSynced()
+    {
+        MainWindow w = new MainWindow();
+        string device = Path.Combine(w.Home, "player");
+        Directory.CreateDirectory(Path.Combine(device, "zalnodor.dap"));
+        Environment.SetEnvironmentVariable("ZALNODOR_DEVICES", device);
+        List<string> songs = LibraryWithSongs(w, "Alpha", "Bravo");
+        bool completed = false;
+        w.OnDialog = d =>
+        {
+            if (d is ConfirmTargetRegistrationForm) Get<Button>(d, "buttonYes").PerformClick();
+            else if (d is TargetInitWizardForm)
+            {
+                Get<TextBox>(d, "textBoxName").Text = "MyPlayer";
+                Get<Button>(d, "buttonOk").PerformClick();
+            }
+            else if (d is TargetConditionFormBase) d.DialogResult = DialogResult.OK;
+            else if (d.GetType().Name == "MessageBoxForm") { completed = true; d.DialogResult = DialogResult.OK; }
+            else return false;
+            return true;
+        };
+        try
+        {
+            using (w.Start())
+            {
+                IMasterDatabase2 db = w.Field<IMasterDatabase2>("_dbMaster");
+                uint id = w.Do(f => new List<uint>(db.TargetDevices.Keys)[0]);
+                Assert.Equal("MyPlayer", w.Do(f => db.TargetDevices[id].TargetName));
+
+                w.Call("AddSongsToAllSongsForTarget", id, 0u, songs.ToArray());
+                w.Do(f => w.Field<Zalnodor.Controls.IxdavoLibraryTargetTreeView>("libraryTargetTreeView").SelectTargetAllSongs(id));
+                w.Call("SyncButton_Click", null, EventArgs.Empty);
+                for (int i = 0; i < 100 && !completed; i++) w.Wait(200);
+                Assert.True(completed);
+                Assert.Equal(2, Directory.GetFiles(device, "*.wav", SearchOption.AllDirectories).Length);
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(device, "zalnodor.dap")));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ZALNODOR_DEVICES", null);
+        }
+    }
+
+    /// <summary>12 s of 44.1 kHz 16-bit stereo tones that change every 0.25 s (a song a fingerprint can tell).</summary>
+    static string ToneSong(string path, string title)
+    {
+        MainWindow.MakeSong(path, title, "Sora Band", "Sky Songs", seconds: 12);
+        byte[] file = File.ReadAllBytes(path);
+        int data = 44100 * 4 * 12, start = file.Length - data;
+        // MakeSong writes the samples last when the tags go in front (ID3) or first (RIFF chunk)
+        for (int i = 0; i < file.Length - 3; i++) { if (file[i] == 'd' && file[i + 1] == 'a' && file[i + 2] == 't' && file[i + 3] == 'a') { start = i + 8; break; } }
+        Random random = new Random(1);
+        double f1 = 0, f2 = 0;
+        for (int i = 0; i < data / 4; i++)
+        {
+            if (i % 11025 == 0) { f1 = 300 + random.Next(2700); f2 = 300 + random.Next(2700); }
+            short v = (short)(8000 * Math.Sin(2 * Math.PI * f1 * i / 44100) + 8000 * Math.Sin(2 * Math.PI * f2 * i / 44100));
+            BitConverter.GetBytes(v).CopyTo(file, start + i * 4);
+            BitConverter.GetBytes(v).CopyTo(file, start + i * 4 + 2);
+        }
+        File.WriteAllBytes(path, file);
+        int pos = start;
+        string print = AMG.Lasso.Fingerprint.Generate((int)(Zalnodor.Music.File.SongFinder.GetSongFile(path).getFineDuration() * 1000.0), 2, 44100, 2, delegate(int skipMs)
+        {
+            byte[] buf = new byte[44100 * 4];
+            Array.Copy(file, pos, buf, 0, Math.Max(0, Math.Min(buf.Length, start + data - pos)));
+            pos = Math.Min(start + data, pos + buf.Length);
+            return buf;
+        }).ToString();
+        File.WriteAllText(Path.Combine(Path.GetDirectoryName(path), "catalogue.xml"),
+            "<catalogue><performer id='P1' name='Sora Band' /><album id='A1' title='Sky Songs' artistID='P1' language='ja' date='2001 03 14' toc='000000000000'>" +
+            "<track id='T1' title='Blue Lake' time='12' performerID='P1' fingerprint='" + print + "' /></album></catalogue>");
+        Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", Path.Combine(Path.GetDirectoryName(path), "catalogue.xml"));
+        return path;
+    }
+
+    [Fact]
+    public void BackgroundLookupGivesFoundSongsTheirDataAndStopsOnSecondClick()
+    {
+        MainWindow w = new MainWindow();
+        string song = ToneSong(Path.Combine(w.Home, "music", "lake.wav"), "lake");
+        w.OnDialog = d =>
+        {
+            if (d is OptionSettingForm)
+            {
+                Get<ListBox>(d, "listBoxWatchFolders").Items.Add(Path.GetDirectoryName(song));
+                Get<Button>(d, "buttonOk").PerformClick();
+            }
+            return d is MusicFileImportForm;
+        };
+        try
+        {
+            using (w.Start())
+            {
+                Click(w, "mainMenu_ToolMenu_OptionSetting");
+                Click(w, "mainMenu_ToolMenu_UpdateLibrary");
+                IMasterDatabase2 db = w.Field<IMasterDatabase2>("_dbMaster");
+                Func<object> state = () => w.Do(f => db.GetTable("T_SONG_MASTER").Rows[0]["_AMG_TRK_STS"]);
+                Assert.Equal(0, state());
+
+                w.Call("buttonLassoBackAnalysis_Click", null, EventArgs.Empty);
+                for (int i = 0; i < 150 && !2.Equals(state()); i++) w.Wait(200);
+                Assert.Equal(2, state());
+                Assert.Equal(new[] { "Blue Lake" }, Titles(w));
+                Assert.Equal((int)Zalnodor.Controls.ListBoxAMGRequestState.Finished, w.Do(f => ((Zalnodor.Controls.IxdavoMultiSelectableListBoxItemData)w.Field<ListBox>("albumListBox").Items[1]).State));
+
+                w.Call("buttonLassoBackAnalysis_Click", null, EventArgs.Empty);
+                Assert.True(w.Field<Zalnodor.Lasso.BackgroundFingerPrintAnalyzer>("backgroundFP").IsStopped);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", null);
+        }
+    }
+
+    [Fact]
+    public void VersionShowsTheProgramsVersion()
+    {
+        using (MainWindow w = new MainWindow().Start())
+        {
+            string shown = null;
+            w.OnDialog = d =>
+            {
+                if (!(d is VersionForm)) return false;
+                shown = Get<Label>(d, "labelVersion").Text;
+                d.Close();
+                return true;
+            };
+            Click(w, "mainMenu_HelpMenu_Version");
+            Assert.Equal("Version " + typeof(MainFrameForm).Assembly.GetName().Version.ToString(), shown);
+        }
+    }
 }

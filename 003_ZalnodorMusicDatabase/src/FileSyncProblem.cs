@@ -1,5 +1,8 @@
 namespace Zalnodor.Music.Database
 {
+    /// <summary>
+    /// 同期中のファイルの問題(画面側の名前は同じ値の別名)
+    /// </summary>
     public enum FileSyncProblem
     {
         Unknown,
@@ -8,11 +11,11 @@ namespace Zalnodor.Music.Database
         CopyFailed,
         ExceptionOccurred,
         WroteConfigure,
-        FileExist,
         WriteDenied,
-        CantCreateDirectory,
         PassNotExist,
-        IOExceptionError,
         NullPath,
+        FileExist = Overwriting,
+        CantCreateDirectory = CopyFailed,
+        IOExceptionError = ExceptionOccurred,
     }
 }

@@ -12,6 +12,7 @@ namespace Zalnodor.Music.Database
         public IntColumn(string name)
             : this(name, ColumnKindType.Normal)
         {
+            DefaultValue = 0;
         }
 
         public IntColumn(string name, ColumnKindType kind)

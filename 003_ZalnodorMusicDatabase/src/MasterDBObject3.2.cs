@@ -689,8 +689,8 @@ namespace Zalnodor.Music.Database {
                             string sFile = (string)rowV["FILE_NAME"];
 
                             // The existing device path is built from the PC record of the song. A
-                            // trailing slash is dropped and slashes become backslashes so the
-                            // result can be compared directly with toFilePath.
+                            // trailing slash is dropped and slashes become the directory separator so
+                            // the result can be compared directly with toFilePath.
                             string sManagedPath = string.Format(
                                 "{0}/{1}",
                                 ctx.GetRealPath(new ManagedFilePath(dev.TargetFolder.ManagedPath)), sFolder);
@@ -699,9 +699,9 @@ namespace Zalnodor.Music.Database {
                                 sManagedPath = sManagedPath.Substring(0, sManagedPath.Length - 1);
                             }
 
-                            sManagedPath = sManagedPath.Replace('/', '\\');
+                            sManagedPath = sManagedPath.Replace('/', Path.DirectorySeparatorChar);
 
-                            sTargetFolder = string.Format("{0}\\{1}", sManagedPath, sFile);
+                            sTargetFolder = Path.Combine(sManagedPath, sFile);
                         }
                         string sSongID = (string)row["SONG_ID"];
                         SyncAction act = (SyncAction)(int)row["SYNC_ACTION"];
@@ -732,8 +732,8 @@ namespace Zalnodor.Music.Database {
                             {
                                 sToFolder = sToFolder.Substring(0, sToFolder.Length - 1);
                             }
-                            toFolderPath = sToFolder.Replace('/', '\\');
-                            toFilePath = string.Format("{0}\\{1}", toFolderPath, toName);
+                            toFolderPath = sToFolder.Replace('/', Path.DirectorySeparatorChar);
+                            toFilePath = Path.Combine(toFolderPath, toName);
                         };
 
                         initFromTo();
@@ -819,6 +819,7 @@ namespace Zalnodor.Music.Database {
                                 {
                                     try
                                     {
+                                        canCopy = false;
                                         DirectoryInfo ifDir = new DirectoryInfo(toFolderPath);
                                         if (ifDir.Exists == false)
                                         {
@@ -826,7 +827,6 @@ namespace Zalnodor.Music.Database {
                                             ifDir.Refresh();
                                         }
 
-                                        canCopy = false;
                                         // canCopy is cleared before the copy so that only a Retry
                                         // answer in the catch loops again. Abort returns; any
                                         // other answer ends the loop without success.

@@ -402,6 +402,9 @@ namespace Zalnodor
 
 		private void backWarker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			// Set before DialogResult, which closes a modal form under Mono, so that OnFormClosing
+			// lets this close through and the result is kept.
+			this._allowFormClose = true;
 			if (e.Cancelled == true)
 			{
 				MessageBox.Show(Zalnodor.Properties.Resources.String_Progress_DatabaseCreationWasCanceled, this.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -433,8 +436,6 @@ namespace Zalnodor
 				MessageBox.Show(strMessage, this.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 
-			// Set before Close so that OnFormClosing lets this close through.
-			this._allowFormClose = true;
             this.Close();
 		}
 

@@ -371,9 +371,8 @@ namespace Zalnodor {
 
                     if (string.IsNullOrEmpty(managedFolderPath) == false)
                     {
-                        // The first character of the resolved path is taken as the drive letter
-                        // for the TOC request.
-                        if (ReadTocRequest(managedFolderPath[0]) != null)
+                        // The resolved path is the drive (folder) of the TOC request.
+                        if (ReadTocRequest(managedFolderPath) != null)
                         {
                             return true;
                         }

@@ -297,18 +297,18 @@ namespace Zalnodor
         /// </summary>
         /// <param name="chDrive"></param>
         /// <returns></returns>
-        private static String MakeUpdateRequestFilePath(char chDrive)
+        private static String MakeUpdateRequestFilePath(string chDrive)
         {
-            // This builds a fixed path at the root of the drive, for example 'E' gives
-            // E:\zalnodor.dap\dbupdaterequest.xml.
-            return String.Format(@"{0}:\zalnodor.dap\dbupdaterequest.xml",chDrive);
+            // This builds a fixed path at the root of the drive (or player folder), for example
+            // "E:" gives E:\zalnodor.dap\dbupdaterequest.xml.
+            return Path.Combine(chDrive + Path.DirectorySeparatorChar, "zalnodor.dap", "dbupdaterequest.xml");
         }
         /// <summary>
         /// TOC更新要求を読む
         /// </summary>
         /// <returns>更新要求されたTOCの配列</returns>
         /// <param name="chDrive"></param>
-        private static String[] ReadTocRequest(char chDrive)
+        private static String[] ReadTocRequest(string chDrive)
         {
             String path = MakeUpdateRequestFilePath(chDrive);
             // A missing file gives null, and so does an unreadable or malformed file. A file with
@@ -397,9 +397,9 @@ namespace Zalnodor
                                     Image targetImage = targetSettingInfo.targetIcon;
                                     //もし、TOC更新要求ファイルがあった場合には
                                     //そのターゲットを登録するのに使用するDevice画像をいたずらする
-                                    if (ReadTocRequest(sTargetFolder[0]) != null)
+                                    if (ReadTocRequest(sTargetFolder) != null)
                                     {
-                                        IxdavoLibraryTargetTreeNode node = libraryTargetTreeView.GetTargetNode(newDevice.TargetID);
+                                        IxdavoLibraryTargetTreeNode node = libraryTargetTreeView.GetTargetNode(uint.Parse(sVolumeSerial));
                                         if (node.IsFlashUpdateNode)
                                         {
                                             targetImage = Zalnodor.Properties.CommonImageResource.FlashUpdateDevice;

@@ -365,22 +365,21 @@ namespace Zalnodor
 
             //ドライブ名の取得
             string driveName = node.DriveLetter;
-            // For a target with no known drive letter, the letter is taken from the first two
-            // characters of its real folder path, such as "E:". If the device is not found,
-            // driveName stays empty and driveName[0] throws.
+            // For a target with no known drive letter, its real folder path is taken. If the
+            // device is not found, driveName stays empty.
             if (string.IsNullOrEmpty(node.DriveLetter))
             {
                 ITargetDevice tempDev;
                 if(this._dbMaster.TargetDevices.TryGetValue(node.TargetID, out tempDev))
                 {
                      string realFolderFullPath = _managedPathContext.GetRealPath(tempDev.TargetFolder);
-                     driveName = realFolderFullPath.Substring(0, 2); //フォルダパスからドライブ文字列取得
+                     driveName = realFolderFullPath; //フォルダパスからドライブ文字列取得
                 }
                 
             }
 
             //TocRequestFileRecordのファイル群を取得する
-            string[] files = ReadTocRequest(driveName[0]);
+            string[] files = ReadTocRequest(driveName);
             if (files == null || files.Length <= 0)
             {
                 //要求ファイルが確認できなかった
@@ -388,7 +387,7 @@ namespace Zalnodor
             }
 
             //要求ファイルとして認識されているファイルのフルパスを生成する
-            string flashupdateRequestFileFullPath = MakeUpdateRequestFilePath(driveName[0]);
+            string flashupdateRequestFileFullPath = MakeUpdateRequestFilePath(driveName);
 
             //要求ファイルがあるのでユーザーに確認を促す
             using (ConfirmFlushUpdateForm dlg = new ConfirmFlushUpdateForm())
@@ -400,7 +399,7 @@ namespace Zalnodor
                     {
                         case ConfirmFlushUpdateOperationMode.Update:
                             //フラッシュアップデの実行
-                            if (execFlushupdate(files, driveName[0]))
+                            if (execFlushupdate(files, driveName))
                             {
                                 //実行が成功の場合で、かつ。要求ファイルが残っている場合は要求ファイルを削除する
                                 if (System.IO.File.Exists(flashupdateRequestFileFullPath) == true)

@@ -704,7 +704,7 @@ namespace Zalnodor
             if (System.IO.File.Exists(exePath) == true)
             {
                 executeProcess.StartInfo.FileName = exePath;
-                executeProcess.Start();
+                StartExecuteProcess();
             }
             else
             {
@@ -717,7 +717,21 @@ namespace Zalnodor
         {
             //更新情報のページを開く
             executeProcess.StartInfo.FileName = Properties.Resources.String_UpdaInfoZalnodorURL;
-            executeProcess.Start();
+            StartExecuteProcess();
+        }
+
+        // The browser start can fail (no program for the page): it is logged and reported as the web search does.
+        private void StartExecuteProcess()
+        {
+            try
+            {
+                executeProcess.Start();
+            }
+            catch (Exception ex)
+            {
+                WriteExceptionLog(ex.Message, ex);
+                MessageBox.Show(this, Properties.Resources.String_Message_ErrorHasOccurred, this.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
         }
 
         private void mainMenu_HelpMenu_Version_Click(object sender, EventArgs e)

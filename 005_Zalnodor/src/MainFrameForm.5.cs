@@ -549,7 +549,7 @@ namespace Zalnodor
         /// Any exception from the flush update is logged and reported, and the method returns
         /// false. Callers therefore see only success or failure.
         /// </summary>
-        private bool execFlushupdate(string[] tocs, char chDrive)
+        private bool execFlushupdate(string[] tocs, string chDrive)
         {
             try
             {
@@ -586,10 +586,10 @@ namespace Zalnodor
             }
             return result;
         }
-		private bool _execFlushUpdateCore(string[] tocs, char chDrive)
+		private bool _execFlushUpdateCore(string[] tocs, string chDrive)
         {
             #region not selected cancel
-            DriveInfo info = new DriveInfo(chDrive.ToString());
+            DirectoryInfo info = new DirectoryInfo(chDrive + Path.DirectorySeparatorChar);
             // The device check is repeated after every point where the user waits (lookup, album
             // selection, download), because the drive can stop being the player in between.
             FunctionDelegate<bool> ensureSelected = delegate()
@@ -759,7 +759,7 @@ namespace Zalnodor
                         frmSelect.tblTocs.AcceptChanges();
                         // The message counts the rows in the grid against the number of TOCs
                         // scanned. For example, 3 of 5 means two discs got no usable album.
-                        frmSelect.lblMessage.Text = string.Format(Properties.Resources.String_Format_Found_0_in_1, frmSelect.dataGridView.Rows.Count, tocs.Length);
+                        frmSelect.lblMessage.Text = string.Format(Properties.Resources.String_Format_Found_0_in_1, frmSelect.tblTocs.Rows.Count, tocs.Length);
 
                         if (frmSelect.ShowDialog() == DialogResult.OK)
                         {
@@ -970,7 +970,7 @@ namespace Zalnodor
 
                     // The result file goes to a fixed path on the selected drive. It is written
                     // even when every TOC was removed, in which case tocs2write is empty.
-                    string GALDENIXPath = string.Format("{0}:\\zalnodor.dap\\dbupdateresponse.dap3", chDrive);
+                    string GALDENIXPath = Path.Combine(chDrive + Path.DirectorySeparatorChar, "zalnodor.dap", "dbupdateresponse.dap3");
                     GALDENIXDataBuilder.Write(GALDENIXPath, tocs2write, this._dbMaster.GetInfoTable());
 
                     #endregion

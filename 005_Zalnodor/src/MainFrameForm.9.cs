@@ -1087,7 +1087,7 @@ namespace Zalnodor
 			string driveLetter = string.Empty;
 			ITargetDevice target = null;
 			// A node without a drive letter is a registered device, whose drive comes from its
-			// target folder. Only the first character of the drive string is used.
+			// target folder.
 			if ( string.IsNullOrEmpty( node.DriveLetter ) )
 			{
 				target = _dbMaster.TargetDevices[ node.TargetID ];
@@ -1099,7 +1099,7 @@ namespace Zalnodor
 			}
 
 			// ドライブにアップデート要求ファイルが存在するか確認する
-			String requestFilePath = MakeUpdateRequestFilePath( driveLetter[ 0 ] );
+			String requestFilePath = MakeUpdateRequestFilePath( driveLetter );
 
 			// ファイルが存在する場合は削除する
 			if ( File.Exists( requestFilePath ) == true )
@@ -1145,11 +1145,11 @@ namespace Zalnodor
 			}
 
 			// ドライブにアップデート要求ファイルが存在するか確認する
-			String requestFilePath = MakeUpdateRequestFilePath( driveLetter[ 0 ] );
-			string[] tocRequestList = ReadTocRequest( driveLetter[ 0 ] );
+			String requestFilePath = MakeUpdateRequestFilePath( driveLetter );
+			string[] tocRequestList = ReadTocRequest( driveLetter );
 
 			// アップデートを実行する
-			if ( execFlushupdate( tocRequestList, driveLetter[ 0 ] ) == true )
+			if ( execFlushupdate( tocRequestList, driveLetter ) == true )
 			{
 				// ファイルが存在する場合は削除する
 				if ( File.Exists( requestFilePath ) == true )

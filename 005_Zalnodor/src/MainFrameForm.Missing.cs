@@ -148,6 +148,7 @@ namespace Zalnodor
                 ITargetDevice device = _dbMaster.TargetDevices[node.TargetID];
                 using (TargetConditionFormBase f = TargetConditionFormBase.Create(device, GetTargetExtendInfo(device)))
                 {
+                    f.ExtendInfo = GetTargetExtendInfo(device);
                     if (f != null && f.ShowDialog(this) == DialogResult.OK)
                     {
                         SetTargetExtendInfo(device, f.ExtendInfo);
@@ -425,8 +426,10 @@ namespace Zalnodor
                 if (!string.IsNullOrEmpty(root) && string.Equals(root.TrimEnd(Path.DirectorySeparatorChar), drive, StringComparison.OrdinalIgnoreCase))
                 {
                     IxdavoLibraryTargetTreeNode node = libraryTargetTreeView.GetTargetNode(device.TargetID);
-                    if (node != null && node.IsFlashUpdateNode)
+                    // TOC更新要求ファイルがあればフラッシュアップデート対象にする
+                    if (node != null && ReadTocRequest(drive) != null)
                     {
+                        libraryTargetTreeView.ChangeTargetInfo(device.TargetID, null, Properties.CommonImageResource.FlashUpdateDevice, new FlashUpdateTargetUserData(true));
                         ConfirmFalshUpdateFormDisplay(node);
                     }
                     RefreshTargetInfoPanelOfSelectedNode();
@@ -439,7 +442,7 @@ namespace Zalnodor
             }
             string label = VolumeInformationData.GetVolumeLabel(drive);
             string name = string.IsNullOrEmpty(label) ? Properties.Resources.String_NoTargetName : label;
-            libraryTargetTreeView.AddUnregistTarget(name, drive, 0, Properties.CommonImageResource.unknown_device);
+            libraryTargetTreeView.AddUnregistTarget(name, drive, VolumeInformationData.GetVolumeSerialNumber(drive), Properties.CommonImageResource.unknown_device);
             using (ConfirmTargetRegistrationForm f = new ConfirmTargetRegistrationForm())
             {
                 if (f.ShowDialog(this) == DialogResult.Yes)
@@ -749,10 +752,8 @@ namespace Zalnodor
                 {
                     column.Width = item.width;
                 }
-                if (item.position < fileListDataGridView.Columns.Count)
-                {
-                    column.DisplayIndex = item.position;
-                }
+                // each column in turn goes to the end (Mono's DisplayIndex setter does not shift the others as .NET does)
+                column.DisplayIndex = fileListDataGridView.Columns.Count - 1;
             }
             SetFileListViewColumnHeaderName();
         }
@@ -783,9 +784,18 @@ namespace Zalnodor
             foreach (DisplayItemInfo item in _userSettingAccesser.Items)
             {
                 DataGridViewColumn column = GetDisplayItemColumn(item);
-                if (column != null && !string.IsNullOrEmpty(item.columnHeaderText))
+                // 列名は表示項目メニューの文字列(タイトルは常に表示でメニューがない)
+                string headerText = item.itemId == DisplayItemId.Title ? Properties.Resources.String_FileListColumn_SongName : item.columnHeaderText;
+                foreach (ToolStripItem menu in contextMenuDisplayItem.Items)
                 {
-                    column.HeaderText = item.columnHeaderText;
+                    if (item.itemId.Equals(menu.Tag) && !string.IsNullOrEmpty(menu.Text))
+                    {
+                        headerText = menu.Text;
+                    }
+                }
+                if (column != null && !string.IsNullOrEmpty(headerText))
+                {
+                    column.HeaderText = headerText;
                 }
             }
         }

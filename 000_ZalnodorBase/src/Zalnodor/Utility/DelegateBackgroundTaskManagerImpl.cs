@@ -21,7 +21,7 @@ namespace Zalnodor.Utility
         private readonly object lockObj = new object();
         private readonly int maxThreads;
         private readonly Queue<Request> pending = new Queue<Request>();
-        private SynchronizationContext context;
+        private Control context;
         private int nextRequestID = 0;
         private int workers = 0;
         private int active = 0;
@@ -96,11 +96,25 @@ namespace Zalnodor.Utility
         private readonly List<Request> running = new List<Request>();
 
         /// <summary>
-        /// The current thread's Windows Forms context, or null when it is not a UI thread.
+        /// A control of the current thread when it has a Windows Forms context, or null when it
+        /// is not a UI thread. Posts go through it, not through the context: Mono's
+        /// WindowsFormsSynchronizationContext sends them to the first UI thread of the process.
         /// </summary>
-        private static SynchronizationContext UIContext()
+        [ThreadStatic]
+        private static Control marshal;
+
+        private static Control UIContext()
         {
-            return SynchronizationContext.Current as WindowsFormsSynchronizationContext;
+            if (!(SynchronizationContext.Current is WindowsFormsSynchronizationContext))
+            {
+                return null;
+            }
+            if (marshal == null)
+            {
+                marshal = new Control();
+                marshal.CreateControl();
+            }
+            return marshal;
         }
 
         private void WorkerLoop()
@@ -163,14 +177,14 @@ namespace Zalnodor.Utility
                 }
             };
 
-            SynchronizationContext ctx;
+            Control ctx;
             lock (lockObj)
             {
                 ctx = context;
             }
             if (ctx != null)
             {
-                ctx.Post(raise, null);
+                ctx.BeginInvoke(raise, new object[] { null });
             }
             else
             {

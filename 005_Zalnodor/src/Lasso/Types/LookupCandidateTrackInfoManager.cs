@@ -12,7 +12,7 @@ namespace Zalnodor.Lasso.Types
         public LookupCandidateTrackInfo GetTrackInfo(string songId)
         {
             LookupCandidateTrackInfo info;
-            return dict.TryGetValue(songId, out info) ? info : null;
+            return songId != null && dict.TryGetValue(songId, out info) ? info : null;
         }
 
         /// <summary>

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using Zalnodor;
+using Zalnodor.Music.Database;
+
+/// <summary>
+/// Lookup of chosen songs, the flash update of a player from its CD TOC request, and the Help menu, run from the program's start.
+/// </summary>
+public class MainWindowLookupHelpTests
+{
+    static T Get<T>(object o, string name)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            if (f != null) return (T)f.GetValue(o);
+        }
+        throw new MissingFieldException(name);
+    }
+
+    /// <summary>A string of the program's resources.</summary>
+    static string Res(string name)
+    {
+        return (string)typeof(MainFrameForm).Assembly.GetType("Zalnodor.Properties.Resources").GetProperty(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
+    }
+
+    static bool IsMessageBox(Form d) { return d.GetType().Name == "MessageBoxForm"; }
+
+    /// <summary>A 12 s song of changing tones and a lookup catalogue that knows it (its fingerprint and its album's TOC).</summary>
+    static string ToneSongInCatalogue(string home, string toc)
+    {
+        string path = MainWindow.MakeSong(Path.Combine(home, "music", "lake.wav"), "lake", "Sora Band", "Sky Songs", seconds: 12);
+        byte[] file = File.ReadAllBytes(path);
+        int data = 44100 * 4 * 12, start = file.Length - data;
+        for (int i = 0; i < file.Length - 3; i++) { if (file[i] == 'd' && file[i + 1] == 'a' && file[i + 2] == 't' && file[i + 3] == 'a') { start = i + 8; break; } }
+        Random random = new Random(1);
+        double f1 = 0, f2 = 0;
+        for (int i = 0; i < data / 4; i++)
+        {
+            if (i % 11025 == 0) { f1 = 300 + random.Next(2700); f2 = 300 + random.Next(2700); }
+            short v = (short)(8000 * Math.Sin(2 * Math.PI * f1 * i / 44100) + 8000 * Math.Sin(2 * Math.PI * f2 * i / 44100));
+            BitConverter.GetBytes(v).CopyTo(file, start + i * 4);
+            BitConverter.GetBytes(v).CopyTo(file, start + i * 4 + 2);
+        }
+        File.WriteAllBytes(path, file);
+        int pos = start;
+        string print = AMG.Lasso.Fingerprint.Generate(12000, 2, 44100, 2, delegate(int skipMs)
+        {
+            byte[] buf = new byte[44100 * 4];
+            Array.Copy(file, pos, buf, 0, Math.Max(0, Math.Min(buf.Length, start + data - pos)));
+            pos = Math.Min(start + data, pos + buf.Length);
+            return buf;
+        }).ToString();
+        string catalogue = Path.Combine(home, "catalogue.xml");
+        File.WriteAllText(catalogue,
+            "<catalogue><performer id='P1' name='Sora Band' /><album id='A1' title='Sky Songs' artistID='P1' language='en' date='2001 03 14' toc='" + toc + "'>" +
+            "<track id='T1' title='Blue Lake' time='12' performerID='P1' fingerprint='" + print + "' /></album></catalogue>");
+        Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", catalogue);
+        return path;
+    }
+
+    /// <summary>The library the window opens, with the given songs (made before the start).</summary>
+    static void Library(params string[] files)
+    {
+        string dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
+        Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
+        DatabaseObjectBuilder.Setup(new DBInitParameter("3.0", null));
+        IMasterDatabase2 db = DatabaseObjectBuilder.CreateMasterDBObject2();
+        db.CreateDatabase(dbPath);
+        db.OpenDatabase(dbPath);
+        foreach (string file in files) db.AddSong_NoEvent(0, Zalnodor.Music.File.SongFinder.GetSongFile(file).readSongInfo(), null);
+        db.CloseDatabase();
+    }
+
+    [Fact]
+    public void LookupOfChosenSongsAppliesTheCandidate()
+    {
+        MainWindow w = new MainWindow();
+        try
+        {
+            Library(ToneSongInCatalogue(w.Home, "00009600041A"));
+            // the user has chosen in the options to take the titles found
+            new Zalnodor.DataManager.UserSettingAccesser().SaveLookupSongSettingInfo(new Zalnodor.DataManager.LookupSongSettingInfo { MaskFlag = (int)Zalnodor.Controls.AmgReplaceDataFlags.Title });
+            bool applied = false;
+            w.OnDialog = d =>
+            {
+                if (!(d is LookupSongsForm)) return false;
+                Button ok = Get<Button>(d, "buttonOk");
+                if (ok.Enabled && !applied) { applied = true; ok.PerformClick(); }
+                return true;
+            };
+            using (w.Start())
+            {
+                DataGridView grid = w.Field<DataGridView>("fileListDataGridView");
+                w.Do(f => { grid.ClearSelection(); grid.Rows[0].Selected = true; });
+                w.Call("fileListContext_LookupSong_Click", null, EventArgs.Empty);
+                Assert.True(applied);
+                Assert.Equal("Blue Lake", w.Do(f => Convert.ToString(grid.Rows[0].Cells["SONG_NAME"].Value)));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", null);
+        }
+    }
+
+    [Fact]
+    public void FlashUpdateWritesTheAlbumsOfTheTocRequestToThePlayer()
+    {
+        MainWindow w = new MainWindow();
+        string device = Path.Combine(w.Home, "player");
+        string request = Path.Combine(device, "zalnodor.dap", "dbupdaterequest.xml");
+        Directory.CreateDirectory(Path.GetDirectoryName(request));
+        Environment.SetEnvironmentVariable("ZALNODOR_DEVICES", device);
+        string found = null;
+        w.OnDialog = d =>
+        {
+            if (d is ConfirmTargetRegistrationForm) Get<Button>(d, "buttonYes").PerformClick();
+            else if (d is TargetInitWizardForm) { Get<TextBox>(d, "textBoxName").Text = "MyPlayer"; Get<Button>(d, "buttonOk").PerformClick(); }
+            else if (d is TargetConditionFormBase) d.DialogResult = DialogResult.OK;
+            else if (d is ConfirmFlushUpdateForm) { Get<RadioButton>(d, "radioButtonUpdate").Checked = true; d.DialogResult = DialogResult.Yes; }
+            else if (d is FlashUpdate_AlbumSelectForm) { found = Get<Label>(d, "lblMessage").Text; d.DialogResult = DialogResult.OK; }
+            else if (d.GetType().Name != "ProgressForm") return false;
+            return true;
+        };
+        try
+        {
+            ToneSongInCatalogue(w.Home, "00009600041A");
+            using (w.Start())
+            {
+                // the player comes again with a CD TOC request
+                File.WriteAllText(request, "<DbUpdateRequest><TOCRequest><TOC>00009600041A</TOC></TOCRequest></DbUpdateRequest>");
+                w.Call("DeviceArrived", device);
+                Assert.Equal(string.Format(Res("String_Format_Found_0_in_1"), 1, 1), found);
+                Assert.True(File.Exists(Path.Combine(device, "zalnodor.dap", "dbupdateresponse.dap3")));
+                Assert.False(File.Exists(request));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ZALNODOR_DEVICES", null);
+            Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", null);
+        }
+    }
+
+    /// <summary>Clicks and returns the message boxes shown meanwhile (Mono 6.8 can't start a browser: Process.Start throws).</summary>
+    static List<string> Messages(MainWindow w, Action<MainFrameForm> click)
+    {
+        List<string> shown = new List<string>();
+        w.OnDialog = d =>
+        {
+            if (!IsMessageBox(d)) return false;
+            shown.Add(Get<string>(d, "msgbox_text"));
+            d.Close();
+            return true;
+        };
+        w.Do(click);
+        return shown;
+    }
+
+    [Fact]
+    public void HelpAndUpdateInformationOpenTheirPages()
+    {
+        // the help file lies beside the program
+        string help = Path.Combine(Application.StartupPath, Res("String_HelpFileName"));
+        bool copied = !File.Exists(help);
+        if (copied) File.Copy(Path.Combine(Path.GetDirectoryName(typeof(MainFrameForm).Assembly.Location), "Zalnodor.html"), help);
+        try
+        {
+            using (MainWindow w = new MainWindow().Start())
+            {
+                System.Diagnostics.Process process = w.Field<System.Diagnostics.Process>("executeProcess");
+                List<string> shown = Messages(w, f => w.Field<ToolStripItem>("mainMenu_HelpMenu_Help").PerformClick());
+                Assert.Equal(help, process.StartInfo.FileName);
+                Assert.DoesNotContain(Res("String_HelpFileNotFound"), shown);
+
+                Messages(w, f => w.Field<ToolStripItem>("mainMenu_HelpMenu_UpdateInfomation").PerformClick());
+                Assert.Equal(Res("String_UpdaInfoZalnodorURL"), process.StartInfo.FileName);
+            }
+        }
+        finally
+        {
+            if (copied) File.Delete(help);
+        }
+    }
+
+    [Fact]
+    public void WebSearchOfAnArtistGoesToWikipedia()
+    {
+        MainWindow w = new MainWindow();
+        Library(MainWindow.MakeSong(Path.Combine(w.Home, "music", "a.wav"), "Alpha", "Band", "First"));
+        using (w.Start())
+        {
+            DataGridView grid = w.Field<DataGridView>("fileListDataGridView");
+            w.Do(f => { grid.ClearSelection(); grid.Rows[0].Selected = true; });
+            ToolStripItem item = w.Field<ToolStripItem>("webSearchWikipediaToolStripMenuItem");
+            List<string> shown = Messages(w, f => item.PerformClick());
+            // the browser start is the one step not seen: Mono 6.8 reports it failed
+            Assert.Equal(new[] { Res("String_Message_ErrorHasOccurred") }, shown);
+        }
+    }
+}
