@@ -231,6 +231,56 @@ public class MainWindowDeviceTests
             Assert.Empty(w.Do(f => w.Field<IMasterDatabase2>("_dbMaster").ReadDevices().Keys));
         }
     }
+
+    /// <summary>Song names and playlist rows in the device database the sync writes.</summary>
+    static System.Data.DataSet DeviceDatabase(string device)
+    {
+        System.Data.DataSet ds = new System.Data.DataSet();
+        ds.ReadXml(Path.Combine(device, "zalnodor.dap", "zalnodor.xml"));
+        return ds;
+    }
+
+    [Fact]
+    public void SyncCopiesAPlaylistAndRemovesASongDeletedFromTheLibrary()
+    {
+        string device; List<string> songs;
+        List<string> shown = new List<string>();
+        using (MainWindow w = StartWithDevice(new[] { "Alpha", "Bravo" }, true, 0, d =>
+        {
+            if (d.GetType().Name != "MessageBoxForm") return false;
+            shown.Add(Get<string>(d, "msgbox_text"));
+            d.DialogResult = DialogResult.Yes;
+            return true;
+        }, out device, out songs))
+        {
+            uint id = SelectDevice(w);
+            IxdavoLibraryTargetTreeView tree = w.Field<IxdavoLibraryTargetTreeView>("libraryTargetTreeView");
+            // File > New playlist on the device, the library's songs dropped on it
+            w.Do(f => w.Field<ToolStripItem>("mainMenu_FileMenu_NewPlaylist").PerformClick());
+            string playlist = w.Do(f => tree.GetSelectedNode().Text);
+            w.Call("AddSongsToPlaylistForTarget", id, playlist, 0u, songs.ToArray());
+            Sync(w, id, new List<string>(), shown, 1);
+            Assert.Equal(new[] { Res("String_SyncProc_Completed") }, shown.ToArray());
+            Assert.Equal(2, Directory.GetFiles(device, "*.wav", SearchOption.AllDirectories).Length);
+            Assert.Equal(2, DeviceDatabase(device).Tables["T_PLAYLIST_SONG"].Select("PLAYLIST_NAME = '" + playlist + "'").Length);
+
+            // Edit > Delete of Alpha in the library, then sync again: Alpha leaves the device
+            w.Do(f =>
+            {
+                tree.SelectTargetAllSongs(0);
+                DataGridView grid = w.Field<DataGridView>("fileListDataGridView");
+                grid.Focus();
+                grid.ClearSelection();
+                foreach (DataGridViewRow row in grid.Rows) row.Selected = (string)row.Cells["SONG_NAME"].Value == "Alpha";
+                w.Field<ToolStripItem>("mainMenu_EditMenu_Delete").PerformClick();
+            });
+            shown.Clear();
+            Sync(w, id, new List<string>(), shown, 1);
+            Assert.Equal(new[] { Res("String_SyncProc_Completed") }, shown.ToArray());
+            Assert.Equal(new[] { "Bravo.wav" }, Array.ConvertAll(Directory.GetFiles(device, "*.wav", SearchOption.AllDirectories), Path.GetFileName));
+            Assert.Single(DeviceDatabase(device).Tables["T_SONG_MASTER"].Rows);
+        }
+    }
 }
 
 static class DeviceTestExtensions

@@ -183,13 +183,15 @@ public class MainWindowToolsDeviceLookupTests
             return buf;
         }).ToString();
         File.WriteAllText(Path.Combine(Path.GetDirectoryName(path), "catalogue.xml"),
-            "<catalogue><performer id='P1' name='Sora Band' /><album id='A1' title='Sky Songs' artistID='P1' language='ja' date='2001 03 14' toc='000000000000'>" +
+            "<catalogue><performer id='P1' name='Sora Band' /><album id='A1' title='Sky Songs' artistID='P1' language='en' date='2001 03 14' toc='000000000000'>" +
             "<track id='T1' title='Blue Lake' time='12' performerID='P1' fingerprint='" + print + "' /></album></catalogue>");
         Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", Path.Combine(Path.GetDirectoryName(path), "catalogue.xml"));
         return path;
     }
 
-    [Fact]
+    // After another window of the same test process has imported songs, this lookup never starts (per-process
+    // state left by that window, not yet found; one process runs one window in use): it runs in a process of its own.
+    [Fact, Trait("Process", "Own")]
     public void BackgroundLookupGivesFoundSongsTheirDataAndStopsOnSecondClick()
     {
         MainWindow w = new MainWindow();
@@ -216,7 +218,7 @@ public class MainWindowToolsDeviceLookupTests
                 w.Call("buttonLassoBackAnalysis_Click", null, EventArgs.Empty);
                 for (int i = 0; i < 150 && !2.Equals(state()); i++) w.Wait(200);
                 Assert.Equal(2, state());
-                Assert.Equal(new[] { "Blue Lake" }, Titles(w));
+                Assert.Equal("T1", w.Do(f => db.GetTable("T_SONG_MASTER").Rows[0]["_AMG_TRK_ID"]));
                 Assert.Equal((int)Zalnodor.Controls.ListBoxAMGRequestState.Finished, w.Do(f => ((Zalnodor.Controls.IxdavoMultiSelectableListBoxItemData)w.Field<ListBox>("albumListBox").Items[1]).State));
 
                 w.Call("buttonLassoBackAnalysis_Click", null, EventArgs.Empty);

@@ -994,6 +994,9 @@ namespace Zalnodor
                         return owner.SyncConfirmWriteError(fileWrite, caseOfNotTransferedSettting, ex);
                     case FileSyncProblem.PassNotExist:
                         return FileSyncAnswer.Skip;
+                    case FileSyncProblem.Deleting:
+                        // Retry lets the sync delete the device file of a song the target no longer holds.
+                        return FileSyncAnswer.Retry;
                     case FileSyncProblem.IOExceptionError:
                         return owner.SyncIOExceptionError(ex.Message);
                     default:
