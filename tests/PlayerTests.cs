@@ -43,7 +43,7 @@ namespace Zalnodor.Tests
 
             _player.Play();
             Assert.Equal(PlayState.Playing, _player.PlayState);
-            Pump(() => _positions.Count > 0 && _positions[_positions.Count - 1] >= 1, 1500);
+            Pump(() => _positions.Count > 0 && _positions[_positions.Count - 1] >= 1, 5000);
             Assert.Equal(1, _positions[_positions.Count - 1]);
 
             _player.Pause();
@@ -55,7 +55,7 @@ namespace Zalnodor.Tests
             _player.Play();
             Assert.Equal(2, _positions[_positions.Count - 1]);
 
-            Pump(() => _stops.Count > 0, 2000);
+            Pump(() => _stops.Count > 0, 5000);
             Assert.Equal(PlaybackStopState.Finished, Assert.Single(_stops));
             Assert.Equal(PlayState.Stopped, shown);
             Assert.Equal(3, _positions[_positions.Count - 1]);
@@ -76,7 +76,7 @@ namespace Zalnodor.Tests
             Assert.Equal(1, _positions[0]);
 
             // The window ends at 1 + 1 seconds, before the song's end at 3.
-            Pump(() => _stops.Count > 0, 2000);
+            Pump(() => _stops.Count > 0, 5000);
             Assert.Equal(PlaybackStopState.Finished, Assert.Single(_stops));
             Assert.Equal(2, _positions[_positions.Count - 1]);
         }

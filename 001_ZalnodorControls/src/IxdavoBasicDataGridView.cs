@@ -125,7 +125,8 @@ namespace Zalnodor.Controls
             bool selected = (e.State & DataGridViewElementStates.Selected) != 0;
             if (!selected)
             {
-                e.Paint(e.CellBounds, e.PaintParts);
+                e.Paint(e.CellBounds, e.PaintParts & ~DataGridViewPaintParts.ContentForeground);
+                PaintText(e, e.CellStyle.ForeColor);
             }
             else if (Focused || !_hideSelection)
             {
@@ -136,21 +137,13 @@ namespace Zalnodor.Controls
                 {
                     e.Graphics.FillRectangle(brush, e.CellBounds);
                 }
-                e.PaintContent(e.CellBounds);
+                PaintText(e, e.CellStyle.SelectionForeColor);
             }
             else
             {
                 // 選択を隠す場合は非選択の色で描く
                 e.PaintBackground(e.CellBounds, false);
-                if (e.FormattedValue is string)
-                {
-                    TextRenderer.DrawText(e.Graphics, (string)e.FormattedValue, e.CellStyle.Font, e.CellBounds, e.CellStyle.ForeColor,
-                        TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
-                }
-                else
-                {
-                    e.PaintContent(e.CellBounds);
-                }
+                PaintText(e, e.CellStyle.ForeColor);
             }
 
             using (Pen pen = new Pen(_columnGridColor))
@@ -158,6 +151,22 @@ namespace Zalnodor.Controls
                 e.Graphics.DrawLine(pen, e.CellBounds.Right - 1, e.CellBounds.Top, e.CellBounds.Right - 1, e.CellBounds.Bottom - 1);
             }
             e.Handled = true;
+        }
+
+        /// <summary>
+        /// 文字列は自分で描く（Monoの DataGridViewTextBoxCell は行の高さがフォントに足りないと文字を描かない）
+        /// </summary>
+        private static void PaintText(DataGridViewCellPaintingEventArgs e, Color color)
+        {
+            if (e.FormattedValue is string)
+            {
+                TextRenderer.DrawText(e.Graphics, (string)e.FormattedValue, e.CellStyle.Font, e.CellBounds, color,
+                    TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+            }
+            else
+            {
+                e.PaintContent(e.CellBounds);
+            }
         }
 
         protected override void OnEnter(System.EventArgs e)

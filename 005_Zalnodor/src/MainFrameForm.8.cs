@@ -574,6 +574,7 @@ namespace Zalnodor
             playerPanel_ArtistName.SetAlbumArtistName(String.Empty, String.Empty, ArtistAlbumDisplayTextType.Horizontal);
             playerPanel_TrackName.DisplayText = "";
             playerPanel_AlbumArt.AlbumArt = null;
+            playerPanel_AlbumArt.Caption = null;
             playerPanel_TimeBar.TimeClimax = -1;
             playerPanel_TimeBar.TimeNow = 0;
             playerPanel_TimeBar.TimeEnd = 0;

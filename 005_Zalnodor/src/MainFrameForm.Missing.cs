@@ -89,6 +89,8 @@ namespace Zalnodor
             {
                 SetTargetInfo(node);
             }
+            // 登録済みターゲットのノードではファイルリストに替えてターゲット情報パネルを表示する
+            panelTargetInfo.Visible = node.Type == IxdavoLibraryTargetTreeViewNodeType.Target && _dbMaster.TargetDevices.ContainsKey(node.TargetID);
             UpdateTargetFreeSpace();
             UpdateCreatePlaylistMenuEnabled();
         }
