@@ -189,9 +189,7 @@ public class MainWindowToolsDeviceLookupTests
         return path;
     }
 
-    // After another window of the same test process has imported songs, this lookup never starts (per-process
-    // state left by that window, not yet found; one process runs one window in use): it runs in a process of its own.
-    [Fact, Trait("Process", "Own")]
+    [Fact]
     public void BackgroundLookupGivesFoundSongsTheirDataAndStopsOnSecondClick()
     {
         MainWindow w = new MainWindow();

@@ -491,7 +491,7 @@ namespace Zalnodor
             {
                 using (ConfirmStartupFileImportForm f = new ConfirmStartupFileImportForm(_userSettingAccesser))
                 {
-                    if (f.ShowDialog(this) == DialogResult.OK)
+                    if (f.ShowDialog(this) == DialogResult.Yes)
                     {
                         mainMenu_ToolMenu_UpdateLibrary_Click(this, HDDScan.Empty);
                     }
