@@ -23,6 +23,8 @@ namespace Zalnodor.Controls
         public static readonly string PaylistInfo = "Zalnodor.PaylistInfo";
         /// <summary>プレイリストID</summary>
         public static readonly string PlaylistID = "Zalnodor.PlaylistID";
+        /// <summary>ライブラリのキーワード</summary>
+        public static readonly string LibraryKeyword = "Zalnodor.LibraryKeyword";
 
         /// <summary>
         /// データ形式をクリップボード形式として登録する
@@ -32,7 +34,7 @@ namespace Zalnodor.Controls
         {
             if (registerClipboardFormat)
             {
-                foreach (string name in new string[] { SongID, TargetId, TargetPlaylist, LibraryTargetDragNode, ArtistName, AlbumName, PaylistInfo, PlaylistID })
+                foreach (string name in new string[] { SongID, TargetId, TargetPlaylist, LibraryTargetDragNode, ArtistName, AlbumName, PaylistInfo, PlaylistID, LibraryKeyword })
                 {
                     DataFormats.GetFormat(name);
                 }

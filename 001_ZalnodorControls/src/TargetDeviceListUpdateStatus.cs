@@ -1,0 +1,11 @@
+namespace Zalnodor.Controls
+{
+    /// <summary>
+    /// ターゲットデバイスリストの更新種別
+    /// </summary>
+    public enum TargetDeviceListUpdateStatus
+    {
+        Added,
+        Deleted
+    }
+}
