@@ -212,6 +212,41 @@ public class MainWindowFileEditViewTests
         }
     }
 
+    /// <summary>Answers the smart-playlist dialog with the one rule "artist contains <paramref name="artist"/>".</summary>
+    private static bool ArtistRule(Form form, string artist)
+    {
+        if (!(form is SmartPlaylistForm)) return false;
+        ((CheckBox)Get(form, "checkBoxUseRules")).Checked = true;
+        PanelRuleGroup rule = ((List<PanelRuleGroup>)Get(form, "_panelGroupList"))[0];
+        rule.comboBoxFirstKey.SelectedValue = SmartPlaylistTarget.Artist;
+        rule.textBoxSecondKeyString.Text = artist;
+        ((Button)Get(form, "buttonOk")).PerformClick();
+        return true;
+    }
+
+    [Fact]
+    public void AutoPlaylistPropertiesShowAndChangeItsRule()
+    {
+        using (MainWindow w = StartWithSongs())
+        {
+            AddCdrTarget(w, "My CD");
+            w.OnDialog = form => ArtistRule(form, "Artist A");
+            Click(w, "mainMenu_FileMenu_AutoPlaylist");
+            Assert.Equal(new[] { "Alpha", "Beta" }, Sorted(Column(w, "SONG_NAME")));
+
+            // the tree's context menu > Property on the auto playlist: its stored rule is shown and changed
+            string shown = null;
+            w.OnDialog = form =>
+            {
+                if (form is SmartPlaylistForm) shown = ((List<PanelRuleGroup>)Get(form, "_panelGroupList"))[0].textBoxSecondKeyString.Text;
+                return ArtistRule(form, "Artist B");
+            };
+            w.Do(f => Ctl<ToolStripItem>(f, "libraryTargetContextMenu_Property").PerformClick());
+            Assert.Equal("Artist A", shown);
+            Assert.Equal(new[] { "Gamma" }, Column(w, "SONG_NAME"));
+        }
+    }
+
     [Fact]
     public void SongsCopiedIntoAPlaylistAreExportedAndDeletedFromIt()
     {

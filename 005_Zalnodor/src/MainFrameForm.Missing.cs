@@ -54,7 +54,7 @@ namespace Zalnodor
             libraryTargetContextMenu_NewPlaylist.Enabled = node != null && node.TargetID > 0;
             libraryTargetContextMenu_NewDynamicPlaylist.Enabled = node != null && node.TargetID > 0;
             libraryTargetContextMenu_WriteCDR.Enabled = isTarget;
-            libraryTargetContextMenu_Property.Enabled = isTarget;
+            libraryTargetContextMenu_Property.Enabled = isTarget || (isPlaylist && GetTargetPlaylistType(node.TargetID, node.Text).PlaylistTypes == PlaylistTypes.Dynamic);
         }
 
         private void BeginEditSelectedNode()
@@ -145,6 +145,15 @@ namespace Zalnodor
         private void LibraryTargetContextMenu_Property_Click(object sender, EventArgs e)
         {
             IxdavoLibraryTargetTreeNode node = libraryTargetTreeView.GetSelectedNode();
+            if (node != null && node.Type == IxdavoLibraryTargetTreeViewNodeType.TargetPlaylist)
+            {
+                // プレイリストのプロパティはオートプレイリスト(属性2002)の条件
+                if (GetTargetPlaylistType(node.TargetID, node.Text).PlaylistTypes == PlaylistTypes.Dynamic)
+                {
+                    EditAutoPlaylistProperty(node.TargetID, node.Text);
+                }
+                return;
+            }
             if (node != null && node.TargetID > 0)
             {
                 ITargetDevice device = _dbMaster.TargetDevices[node.TargetID];
@@ -158,6 +167,61 @@ namespace Zalnodor
                         SetTargetInfo(node);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// オートプレイリストの条件と名前を SmartPlaylistForm のプロパティモードで変更する
+        /// </summary>
+        private void EditAutoPlaylistProperty(uint targetID, string playlistName)
+        {
+            SmartPlaylistProperty p;
+            // setupDataViewParam と同じく、プレイリスト行の _DYN_DAT から条件を読む
+            using (DataView view = new DataView(_MasterDatabaseAccessor2.GetTable(_dbMaster, "T_PLAYLIST"), null, "TARGET_ID, PLAYLIST_NAME", DataViewRowState.CurrentRows))
+            {
+                p = SmartPlaylistFunction.FromString((string)view[view.Find(new object[] { (int)targetID, playlistName })]["_DYN_DAT"]);
+            }
+            using (SmartPlaylistForm f = new SmartPlaylistForm(AutoplaylistEditMode.Propery, p))
+            {
+                f.PlaylistName = playlistName;
+                f.AutoCompleteDataRequested += new SmartPlaylistAutoCompleteDataRequestEventHandler(SmartPlaylist_AutoCompleteDataRequested);
+                if (f.ShowDialog(this) != DialogResult.OK)
+                {
+                    return;
+                }
+                try
+                {
+                    if (f.PlaylistName != playlistName)
+                    {
+                        _dbMaster.RenamePlaylist(targetID, playlistName, f.PlaylistName);
+                        PlaybackPlaylistNameChanged(targetID, f.PlaylistName, playlistName);
+                        playlistName = f.PlaylistName;
+                    }
+                }
+                catch (MusicRecordException)
+                {
+                    MessageBox.Show(Properties.Resources.String_SamePlaylistNameErrorForAddNewPlaylist, this.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+                // 新規作成(mainMenu_FileMenu_AutoPlaylist_Click)と同じく登録し、自動更新でなければ曲を入れ直す
+                string playlistID = _dbMaster.GetPlaylistID(targetID, playlistName);
+                string defineCondition = SmartPlaylistFunction.ToString(p);
+                List<string> songIds = new List<string>();
+                if (!p.AutoUpdate)
+                {
+                    _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { 1 }, new[] { defineCondition });
+                    using (DataView view = _dbMaster.CreateCustomFilteredView(targetID, playlistName, null, null))
+                    {
+                        for (int i = 0; i < view.Count; i++)
+                        {
+                            songIds.Add((string)view[i]["SONG_ID"]);
+                        }
+                    }
+                }
+                _dbMaster.ReplacePlaylistSong(targetID, playlistName, songIds);
+                _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { p.AutoUpdate ? 1 : 0 }, new[] { defineCondition });
+                RefreshTargetPlaylist(targetID, playlistName);
+                UpdateTargetFreeSpace();
             }
         }
 
