@@ -277,6 +277,7 @@ public class MainWindowFileEditViewTests
             };
             Click(w, "mainMenu_FileMenu_ExportPlaylist");
             string text = File.ReadAllText(m3u);
+            Assert.Contains("#EXTINF:2,Artist A - Alpha", text);
             Assert.Contains(Path.Combine(w.Home, "music", "a1.wav"), text);
             Assert.Contains(Path.Combine(w.Home, "music", "b1.wav"), text);
 

@@ -949,7 +949,7 @@ namespace Zalnodor
                             continue;
                         }
                         string folder = _managedPathContext.GetRealPath(new ManagedFilePath((string)rows[0]["IMPORT_FOLDER"]));
-                        writer.WriteLine("#EXTINF:" + (Convert.ToInt32(rows[0]["DURATION"]) / 1000).ToString() + "," + rows[0]["ARTIST_NAME"] + " - " + rows[0]["SONG_NAME"]);
+                        writer.WriteLine("#EXTINF:" + Convert.ToInt32(rows[0]["DURATION"]).ToString() + "," + rows[0]["ARTIST_NAME"] + " - " + rows[0]["SONG_NAME"]);
                         writer.WriteLine(Path.Combine(folder ?? string.Empty, (string)rows[0]["FILE_NAME"]));
                     }
                 }
