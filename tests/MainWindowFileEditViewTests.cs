@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -309,6 +310,32 @@ public class MainWindowFileEditViewTests
             Click(w, "mainMenu_FileMenu_CleanupDatabase");
             Assert.Equal(new[] { "Alpha" }, Column(w, "SONG_NAME"));
             Assert.Equal(new[] { "Artist A" }, ListEntries(w, "artistListBox"));
+        }
+    }
+
+    [Fact]
+    public void EditMenuServesTheFileListClickedAfterADialog()
+    {
+        using (MainWindow w = StartWithSongs())
+        {
+            SelectRows(w, "Alpha");
+            w.OnDialog = form => { if (IsMessageBox(form)) form.DialogResult = DialogResult.No; return IsMessageBox(form); };
+            Click(w, "mainMenu_EditMenu_Delete");
+            // a click of the mouse on the second row
+            w.Do(f =>
+            {
+                DataGridView grid = Ctl<DataGridView>(f, "fileListDataGridView");
+                Rectangle cell = grid.GetCellDisplayRectangle(0, 1, true);
+                IntPtr at = (IntPtr)((cell.Y + 2) << 16 | (cell.X + 2));
+                MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+                wndProc.Invoke(grid, new object[] { Message.Create(grid.Handle, 0x201, (IntPtr)1, at) });
+                wndProc.Invoke(grid, new object[] { Message.Create(grid.Handle, 0x202, IntPtr.Zero, at) });
+            });
+            w.Wait(300);
+            foreach (string item in new[] { "mainMenu_EditMenu_Copy", "mainMenu_EditMenu_Property", "mainMenu_EditMenu_Delete", "mainMenu_EditMenu_SelectAll" })
+            {
+                Assert.True(w.Do(f => Ctl<ToolStripItem>(f, item).Enabled), item);
+            }
         }
     }
 

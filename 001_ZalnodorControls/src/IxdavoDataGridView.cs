@@ -584,6 +584,8 @@ namespace Zalnodor.Controls
             _deferredMouseDown = null;
             if (e.Button == MouseButtons.Left)
             {
+                // Monoはフォームにフォーカスが無いと（モーダルダイアログの後）クリックでフォーカスを移さない
+                Focus();
                 HitTestInfo hit = HitTest(e.X, e.Y);
                 if (hit.Type == DataGridViewHitTestType.Cell)
                 {
@@ -593,7 +595,6 @@ namespace Zalnodor.Controls
                     if (Rows[hit.RowIndex].Selected && ModifierKeys == Keys.None)
                     {
                         _deferredMouseDown = e;
-                        Focus();
                         return;
                     }
                 }
