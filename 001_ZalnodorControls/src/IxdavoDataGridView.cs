@@ -435,7 +435,11 @@ namespace Zalnodor.Controls
 
         protected override void OnColumnHeaderMouseClick(DataGridViewCellMouseEventArgs e)
         {
-            base.OnColumnHeaderMouseClick(e);
+            // Monoの DataGridView はどのボタンでもソートするので、ソートは左クリックだけ
+            if (e.Button == MouseButtons.Left)
+            {
+                base.OnColumnHeaderMouseClick(e);
+            }
             if (e.ColumnIndex >= 0 && Columns[e.ColumnIndex].Name == PlayStatusColumnName && e.Button == MouseButtons.Left)
             {
                 if (PlayStateColumnHeaderClick != null)
@@ -599,7 +603,29 @@ namespace Zalnodor.Controls
                     }
                 }
             }
+            else if (e.Button == MouseButtons.Right)
+            {
+                // Monoの DataGridView は右クリックでも選択し直すので、選択は CellMouseDown の受け手に任せる
+                HitTestInfo hit = HitTest(e.X, e.Y);
+                if (hit.Type == DataGridViewHitTestType.Cell)
+                {
+                    OnCellMouseDown(new DataGridViewCellMouseEventArgs(hit.ColumnIndex, hit.RowIndex, e.X - hit.ColumnX, e.Y - hit.RowY, e));
+                }
+                return;
+            }
             base.OnMouseDown(e);
+        }
+
+        /// <summary>
+        /// 列ヘッダーの右クリックではファイルリストのメニューを出さない（Monoは列ヘッダーで CellMouseDown を起こさない）
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == 0x007B && HitTest(PointToClient(MousePosition).X, PointToClient(MousePosition).Y).Type == DataGridViewHitTestType.ColumnHeader)
+            {
+                return;
+            }
+            base.WndProc(ref m);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
