@@ -165,7 +165,7 @@ public class MainWindowFileEditViewTests
         {
             string folder = MakeSongs(w);
             string other = Path.Combine(w.Home, "other");
-            MainWindow.MakeSong(Path.Combine(other, "d1.wav"), "Delta", "Artist C", "Album W", "Soul", 2010, 4);
+            MainWindow.MakeSong(Path.Combine(other, "d1.wav"), "Delta", "Artist C", "Album W", "Soul", 2010, 4, 65);
 
             w.OnDialog = form =>
             {
@@ -182,6 +182,7 @@ public class MainWindowFileEditViewTests
             Assert.Equal(new[] { "Artist A", "Artist B", "Artist C" }, Sorted(Column(w, "ARTIST_NAME")));
             Assert.Equal(new[] { "Artist A", "Artist B", "Artist C" }, Sorted(ListEntries(w, "artistListBox")));
             Assert.Equal(new[] { "Album W", "Album X", "Album Z" }, Sorted(ListEntries(w, "albumListBox")));
+            Assert.Contains("1:05", w.Do(f => { List<object> shown = new List<object>(); foreach (DataGridViewRow row in Ctl<DataGridView>(f, "fileListDataGridView").Rows) shown.Add(row.Cells["DURATION"].FormattedValue); return shown; }));
         }
     }
 

@@ -478,6 +478,12 @@ namespace Zalnodor.Controls
                     e.Value = BlankImage;
                     e.FormattingApplied = true;
                 }
+                else if (name == "DURATION" && e.Value is int)
+                {
+                    // 秒を m:ss で表示する（セルの値は秒のまま）
+                    e.Value = Zalnodor.Music.File.MusicFileInfoUtility.ToDurationDisplayString((int)e.Value);
+                    e.FormattingApplied = true;
+                }
             }
             base.OnCellFormatting(e);
         }
