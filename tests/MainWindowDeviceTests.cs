@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 using Zalnodor;
@@ -156,11 +157,38 @@ public class MainWindowDeviceTests
         return true;
     }
 
+    [StructLayout(LayoutKind.Sequential, Size = 192)]
+    struct XButtonEvent { public int type; public IntPtr serial; public int sendEvent; public IntPtr display, window, root, subwindow, time; public int x, y, xRoot, yRoot; public uint state, button; public int sameScreen; }
+    [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+    [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XButtonEvent e);
+    [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+    static int clickTime;
+
+    /// <summary>A left click on the window through the X server, as the mouse gives it (a disabled control gets none); a second after the last, so two clicks make no double click.</summary>
+    static void Click(IntPtr window)
+    {
+        IntPtr display = XOpenDisplay(IntPtr.Zero);
+        clickTime += 1000;
+        foreach (int type in new[] { 4, 5 }) // ButtonPress, ButtonRelease (their masks 4, 8)
+        {
+            XButtonEvent e = new XButtonEvent { type = type, window = window, time = (IntPtr)clickTime, x = 5, y = 5, button = 1, sameScreen = 1 };
+            XSendEvent(display, window, false, (IntPtr)(type == 4 ? 4 : 8), ref e);
+        }
+        XCloseDisplay(display);
+    }
+
+    /// <summary>Puts the songs on the device, selects the device's node and clicks the sync button shown for it.</summary>
     static void Sync(MainWindow w, uint id, List<string> songs, List<string> shown, int clicks)
     {
         w.Call("AddSongsToAllSongsForTarget", id, 0u, songs.ToArray());
-        SelectDevice(w);
-        w.Do(f => { for (int i = 0; i < clicks; i++) f.GetType().GetMethod("SyncButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { null, EventArgs.Empty }); });
+        IntPtr button = w.Do(f =>
+        {
+            IxdavoLibraryTargetTreeView tree = w.Field<IxdavoLibraryTargetTreeView>("libraryTargetTreeView");
+            tree.SelectedNode = tree.GetTargetNode(id);
+            return w.Field<IxdavoSyncButton>("syncExcuteButton").Handle;
+        });
+        for (int i = 0; i < clicks; i++) Click(button);
+        w.Wait(1000);
         for (int i = 0; i < 100 && w.Do(f => (bool)typeof(MainFrameForm).GetProperty("IsSynchronousProcessing", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(f)); i++) w.Wait(200);
     }
 
@@ -182,6 +210,25 @@ public class MainWindowDeviceTests
             Sync(w, id, songs, shown, 1);
             Assert.Equal(new[] { Res("String_SyncProc_Completed") }, shown.ToArray());
             Assert.Equal(2, Directory.GetFiles(device, "*.wav", SearchOption.AllDirectories).Length);
+        }
+    }
+
+    [Fact]
+    public void SyncAfterARestartCopiesTheSongAndWritesTheDeviceDatabase()
+    {
+        string device; List<string> songs;
+        List<string> shown = new List<string>();
+        MainWindow w = StartWithDevice(new[] { "Alpha" }, true, 0, d => false, out device, out songs);
+        w.Dispose();
+        // the next start finds the device registered
+        Environment.SetEnvironmentVariable("ZALNODOR_DEVICES", device);
+        using (w = new MainWindow(w.Home) { OnDialog = d => MessageBoxes(d, shown, DialogResult.No) }.Start())
+        {
+            Environment.SetEnvironmentVariable("ZALNODOR_DEVICES", null);
+            Sync(w, SelectDevice(w), songs, shown, 1);
+            Assert.Equal(new[] { Res("String_SyncProc_Completed") }, shown.ToArray());
+            Assert.Single(Directory.GetFiles(Path.Combine(device, "MyMusic"), "Alpha.wav", SearchOption.AllDirectories));
+            Assert.Single(DeviceDatabase(device).Tables["T_SONG_MASTER"].Rows);
         }
     }
 

@@ -213,6 +213,8 @@ namespace Zalnodor {
                 this._targetInfoManagedFolderPath = target.TargetFolder;
                 // forceUpdate refreshes the folder path even while the panel is hidden.
                 this.UpdateTargetInfoFolderPath(true);
+                // 同期ボタンの有効/無効を選択中のターゲットに合わせる
+                this.UpdateSyncButtonEnabled();
 
                 // 拡張設定
                 this.groupBoxTargetCondition.Enabled = true;
