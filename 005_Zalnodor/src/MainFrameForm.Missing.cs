@@ -551,7 +551,7 @@ namespace Zalnodor
             {
                 mainMenu_ToolMenu_UpdateLibrary_Click(this, EventArgs.Empty);
             }
-            else if (_dbMaster.FilteredView.Count == 0 && _dbMaster.TargetDevice == 0)
+            else if (_dbMaster.CreateCustomFilteredView(0, string.Empty, null, null).Count == 0)
             {
                 using (ConfirmStartupFileImportForm f = new ConfirmStartupFileImportForm(_userSettingAccesser))
                 {
