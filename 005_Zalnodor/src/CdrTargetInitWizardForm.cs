@@ -32,6 +32,8 @@ namespace Zalnodor
         {
             _db = db;
             InitializeComponent(CdrModels);
+            // CD-Rフォルダはまだ選ばれていないので、ボリュームシリアル番号と容量は出さない
+            labelSerial.Visible = labelSize.Visible = false;
             ComponentResourceManager resources = new ComponentResourceManager(typeof(CdrTargetInitWizardForm));
             _messageSameName = resources.GetString("messageSameName");
             labelFolder = new Label();

@@ -22,8 +22,8 @@ namespace Zalnodor
             new string[] { "09GALDENIX", "09GALDENIX" },
         };
 
-        private Label labelSerial;
-        private Label labelSize;
+        protected Label labelSerial;
+        protected Label labelSize;
         private Label labelName;
         private TextBox textBoxName;
         private Label labelModel;
