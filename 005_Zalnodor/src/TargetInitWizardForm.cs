@@ -92,7 +92,7 @@ namespace Zalnodor
             pictureBoxTargetIcon.Location = new Point(108, 132);
             pictureBoxTargetIcon.Size = new Size(48, 48);
             pictureBoxTargetIcon.BackgroundImageLayout = ImageLayout.Zoom;
-            pictureBoxTargetIcon.BackgroundImage = new Bitmap(48, 48);
+            pictureBoxTargetIcon.BackgroundImage = Zalnodor.Properties.CommonImageResource.usb_normal;
             buttonChangeIcon.Location = new Point(164, 154);
             buttonChangeIcon.Size = new Size(120, 26);
             buttonChangeIcon.Text = resources.GetString("buttonChangeIcon.Text");
