@@ -30,7 +30,7 @@ public class MainWindowLookupHelpTests
 
     static bool IsMessageBox(Form d) { return d.GetType().Name == "MessageBoxForm"; }
 
-    /// <summary>A 12 s song of changing tones and a lookup catalogue that knows it (its fingerprint and its album's TOC).</summary>
+    /// <summary>A 12 s song of changing tones and a lookup catalogue that knows it (its fingerprint, composer and its album's TOC).</summary>
     static string ToneSongInCatalogue(string home, string toc)
     {
         string path = MainWindow.MakeSong(Path.Combine(home, "music", "lake.wav"), "lake", "Sora Band", "Sky Songs", seconds: 12);
@@ -57,8 +57,8 @@ public class MainWindowLookupHelpTests
         }).ToString();
         string catalogue = Path.Combine(home, "catalogue.xml");
         File.WriteAllText(catalogue,
-            "<catalogue><performer id='P1' name='Sora Band' /><album id='A1' title='Sky Songs' artistID='P1' language='en' date='2001 03 14' toc='" + toc + "'>" +
-            "<track id='T1' title='Blue Lake' time='12' performerID='P1' fingerprint='" + print + "' /></album></catalogue>");
+            "<catalogue><performer id='P1' name='Sora Band' /><performer id='P2' name='Hana Composer' /><album id='A1' title='Sky Songs' artistID='P1' language='en' date='2001 03 14' toc='" + toc + "'>" +
+            "<track id='T1' title='Blue Lake' time='12' performerID='P1' composerID='P2' fingerprint='" + print + "' /></album></catalogue>");
         Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", catalogue);
         return path;
     }
@@ -83,15 +83,18 @@ public class MainWindowLookupHelpTests
         try
         {
             Library(ToneSongInCatalogue(w.Home, "00009600041A"));
-            // the user has chosen in the options to take the titles found
-            new Zalnodor.DataManager.UserSettingAccesser().SaveLookupSongSettingInfo(new Zalnodor.DataManager.LookupSongSettingInfo { MaskFlag = (int)Zalnodor.Controls.AmgReplaceDataFlags.Title });
+            // the user has chosen in the options to take the titles and composers found
+            new Zalnodor.DataManager.UserSettingAccesser().SaveLookupSongSettingInfo(new Zalnodor.DataManager.LookupSongSettingInfo { MaskFlag = (int)(Zalnodor.Controls.AmgReplaceDataFlags.Title | Zalnodor.Controls.AmgReplaceDataFlags.Composer) });
             bool applied = false;
+            DateTime okAt = DateTime.Now;
             w.OnDialog = d =>
             {
+                // OK first looks up the composer: its progress box closes by itself when that is done (else Cancel after 10 s)
+                if (d is GeneralProgressForm) return DateTime.Now < okAt.AddSeconds(10);
                 if (!(d is LookupSongsForm)) return false;
                 Button ok = Get<Button>(d, "buttonOk");
-                if (ok.Enabled && !applied) { applied = true; ok.PerformClick(); }
-                return true;
+                if (ok.Enabled && !applied) { applied = true; okAt = DateTime.Now; ok.BeginInvoke((Action)ok.PerformClick); }
+                return !applied || DateTime.Now < okAt.AddSeconds(20);
             };
             using (w.Start())
             {
@@ -100,6 +103,7 @@ public class MainWindowLookupHelpTests
                 w.Call("fileListContext_LookupSong_Click", null, EventArgs.Empty);
                 Assert.True(applied);
                 Assert.Equal("Blue Lake", w.Do(f => Convert.ToString(grid.Rows[0].Cells["SONG_NAME"].Value)));
+                Assert.Equal("Hana Composer", w.Do(f => Convert.ToString(grid.Rows[0].Cells["COMPOSER_NAME"].Value)));
             }
         }
         finally

@@ -1532,7 +1532,9 @@ namespace Zalnodor
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             //フォームを閉じてよいかチェック
-            if (_allowFormClose || e.CloseReason == CloseReason.UserClosing)
+            // Mono raises the closing events as soon as the OK button sets DialogResult, before
+            // buttonOk_Click runs; that close waits for FormClose, as on Windows.
+            if (_allowFormClose || (e.CloseReason == CloseReason.UserClosing && this.DialogResult != DialogResult.OK))
             {
                 // The analyzer is stopped on every allowed close, so it sends no further results
                 // to this dialog.
