@@ -100,7 +100,9 @@ namespace Zalnodor.Controls
         protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             base.OnCellPainting(e);
-            if (e.Handled || e.ColumnIndex < 0 || e.CellBounds.Width <= 0 || e.CellBounds.Height <= 0)
+            // IxdavoAmgDataGridViewTextBlockCell paints its two lines itself.
+            if (e.Handled || e.ColumnIndex < 0 || e.CellBounds.Width <= 0 || e.CellBounds.Height <= 0 ||
+                (0 <= e.RowIndex && this[e.ColumnIndex, e.RowIndex] is IxdavoAmgDataGridViewTextBlockCell))
             {
                 return;
             }
