@@ -26,12 +26,25 @@ namespace Zalnodor
 			this.Controls.Add(labelProductName);
 			this.Controls.Add(labelVersion);
 			this.Controls.Add(labelCopyright);
-			this.BackColor = Color.White;
+			this.BackColor = Color.FromArgb(48, 48, 48);
+			this.ForeColor = Color.White;
 			this.FormBorderStyle = FormBorderStyle.None;
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.TopMost = true;
 			this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// スプラッシュはメッセージループの無いスレッドで表示されるので、ラベルも直接描画する
+		/// </summary>
+		public override void Refresh()
+		{
+			base.Refresh();
+			foreach (Control control in this.Controls)
+			{
+				control.Update();
+			}
 		}
 	}
 }
