@@ -972,8 +972,13 @@ namespace Zalnodor.Lasso
 
                         int trackTimePoint = 0;
                         // testValue(int, int) returns 11 or 0, so this is 121 when both track
-                        // numbers are non-zero and equal, and 0 otherwise.
+                        // numbers are non-zero and equal, and 0 otherwise. The album track asked for
+                        // with the song's fingerprint track ID counts as its number, tags or not.
                         trackTimePoint = testValue(trackNo, albumTrackNo) * 11;
+                        foreach (DataRow rowRequested in rowAlbum.GetChildRows("R_ALBUM2ALBUMREQUEAT"))
+                        {
+                            if (trackId == (string)rowRequested[_ColName.TrackID]) trackTimePoint = 121;
+                        }
                         int trackTimePoint2 = 0;
                         // The duration is only judged once the track numbers agree. A difference
                         // of up to 2 still counts (100 instead of 110). A larger difference also
