@@ -156,15 +156,16 @@ public class MainWindowToolsDeviceLookupTests
         }
     }
 
-    /// <summary>12 s of 44.1 kHz 16-bit stereo tones that change every 0.25 s (a song a fingerprint can tell).</summary>
-    static string ToneSong(string path, string title)
+    /// <summary>12 s of 44.1 kHz 16-bit stereo tones that change every 0.25 s, chosen by seed (a song a fingerprint can tell), without
+    /// artist, album or track tags; returns its fingerprint.</summary>
+    static string ToneSong(string path, int seed)
     {
-        MainWindow.MakeSong(path, title, "Sora Band", "Sky Songs", seconds: 12);
+        MainWindow.MakeSong(path, Path.GetFileNameWithoutExtension(path), "", "", track: 0, seconds: 12);
         byte[] file = File.ReadAllBytes(path);
         int data = 44100 * 4 * 12, start = file.Length - data;
         // MakeSong writes the samples last when the tags go in front (ID3) or first (RIFF chunk)
         for (int i = 0; i < file.Length - 3; i++) { if (file[i] == 'd' && file[i + 1] == 'a' && file[i + 2] == 't' && file[i + 3] == 'a') { start = i + 8; break; } }
-        Random random = new Random(1);
+        Random random = new Random(seed);
         double f1 = 0, f2 = 0;
         for (int i = 0; i < data / 4; i++)
         {
@@ -175,30 +176,33 @@ public class MainWindowToolsDeviceLookupTests
         }
         File.WriteAllBytes(path, file);
         int pos = start;
-        string print = AMG.Lasso.Fingerprint.Generate((int)(Zalnodor.Music.File.SongFinder.GetSongFile(path).getFineDuration() * 1000.0), 2, 44100, 2, delegate(int skipMs)
+        return AMG.Lasso.Fingerprint.Generate((int)(Zalnodor.Music.File.SongFinder.GetSongFile(path).getFineDuration() * 1000.0), 2, 44100, 2, delegate(int skipMs)
         {
             byte[] buf = new byte[44100 * 4];
             Array.Copy(file, pos, buf, 0, Math.Max(0, Math.Min(buf.Length, start + data - pos)));
             pos = Math.Min(start + data, pos + buf.Length);
             return buf;
         }).ToString();
-        File.WriteAllText(Path.Combine(Path.GetDirectoryName(path), "catalogue.xml"),
-            "<catalogue><performer id='P1' name='Sora Band' /><album id='A1' title='Sky Songs' artistID='P1' language='en' date='2001 03 14' toc='000000000000'>" +
-            "<track id='T1' title='Blue Lake' time='12' performerID='P1' fingerprint='" + print + "' /></album></catalogue>");
-        Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", Path.Combine(Path.GetDirectoryName(path), "catalogue.xml"));
-        return path;
     }
 
     [Fact]
     public void BackgroundLookupGivesFoundSongsTheirDataAndStopsOnSecondClick()
     {
         MainWindow w = new MainWindow();
-        string song = ToneSong(Path.Combine(w.Home, "music", "lake.wav"), "lake");
+        // As in issue 21: songs without tags, two of them in the catalogue (in two albums), one not.
+        string dir = Path.Combine(w.Home, "music"), one = ToneSong(Path.Combine(dir, "one.wav"), 1), two = ToneSong(Path.Combine(dir, "two.wav"), 2);
+        ToneSong(Path.Combine(dir, "three.wav"), 3);
+        File.WriteAllText(Path.Combine(w.Home, "catalogue.xml"), "<catalogue><performer id='P1' name='Sora Band' /><performer id='P2' name='Kaze Trio' /><performer id='P3' name='Hana' />" +
+            "<album id='A1' title='Sky Songs' artistID='P1'><track id='T1' title='Blue Lake' time='12' performerID='P1' composerID='P3' fingerprint='" + one + "' /></album>" +
+            "<album id='A2' title='Night Roads' artistID='P2'><track id='T3' title='Moon Road' time='12' performerID='P2' fingerprint='" + two + "' /></album></catalogue>");
+        Environment.SetEnvironmentVariable("ZALNODOR_LASSO_CATALOGUE", Path.Combine(w.Home, "catalogue.xml"));
         w.OnDialog = d =>
         {
             if (d is OptionSettingForm)
             {
-                Get<ListBox>(d, "listBoxWatchFolders").Items.Add(Path.GetDirectoryName(song));
+                Get<ListBox>(d, "listBoxWatchFolders").Items.Add(dir);
+                // the title, album and artist found replace the songs' own
+                for (int i = 0; i < 3; i++) Get<CheckedListBox>(d, "checkedListBoxReplace").SetItemChecked(i, true);
                 Get<Button>(d, "buttonOk").PerformClick();
             }
             return d is MusicFileImportForm;
@@ -210,17 +214,27 @@ public class MainWindowToolsDeviceLookupTests
                 Click(w, "mainMenu_ToolMenu_OptionSetting");
                 Click(w, "mainMenu_ToolMenu_UpdateLibrary");
                 IMasterDatabase2 db = w.Field<IMasterDatabase2>("_dbMaster");
-                Func<object> state = () => w.Do(f => db.GetTable("T_SONG_MASTER").Rows[0]["_AMG_TRK_STS"]);
-                Assert.Equal(0, state());
+                Func<string, string> song = file => w.Do(f =>
+                {
+                    System.Data.DataRow row = db.GetTable("T_SONG_MASTER").Select("FILE_NAME='" + file + "'")[0];
+                    return row["_AMG_TRK_STS"] + " " + row["_AMG_TRK_ID"] + " " + row["SONG_NAME"] + "/" + row["ARTIST_NAME"] + "/" + row["ALBUM_NAME"];
+                });
+                Zalnodor.Lasso.BackgroundFingerPrintAnalyzer lookup = w.Field<Zalnodor.Lasso.BackgroundFingerPrintAnalyzer>("backgroundFP");
+                // a click on the button above the file list, as the user's
+                Action click = () => w.Do(f => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(w.Field<Control>("buttonLassoBackAnalysis"), new object[] { EventArgs.Empty }));
 
-                w.Call("buttonLassoBackAnalysis_Click", null, EventArgs.Empty);
-                for (int i = 0; i < 150 && !2.Equals(state()); i++) w.Wait(200);
-                Assert.Equal(2, state());
-                Assert.Equal("T1", w.Do(f => db.GetTable("T_SONG_MASTER").Rows[0]["_AMG_TRK_ID"]));
+                click();
+                click();
+                Assert.True(lookup.IsStopped);
+                Assert.Equal("0  one//", song("one.wav"));
+
+                click();
+                for (int i = 0; i < 150 && !lookup.IsStopped; i++) w.Wait(200);
+                Assert.Equal("2 T1 Blue Lake/Sora Band/Sky Songs", song("one.wav"));
+                Assert.Equal("2 T3 Moon Road/Kaze Trio/Night Roads", song("two.wav"));
+                Assert.Equal("3  three//", song("three.wav"));
+                Assert.Equal(7, w.Do(f => db.GetInfoTable().Select("ATT_ID=1004").Length));
                 Assert.Equal((int)Zalnodor.Controls.ListBoxAMGRequestState.Finished, w.Do(f => ((Zalnodor.Controls.IxdavoMultiSelectableListBoxItemData)w.Field<ListBox>("albumListBox").Items[1]).State));
-
-                w.Call("buttonLassoBackAnalysis_Click", null, EventArgs.Empty);
-                Assert.True(w.Field<Zalnodor.Lasso.BackgroundFingerPrintAnalyzer>("backgroundFP").IsStopped);
             }
         }
         finally
