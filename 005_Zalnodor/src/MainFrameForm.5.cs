@@ -56,11 +56,12 @@ namespace Zalnodor
 
                 MasterDBObject3 db3 = _dbMaster as MasterDBObject3;
 
-                // The transaction is picked lazily, inside the worker. It is the plain BeginTrans
-                // whatever the batch size: BeginTrans2 takes the song table's computed columns
-                // away, and the lookup's own view filters on three of them (_AMG_*_STS), so
-                // UpdateSongs failed for every song of a batch that used it.
-                FunctionDelegate<IDbTransaction> getTransaction = () => _dbMaster.BeginTrans();
+                // The transaction is picked lazily, inside the worker. BeginTrans2 is used only
+                // when the master DB is a MasterDBObject3 and the batch has at least
+                // C_DELETE_PROGRESS_ITEM_MIN_COUNT items. Smaller batches, and any other DB type,
+                // use the plain BeginTrans.
+                FunctionDelegate<IDbTransaction> getTransaction = () =>
+                    (db3 != null) && (list.Count >= C_DELETE_PROGRESS_ITEM_MIN_COUNT)? db3.BeginTrans2() : _dbMaster.BeginTrans();
                 using (IDbTransaction trans = getTransaction())
                 {
 
