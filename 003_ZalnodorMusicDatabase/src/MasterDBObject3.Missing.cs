@@ -1612,37 +1612,11 @@ namespace Zalnodor.Music.Database
         }
 
         /// <summary>
-        /// BeginTransと同じですが、曲の計算列を外しておき(大量の書き換えが速くなります)、終わったら付け直します。
+        /// BeginTransと同じです。曲の計算列は外しません: 開いているビュー(バックグラウンド検索など)がその列で絞り込んでいます。
         /// </summary>
         public IDbTransaction BeginTrans2()
         {
-            LockProc lockProc = Lock();
-            _T_SONG_MASTER.TableDirect.ClearAllExpression();
-            T_PLAYLIST_SONG.TableDirect.ClearAllExpression();
-            return new AutoOpenCloseTransaction3(this, new ExpressionRestorer(this, lockProc), _conn);
-        }
-
-        private class ExpressionRestorer : IDisposable
-        {
-            private MasterDBObject3 _db;
-            private LockProc _lock;
-
-            public ExpressionRestorer(MasterDBObject3 db, LockProc lockProc)
-            {
-                _db = db;
-                _lock = lockProc;
-            }
-
-            public void Dispose()
-            {
-                if (_lock != null)
-                {
-                    _db._T_SONG_MASTER.TableDirect.SetAllExpression(_initParam.EnableFunction);
-                    _db.T_PLAYLIST_SONG.TableDirect.SetAllExpression(_initParam.EnableFunction);
-                    _lock.Dispose();
-                    _lock = null;
-                }
-            }
+            return BeginTrans();
         }
         #endregion
     }
