@@ -231,49 +231,10 @@ namespace Zalnodor
                     f.AutoCompleteDataRequested += new SmartPlaylistAutoCompleteDataRequestEventHandler(SmartPlaylist_AutoCompleteDataRequested);
                     if (f.ShowDialog() == DialogResult.OK)
                     {
-                        // The auto-update flag is stored as 1 or 0 in the playlist attribute.
-                        int autoUpdate = p.AutoUpdate ? 1 : 0;
-                        var defineCondition = SmartPlaylistFunction.ToString(p);
                         var newPlaylistName = CreateNewPlylist(targetID, TreeViewPlaylistIcon.SmartPlaylist, f.PlaylistName);
                         if (!string.IsNullOrEmpty(newPlaylistName))
                         {
-                            var playlistID = _dbMaster.GetPlaylistID(targetID, newPlaylistName);
-                            // 自動更新がチェックボンックスのOFFの場合
-                            if (!p.AutoUpdate)
-                            {
-                                //DBにオートプレイリスト情報を登録する
-                                _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { 1 }, new[] { defineCondition });
-                                //DBから検索結果をリストに収納して、DBに登録する
-                                var songIds = new List<string>();
-                                // The filtered view is disposed in finally so it is released even
-                                // if reading SONG_ID throws.
-                                System.Data.DataView view = _dbMaster.CreateCustomFilteredView(targetID, newPlaylistName, null, null);
-                                try
-                                {
-                                    for (int i = 0; i < view.Count; i++)
-                                    {
-                                        songIds.Add((string)view[i]["SONG_ID"]);
-                                    }
-                                }
-                                finally
-                                {
-                                    view.Dispose();
-                                }
-                                _dbMaster.ReplacePlaylistSong(targetID, newPlaylistName, songIds); // SONG_IDのリスト
-                            }
-                            // チェックボックスがONの場合は、ここでタイプを上書きをするのみ
-                            else
-                            {
-                                //自動更の場合は常にリストは空で登録する
-                                _dbMaster.ReplacePlaylistSong(targetID, newPlaylistName, new string[] { });
-                            }
-                            // The attribute is written again in both branches, so the stored
-                            // auto-update value always matches the dialog's checkbox.
-                            _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { autoUpdate }, new[] { defineCondition });
-                            RefreshTargetPlaylist(targetID, newPlaylistName);
-                            // Free space is refreshed because adding the playlist may change the
-                            // space used on the target.
-                            UpdateTargetFreeSpace();
+                            StoreAutoPlaylist(targetID, newPlaylistName, p);
                         }
                     }
                 }
@@ -282,6 +243,53 @@ namespace Zalnodor
             {
                 MessageBox.Show(ex.Message, this.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
+        }
+
+        /// <summary>
+        /// オートプレイリストの条件を登録し、自動更新でなければ条件に合う曲を入れる
+        /// </summary>
+        private void StoreAutoPlaylist(uint targetID, string playlistName, SmartPlaylistProperty p)
+        {
+            // The auto-update flag is stored as 1 or 0 in the playlist attribute.
+            int autoUpdate = p.AutoUpdate ? 1 : 0;
+            var defineCondition = SmartPlaylistFunction.ToString(p);
+            var playlistID = _dbMaster.GetPlaylistID(targetID, playlistName);
+            // 自動更新がチェックボンックスのOFFの場合
+            if (!p.AutoUpdate)
+            {
+                //DBにオートプレイリスト情報を登録する
+                _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { 1 }, new[] { defineCondition });
+                //DBから検索結果をリストに収納して、DBに登録する
+                var songIds = new List<string>();
+                // The filtered view is disposed in finally so it is released even
+                // if reading SONG_ID throws.
+                System.Data.DataView view = _dbMaster.CreateCustomFilteredView(targetID, playlistName, null, null);
+                try
+                {
+                    for (int i = 0; i < view.Count; i++)
+                    {
+                        songIds.Add((string)view[i]["SONG_ID"]);
+                    }
+                }
+                finally
+                {
+                    view.Dispose();
+                }
+                _dbMaster.ReplacePlaylistSong(targetID, playlistName, songIds); // SONG_IDのリスト
+            }
+            // チェックボックスがONの場合は、ここでタイプを上書きをするのみ
+            else
+            {
+                //自動更の場合は常にリストは空で登録する
+                _dbMaster.ReplacePlaylistSong(targetID, playlistName, new string[] { });
+            }
+            // The attribute is written again in both branches, so the stored
+            // auto-update value always matches the dialog's checkbox.
+            _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { autoUpdate }, new[] { defineCondition });
+            RefreshTargetPlaylist(targetID, playlistName);
+            // Free space is refreshed because adding the playlist may change the
+            // space used on the target.
+            UpdateTargetFreeSpace();
         }
 
         private void CreateNewStaticPlaylist()

@@ -203,25 +203,8 @@ namespace Zalnodor
                     MessageBox.Show(Properties.Resources.String_SamePlaylistNameErrorForAddNewPlaylist, this.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
-                // 新規作成(mainMenu_FileMenu_AutoPlaylist_Click)と同じく登録し、自動更新でなければ曲を入れ直す
-                string playlistID = _dbMaster.GetPlaylistID(targetID, playlistName);
-                string defineCondition = SmartPlaylistFunction.ToString(p);
-                List<string> songIds = new List<string>();
-                if (!p.AutoUpdate)
-                {
-                    _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { 1 }, new[] { defineCondition });
-                    using (DataView view = _dbMaster.CreateCustomFilteredView(targetID, playlistName, null, null))
-                    {
-                        for (int i = 0; i < view.Count; i++)
-                        {
-                            songIds.Add((string)view[i]["SONG_ID"]);
-                        }
-                    }
-                }
-                _dbMaster.ReplacePlaylistSong(targetID, playlistName, songIds);
-                _dbMaster.SetPlaylistAtt(targetID, playlistID, 2002, 1, new[] { p.AutoUpdate ? 1 : 0 }, new[] { defineCondition });
-                RefreshTargetPlaylist(targetID, playlistName);
-                UpdateTargetFreeSpace();
+                // 新規作成(mainMenu_FileMenu_AutoPlaylist_Click)と同じく登録する
+                StoreAutoPlaylist(targetID, playlistName, p);
             }
         }
 
