@@ -266,16 +266,52 @@ public class MainWindowDeviceTests
         {
             IxdavoLibraryTargetTreeView tree = w.Field<IxdavoLibraryTargetTreeView>("libraryTargetTreeView");
             Assert.True(w.Do(f => tree.IsExistUnregistTarget(device)));
-            w.Do(f =>
-            {
-                foreach (IxdavoLibraryTargetTreeNode node in tree.Nodes) if (node.DriveLetter == device) tree.SelectedNode = node;
-            });
             MainWindow.MakeSong(Path.Combine(device, "Music", "own.wav"), "Own", "Band", "First");
-            w.Call("ButtonUnregistTarget_CreateDatabase_Click", null, EventArgs.Empty);
+            Click(SelectUnregisteredDevice(w, "buttonUnregistTarget_CreateDatabase"));
+            w.Wait(2000);
 
             Assert.Contains("Own", File.ReadAllText(Path.Combine(device, "zalnodor.dap", "zalnodor.xml")));
             Assert.False(w.Do(f => tree.IsExistUnregistTarget(device)));
             Assert.Empty(w.Do(f => w.Field<IMasterDatabase2>("_dbMaster").ReadDevices().Keys));
+            // the node is gone: the library is selected and the panel hidden
+            Assert.Equal(IxdavoLibraryTargetTreeViewNodeType.Library, w.Do(f => tree.GetSelectedNode().Type));
+            Assert.False(w.Do(f => w.Field<Panel>("panelUnregistTargetInfo").Visible));
+        }
+    }
+
+    /// <summary>Selects the unregistered device's node; its panel shows, and the handle of its button <paramref name="button"/> is returned.</summary>
+    static IntPtr SelectUnregisteredDevice(MainWindow w, string button)
+    {
+        IntPtr handle = w.Do(f =>
+        {
+            IxdavoLibraryTargetTreeView tree = w.Field<IxdavoLibraryTargetTreeView>("libraryTargetTreeView");
+            foreach (IxdavoLibraryTargetTreeNode node in tree.Nodes) if (node.Type == IxdavoLibraryTargetTreeViewNodeType.UnresistTarget) tree.SelectedNode = node;
+            return w.Field<Button>(button).Handle;
+        });
+        w.Wait(300);
+        Assert.True(w.Do(f => w.Field<Panel>("panelUnregistTargetInfo").Visible && !w.Field<Panel>("panelTargetInfo").Visible));
+        return handle;
+    }
+
+    [Fact]
+    public void UnregisteredDeviceIsRegisteredFromItsPanel()
+    {
+        string device; List<string> songs;
+        using (MainWindow w = StartWithDevice(new string[0], false, 0, d =>
+        {
+            if (!(d is TargetInitWizardForm)) return false;
+            Get<Button>(d, "buttonOk").PerformClick();
+            return true;
+        }, out device, out songs))
+        {
+            Click(SelectUnregisteredDevice(w, "buttonUnregistTarget_Regist"));
+            w.Wait(2000);
+
+            uint id = Assert.Single(w.Do(f => w.Field<IMasterDatabase2>("_dbMaster").ReadDevices().Keys));
+            IxdavoLibraryTargetTreeNode node = w.Do(f => w.Field<IxdavoLibraryTargetTreeView>("libraryTargetTreeView").GetTargetNode(id));
+            Assert.Equal(IxdavoLibraryTargetTreeViewNodeType.Target, node.Type);
+            Assert.NotEqual(0, w.Do(f => node.Nodes.Count));
+            Assert.False(w.Do(f => w.Field<Panel>("panelUnregistTargetInfo").Visible));
         }
     }
 

@@ -297,8 +297,11 @@ namespace Zalnodor.Controls
         if (!node.Initialized && 
             node.DriveLetter == driveLetter)
         {
+          // Monoは選択中のノードを削除しても選択を移さない：Windowsと同じく次（無ければ前）のノードを選択する
+          bool selected = node == SelectedNode;
           node.Nodes.Clear();
           Nodes.Remove(node);
+          if (selected && Nodes.Count > 0) SelectedNode = Nodes[System.Math.Min(i, Nodes.Count - 1)];
           break;
         }
       }

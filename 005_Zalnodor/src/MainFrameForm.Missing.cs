@@ -89,8 +89,9 @@ namespace Zalnodor
             {
                 SetTargetInfo(node);
             }
-            // 登録済みターゲットのノードではファイルリストに替えてターゲット情報パネルを表示する
+            // 登録済みターゲットのノードではターゲット情報パネルを、未登録ターゲットのノードでは未登録パネルを、ファイルリストに替えて表示する
             panelTargetInfo.Visible = node.Type == IxdavoLibraryTargetTreeViewNodeType.Target && _dbMaster.TargetDevices.ContainsKey(node.TargetID);
+            UnresgistTargetPanelVisibled(node.Type == IxdavoLibraryTargetTreeViewNodeType.UnresistTarget, node.Type);
             UpdateTargetFreeSpace();
             UpdateCreatePlaylistMenuEnabled();
         }
