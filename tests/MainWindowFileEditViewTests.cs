@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -337,6 +338,62 @@ public class MainWindowFileEditViewTests
             {
                 Assert.True(w.Do(f => Ctl<ToolStripItem>(f, item).Enabled), item);
             }
+        }
+    }
+
+    [StructLayout(LayoutKind.Sequential, Size = 192)]
+    struct XKeyEvent { public int type; public IntPtr serial; public int sendEvent; public IntPtr display, window, root, subwindow, time; public int x, y, xRoot, yRoot; public uint state, keycode; public int sameScreen; }
+    [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+    [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XKeyEvent e);
+    [DllImport("libX11.so.6")] static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+    [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+
+    /// <summary>Presses or releases the Ctrl key on the window through the X server, as the keyboard does.</summary>
+    private static void CtrlKey(IntPtr window, bool down)
+    {
+        IntPtr display = XOpenDisplay(IntPtr.Zero);
+        XKeyEvent e = new XKeyEvent { type = down ? 2 : 3, window = window, keycode = XKeysymToKeycode(display, (IntPtr)0xffe3), state = down ? 0u : 4u, sameScreen = 1 };
+        XSendEvent(display, window, false, (IntPtr)(down ? 1 : 2), ref e); // KeyPress, KeyRelease (their masks 1, 2)
+        XCloseDisplay(display);
+    }
+
+    [Fact]
+    public void CtrlClickAddsAndRemovesARowOfTheSelection()
+    {
+        using (MainWindow w = StartWithSongs())
+        {
+            // a click of the mouse on a row, with the keys of the mouse message (MK_CONTROL 8)
+            Action<int, int> click = (row, keys) => w.Do(f =>
+            {
+                DataGridView grid = Ctl<DataGridView>(f, "fileListDataGridView");
+                Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["SONG_NAME"].Index, row, true);
+                IntPtr at = (IntPtr)((cell.Y + 2) << 16 | (cell.X + 2));
+                MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+                wndProc.Invoke(grid, new object[] { Message.Create(grid.Handle, 0x201, (IntPtr)(1 | keys), at) });
+                wndProc.Invoke(grid, new object[] { Message.Create(grid.Handle, 0x202, (IntPtr)keys, at) });
+            });
+            Func<List<int>> selected = () => w.Do(f =>
+            {
+                List<int> rows = new List<int>();
+                foreach (DataGridViewRow row in Ctl<DataGridView>(f, "fileListDataGridView").SelectedRows) rows.Add(row.Index);
+                rows.Sort();
+                return rows;
+            });
+            IntPtr window = w.Do(f => Ctl<DataGridView>(f, "fileListDataGridView").Handle);
+            click(0, 0);
+            CtrlKey(window, true);
+            w.Wait(300);
+            click(2, 8);
+            w.Wait(300);
+            Assert.Equal(new[] { 0, 2 }, selected());
+            foreach (string item in new[] { "mainMenu_EditMenu_Copy", "mainMenu_EditMenu_Property", "mainMenu_EditMenu_Delete" })
+            {
+                Assert.True(w.Do(f => Ctl<ToolStripItem>(f, item).Enabled), item);
+            }
+            click(2, 8);
+            CtrlKey(window, false);
+            w.Wait(300);
+            Assert.Equal(new[] { 0 }, selected());
         }
     }
 

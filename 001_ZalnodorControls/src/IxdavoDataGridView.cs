@@ -59,6 +59,14 @@ namespace Zalnodor.Controls
         private MouseEventArgs _deferredMouseDown = null;
         private int _dropRowIndex = -1;
 
+        // Monoの DataGridView の表示する先頭の列（表示順）
+        private static readonly System.Reflection.FieldInfo FirstColumnIndexField = typeof(DataGridView).GetField("first_col_index", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+        public IxdavoDataGridView()
+        {
+            HorizontalScrollBar.Scroll += HorizontalScrollBar_Scroll;
+        }
+
         public DISPLAY_MODE DisplayMode { get; set; }
         public uint NowTargetID { get; set; }
         public bool IsAutoPlaylist { get; set; }
@@ -601,6 +609,12 @@ namespace Zalnodor.Controls
                 {
                     Size dragSize = SystemInformation.DragSize;
                     _dragBox = new Rectangle(e.X - dragSize.Width / 2, e.Y - dragSize.Height / 2, dragSize.Width, dragSize.Height);
+                    // Monoの DataGridView はデータソースがあると Ctrl+クリックで選択を消すので、行の選択の切り替えは自分でする
+                    if (ModifierKeys == Keys.Control)
+                    {
+                        Rows[hit.RowIndex].Selected = !Rows[hit.RowIndex].Selected;
+                        return;
+                    }
                     // 選択中の行のクリックは複数行ドラッグのため選択の変更をマウスアップまで遅らせる
                     if (Rows[hit.RowIndex].Selected && ModifierKeys == Keys.None)
                     {
@@ -632,6 +646,31 @@ namespace Zalnodor.Controls
                 return;
             }
             base.WndProc(ref m);
+        }
+
+        /// <summary>
+        /// 横スクロールで表示する先頭の列を決める（Monoの DataGridView は非表示の列の幅も数えるので、表示される列が動かない）
+        /// 右へは左端がスクロール位置以降の列から、左へはスクロール位置を含む列から表示する
+        /// </summary>
+        private void HorizontalScrollBar_Scroll(object sender, ScrollEventArgs e)
+        {
+            List<DataGridViewColumn> columns = new List<DataGridViewColumn>();
+            foreach (DataGridViewColumn column in Columns)
+            {
+                if (column.Visible) columns.Add(column);
+            }
+            columns.Sort((a, b) => a.DisplayIndex - b.DisplayIndex);
+            int left = 0;
+            foreach (DataGridViewColumn column in columns)
+            {
+                if (FirstColumnIndexField != null && (e.NewValue >= HorizontalScrollBar.Value ? left >= e.NewValue : left + column.Width > e.NewValue))
+                {
+                    FirstColumnIndexField.SetValue(this, column.DisplayIndex);
+                    e.NewValue = Math.Min(left, e.NewValue);
+                    return;
+                }
+                left += column.Width;
+            }
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
