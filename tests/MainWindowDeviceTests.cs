@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 using Zalnodor;
@@ -29,21 +28,11 @@ public class MainWindowDeviceTests
     /// <summary>Songs in the library the window opens (made before the start).</summary>
     static List<string> LibraryWithSongs(MainWindow w, params string[] titles)
     {
-        string dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
-        Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
-        DatabaseObjectBuilder.Setup(new DBInitParameter("3.0", null));
-        IMasterDatabase2 db = DatabaseObjectBuilder.CreateMasterDBObject2();
-        db.CreateDatabase(dbPath);
-        db.OpenDatabase(dbPath);
-        List<string> ids = new List<string>();
-        foreach (string title in titles)
+        return MainWindow.Library(Array.ConvertAll(titles, title =>
         {
             string[] titleAlbum = (title + "@First").Split('@');
-            string wav = MainWindow.MakeSong(Path.Combine(w.Home, "lib", titleAlbum[0] + ".wav"), titleAlbum[0], "Band", titleAlbum[1]);
-            ids.Add(db.AddSong_NoEvent(0, Zalnodor.Music.File.SongFinder.GetSongFile(wav).readSongInfo(), null));
-        }
-        db.CloseDatabase();
-        return ids;
+            return MainWindow.MakeSong(Path.Combine(w.Home, "lib", titleAlbum[0] + ".wav"), titleAlbum[0], "Band", titleAlbum[1]);
+        }));
     }
 
     /// <summary>
@@ -157,24 +146,13 @@ public class MainWindowDeviceTests
         return true;
     }
 
-    [StructLayout(LayoutKind.Sequential, Size = 192)]
-    struct XButtonEvent { public int type; public IntPtr serial; public int sendEvent; public IntPtr display, window, root, subwindow, time; public int x, y, xRoot, yRoot; public uint state, button; public int sameScreen; }
-    [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
-    [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XButtonEvent e);
-    [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
     static int clickTime;
 
     /// <summary>A left click on the window through the X server, as the mouse gives it (a disabled control gets none); a second after the last, so two clicks make no double click.</summary>
     static void Click(IntPtr window)
     {
-        IntPtr display = XOpenDisplay(IntPtr.Zero);
         clickTime += 1000;
-        foreach (int type in new[] { 4, 5 }) // ButtonPress, ButtonRelease (their masks 4, 8)
-        {
-            XButtonEvent e = new XButtonEvent { type = type, window = window, time = (IntPtr)clickTime, x = 5, y = 5, button = 1, sameScreen = 1 };
-            XSendEvent(display, window, false, (IntPtr)(type == 4 ? 4 : 8), ref e);
-        }
-        XCloseDisplay(display);
+        foreach (int type in new[] { 4, 5 }) MainWindow.XSend(window, type, 0, 1, clickTime); // ButtonPress, ButtonRelease
     }
 
     /// <summary>Puts the songs on the device, selects the device's node and clicks the sync button shown for it.</summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -341,22 +340,6 @@ public class MainWindowFileEditViewTests
         }
     }
 
-    [StructLayout(LayoutKind.Sequential, Size = 192)]
-    struct XKeyEvent { public int type; public IntPtr serial; public int sendEvent; public IntPtr display, window, root, subwindow, time; public int x, y, xRoot, yRoot; public uint state, keycode; public int sameScreen; }
-    [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
-    [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XKeyEvent e);
-    [DllImport("libX11.so.6")] static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
-    [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
-
-    /// <summary>Presses or releases the Ctrl key on the window through the X server, as the keyboard does.</summary>
-    private static void CtrlKey(IntPtr window, bool down)
-    {
-        IntPtr display = XOpenDisplay(IntPtr.Zero);
-        XKeyEvent e = new XKeyEvent { type = down ? 2 : 3, window = window, keycode = XKeysymToKeycode(display, (IntPtr)0xffe3), state = down ? 0u : 4u, sameScreen = 1 };
-        XSendEvent(display, window, false, (IntPtr)(down ? 1 : 2), ref e); // KeyPress, KeyRelease (their masks 1, 2)
-        XCloseDisplay(display);
-    }
-
     [Fact]
     public void CtrlClickAddsAndRemovesARowOfTheSelection()
     {
@@ -381,7 +364,7 @@ public class MainWindowFileEditViewTests
             });
             IntPtr window = w.Do(f => Ctl<DataGridView>(f, "fileListDataGridView").Handle);
             click(0, 0);
-            CtrlKey(window, true);
+            MainWindow.XSend(window, 2, 0, 0xffe3, 0); // Control_L pressed, as the keyboard gives it (Mono's ModifierKeys reads it)
             w.Wait(300);
             click(2, 8);
             w.Wait(300);
@@ -391,7 +374,7 @@ public class MainWindowFileEditViewTests
                 Assert.True(w.Do(f => Ctl<ToolStripItem>(f, item).Enabled), item);
             }
             click(2, 8);
-            CtrlKey(window, false);
+            MainWindow.XSend(window, 3, 4, 0xffe3, 0);
             w.Wait(300);
             Assert.Equal(new[] { 0 }, selected());
         }

@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using Zalnodor;
+using Zalnodor.Music.Database;
 
 // The program keeps its library and settings per user, in folders taken from the environment: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -149,5 +151,75 @@ public sealed class MainWindow : IDisposable
             f.Save();
         }
         return path;
+    }
+
+    /// <summary>12 s of 44.1 kHz 16-bit stereo tones that change every 0.25 s, chosen by seed (a song a fingerprint can tell), tagged as
+    /// <see cref="MakeSong"/> does with the file's name as title (no artist, album or track by default); returns its fingerprint.</summary>
+    public static string ToneSong(string path, int seed, string artist = "", string album = "", uint track = 0)
+    {
+        MakeSong(path, Path.GetFileNameWithoutExtension(path), artist, album, track: track, seconds: 12);
+        byte[] file = File.ReadAllBytes(path);
+        int data = 44100 * 4 * 12, start = file.Length - data;
+        // MakeSong writes the samples last when the tags go in front (ID3) or first (RIFF chunk)
+        for (int i = 0; i < file.Length - 3; i++) { if (file[i] == 'd' && file[i + 1] == 'a' && file[i + 2] == 't' && file[i + 3] == 'a') { start = i + 8; break; } }
+        Random random = new Random(seed);
+        double f1 = 0, f2 = 0;
+        for (int i = 0; i < data / 4; i++)
+        {
+            if (i % 11025 == 0) { f1 = 300 + random.Next(2700); f2 = 300 + random.Next(2700); }
+            short v = (short)(8000 * Math.Sin(2 * Math.PI * f1 * i / 44100) + 8000 * Math.Sin(2 * Math.PI * f2 * i / 44100));
+            BitConverter.GetBytes(v).CopyTo(file, start + i * 4);
+            BitConverter.GetBytes(v).CopyTo(file, start + i * 4 + 2);
+        }
+        File.WriteAllBytes(path, file);
+        int pos = start;
+        return AMG.Lasso.Fingerprint.Generate((int)(Zalnodor.Music.File.SongFinder.GetSongFile(path).getFineDuration() * 1000.0), 2, 44100, 2, delegate(int skipMs)
+        {
+            byte[] buf = new byte[44100 * 4];
+            Array.Copy(file, pos, buf, 0, Math.Max(0, Math.Min(buf.Length, start + data - pos)));
+            pos = Math.Min(start + data, pos + buf.Length);
+            return buf;
+        }).ToString();
+    }
+
+    /// <summary>Makes the library the window opens, new and open (before the start).</summary>
+    public static IMasterDatabase2 OpenLibrary()
+    {
+        string dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
+        Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
+        DatabaseObjectBuilder.Setup(new DBInitParameter("3.0", null));
+        IMasterDatabase2 db = DatabaseObjectBuilder.CreateMasterDBObject2();
+        db.CreateDatabase(dbPath);
+        db.OpenDatabase(dbPath);
+        return db;
+    }
+
+    /// <summary>The library the window opens, with the given song files (made before the start); returns their song IDs.</summary>
+    public static List<string> Library(params string[] files)
+    {
+        IMasterDatabase2 db = OpenLibrary();
+        List<string> ids = new List<string>();
+        foreach (string file in files) ids.Add(db.AddSong_NoEvent(0, Zalnodor.Music.File.SongFinder.GetSongFile(file).readSongInfo(), null));
+        db.CloseDatabase();
+        return ids;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Size = 192)]
+    struct XInputEvent { public int type; public IntPtr serial; public int sendEvent; public IntPtr display, window, root, subwindow, time; public int x, y, xRoot, yRoot; public uint state, detail; public int sameScreen; }
+    [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+    [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XInputEvent e);
+    [DllImport("libX11.so.6")] static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+    [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+
+    /// <summary>
+    /// Sends the window an event through the X server, as the keyboard or the mouse gives it: a key press or release
+    /// (type 2, 3; <paramref name="detail"/> a keysym) or a button press or release at (5, 5) (type 4, 5; the button).
+    /// </summary>
+    public static void XSend(IntPtr window, int type, uint state, uint detail, int time)
+    {
+        IntPtr display = XOpenDisplay(IntPtr.Zero);
+        XInputEvent e = new XInputEvent { type = type, window = window, time = (IntPtr)time, x = 5, y = 5, state = state, detail = type < 4 ? XKeysymToKeycode(display, (IntPtr)detail) : detail, sameScreen = 1 };
+        XSendEvent(display, window, false, (IntPtr)(1 << (type - 2)), ref e); // the event's mask: KeyPress 1, KeyRelease 2, ButtonPress 4, ButtonRelease 8
+        XCloseDisplay(display);
     }
 }

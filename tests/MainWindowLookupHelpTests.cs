@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using Zalnodor;
-using Zalnodor.Music.Database;
 
 /// <summary>
 /// Lookup of chosen songs, the flash update of a player from its CD TOC request, and the Help menu, run from the program's start.
@@ -33,28 +32,8 @@ public class MainWindowLookupHelpTests
     /// <summary>A 12 s song of changing tones and a lookup catalogue that knows it (its fingerprint, composer and its album's TOC).</summary>
     static string ToneSongInCatalogue(string home, string toc)
     {
-        string path = MainWindow.MakeSong(Path.Combine(home, "music", "lake.wav"), "lake", "Sora Band", "Sky Songs", seconds: 12);
-        byte[] file = File.ReadAllBytes(path);
-        int data = 44100 * 4 * 12, start = file.Length - data;
-        for (int i = 0; i < file.Length - 3; i++) { if (file[i] == 'd' && file[i + 1] == 'a' && file[i + 2] == 't' && file[i + 3] == 'a') { start = i + 8; break; } }
-        Random random = new Random(1);
-        double f1 = 0, f2 = 0;
-        for (int i = 0; i < data / 4; i++)
-        {
-            if (i % 11025 == 0) { f1 = 300 + random.Next(2700); f2 = 300 + random.Next(2700); }
-            short v = (short)(8000 * Math.Sin(2 * Math.PI * f1 * i / 44100) + 8000 * Math.Sin(2 * Math.PI * f2 * i / 44100));
-            BitConverter.GetBytes(v).CopyTo(file, start + i * 4);
-            BitConverter.GetBytes(v).CopyTo(file, start + i * 4 + 2);
-        }
-        File.WriteAllBytes(path, file);
-        int pos = start;
-        string print = AMG.Lasso.Fingerprint.Generate(12000, 2, 44100, 2, delegate(int skipMs)
-        {
-            byte[] buf = new byte[44100 * 4];
-            Array.Copy(file, pos, buf, 0, Math.Max(0, Math.Min(buf.Length, start + data - pos)));
-            pos = Math.Min(start + data, pos + buf.Length);
-            return buf;
-        }).ToString();
+        string path = Path.Combine(home, "music", "lake.wav");
+        string print = MainWindow.ToneSong(path, 1, "Sora Band", "Sky Songs", 1);
         string catalogue = Path.Combine(home, "catalogue.xml");
         File.WriteAllText(catalogue,
             "<catalogue><performer id='P1' name='Sora Band' /><performer id='P2' name='Hana Composer' /><album id='A1' title='Sky Songs' artistID='P1' language='en' date='2001 03 14' toc='" + toc + "'>" +
@@ -63,26 +42,13 @@ public class MainWindowLookupHelpTests
         return path;
     }
 
-    /// <summary>The library the window opens, with the given songs (made before the start).</summary>
-    static void Library(params string[] files)
-    {
-        string dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
-        Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
-        DatabaseObjectBuilder.Setup(new DBInitParameter("3.0", null));
-        IMasterDatabase2 db = DatabaseObjectBuilder.CreateMasterDBObject2();
-        db.CreateDatabase(dbPath);
-        db.OpenDatabase(dbPath);
-        foreach (string file in files) db.AddSong_NoEvent(0, Zalnodor.Music.File.SongFinder.GetSongFile(file).readSongInfo(), null);
-        db.CloseDatabase();
-    }
-
     [Fact]
     public void LookupOfChosenSongsAppliesTheCandidate()
     {
         MainWindow w = new MainWindow();
         try
         {
-            Library(ToneSongInCatalogue(w.Home, "00009600041A"));
+            MainWindow.Library(ToneSongInCatalogue(w.Home, "00009600041A"));
             // the user has chosen in the options to take the titles and composers found
             new Zalnodor.DataManager.UserSettingAccesser().SaveLookupSongSettingInfo(new Zalnodor.DataManager.LookupSongSettingInfo { MaskFlag = (int)(Zalnodor.Controls.AmgReplaceDataFlags.Title | Zalnodor.Controls.AmgReplaceDataFlags.Composer) });
             bool applied = false;
@@ -196,7 +162,7 @@ public class MainWindowLookupHelpTests
     public void WebSearchOfAnArtistGoesToWikipedia()
     {
         MainWindow w = new MainWindow();
-        Library(MainWindow.MakeSong(Path.Combine(w.Home, "music", "a.wav"), "Alpha", "Band", "First"));
+        MainWindow.Library(MainWindow.MakeSong(Path.Combine(w.Home, "music", "a.wav"), "Alpha", "Band", "First"));
         using (w.Start())
         {
             DataGridView grid = w.Field<DataGridView>("fileListDataGridView");

@@ -30,12 +30,7 @@ public class MainWindowPlaylistPlayerTests
         MainWindow w = new MainWindow();
         // the panel's playing song is kept for the process: a window of an earlier test must not leave one
         typeof(MainFrameForm).Assembly.GetType("Zalnodor.PlayerPanelInfo").GetField("SongID").SetValue(null, null);
-        string dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
-        Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
-        DatabaseObjectBuilder.Setup(new DBInitParameter("3.0", null));
-        IMasterDatabase2 db = DatabaseObjectBuilder.CreateMasterDBObject2();
-        db.CreateDatabase(dbPath);
-        db.OpenDatabase(dbPath);
+        IMasterDatabase2 db = MainWindow.OpenLibrary();
         string[][] songs = { new[] { "Alpha", "Artist A", "Album 1" }, new[] { "Beta", "Artist A", "Album 1" }, new[] { "Gamma", "Artist B", "Album 2" } };
         ids = new string[songs.Length];
         for (int i = 0; i < songs.Length; i++)

@@ -92,25 +92,6 @@ public class MainWindowToolsDeviceLookupTests
         }
     }
 
-    /// <summary>Songs in the library the window opens (made before the start).</summary>
-    static List<string> LibraryWithSongs(MainWindow w, params string[] titles)
-    {
-        string dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zalnodor_Corporation", "KMEEX", "zalnodor.db");
-        Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
-        DatabaseObjectBuilder.Setup(new DBInitParameter("3.0", null));
-        IMasterDatabase2 db = DatabaseObjectBuilder.CreateMasterDBObject2();
-        db.CreateDatabase(dbPath);
-        db.OpenDatabase(dbPath);
-        List<string> ids = new List<string>();
-        foreach (string title in titles)
-        {
-            string wav = MainWindow.MakeSong(Path.Combine(w.Home, "lib", title + ".wav"), title, "Band", "First");
-            ids.Add(db.AddSong_NoEvent(0, Zalnodor.Music.File.SongFinder.GetSongFile(wav).readSongInfo(), null));
-        }
-        db.CloseDatabase();
-        return ids;
-    }
-
     [Fact]
     public void DeviceFolderAtStartIsRegisteredAndSynced()
     {
@@ -118,7 +99,7 @@ public class MainWindowToolsDeviceLookupTests
         string device = Path.Combine(w.Home, "player");
         Directory.CreateDirectory(Path.Combine(device, "zalnodor.dap"));
         Environment.SetEnvironmentVariable("ZALNODOR_DEVICES", device);
-        List<string> songs = LibraryWithSongs(w, "Alpha", "Bravo");
+        List<string> songs = MainWindow.Library(Array.ConvertAll(new[] { "Alpha", "Bravo" }, title => MainWindow.MakeSong(Path.Combine(w.Home, "lib", title + ".wav"), title, "Band", "First")));
         bool completed = false;
         w.OnDialog = d =>
         {
@@ -156,42 +137,13 @@ public class MainWindowToolsDeviceLookupTests
         }
     }
 
-    /// <summary>12 s of 44.1 kHz 16-bit stereo tones that change every 0.25 s, chosen by seed (a song a fingerprint can tell), without
-    /// artist, album or track tags; returns its fingerprint.</summary>
-    static string ToneSong(string path, int seed)
-    {
-        MainWindow.MakeSong(path, Path.GetFileNameWithoutExtension(path), "", "", track: 0, seconds: 12);
-        byte[] file = File.ReadAllBytes(path);
-        int data = 44100 * 4 * 12, start = file.Length - data;
-        // MakeSong writes the samples last when the tags go in front (ID3) or first (RIFF chunk)
-        for (int i = 0; i < file.Length - 3; i++) { if (file[i] == 'd' && file[i + 1] == 'a' && file[i + 2] == 't' && file[i + 3] == 'a') { start = i + 8; break; } }
-        Random random = new Random(seed);
-        double f1 = 0, f2 = 0;
-        for (int i = 0; i < data / 4; i++)
-        {
-            if (i % 11025 == 0) { f1 = 300 + random.Next(2700); f2 = 300 + random.Next(2700); }
-            short v = (short)(8000 * Math.Sin(2 * Math.PI * f1 * i / 44100) + 8000 * Math.Sin(2 * Math.PI * f2 * i / 44100));
-            BitConverter.GetBytes(v).CopyTo(file, start + i * 4);
-            BitConverter.GetBytes(v).CopyTo(file, start + i * 4 + 2);
-        }
-        File.WriteAllBytes(path, file);
-        int pos = start;
-        return AMG.Lasso.Fingerprint.Generate((int)(Zalnodor.Music.File.SongFinder.GetSongFile(path).getFineDuration() * 1000.0), 2, 44100, 2, delegate(int skipMs)
-        {
-            byte[] buf = new byte[44100 * 4];
-            Array.Copy(file, pos, buf, 0, Math.Max(0, Math.Min(buf.Length, start + data - pos)));
-            pos = Math.Min(start + data, pos + buf.Length);
-            return buf;
-        }).ToString();
-    }
-
     [Fact]
     public void BackgroundLookupGivesFoundSongsTheirDataAndStopsOnSecondClick()
     {
         MainWindow w = new MainWindow();
         // As in issue 21: songs without tags, two of them in the catalogue (in two albums), one not.
-        string dir = Path.Combine(w.Home, "music"), one = ToneSong(Path.Combine(dir, "one.wav"), 1), two = ToneSong(Path.Combine(dir, "two.wav"), 2);
-        ToneSong(Path.Combine(dir, "three.wav"), 3);
+        string dir = Path.Combine(w.Home, "music"), one = MainWindow.ToneSong(Path.Combine(dir, "one.wav"), 1), two = MainWindow.ToneSong(Path.Combine(dir, "two.wav"), 2);
+        MainWindow.ToneSong(Path.Combine(dir, "three.wav"), 3);
         File.WriteAllText(Path.Combine(w.Home, "catalogue.xml"), "<catalogue><performer id='P1' name='Sora Band' /><performer id='P2' name='Kaze Trio' /><performer id='P3' name='Hana' />" +
             "<album id='A1' title='Sky Songs' artistID='P1'><track id='T1' title='Blue Lake' time='12' performerID='P1' composerID='P3' fingerprint='" + one + "' /></album>" +
             "<album id='A2' title='Night Roads' artistID='P2'><track id='T3' title='Moon Road' time='12' performerID='P2' fingerprint='" + two + "' /></album></catalogue>");
