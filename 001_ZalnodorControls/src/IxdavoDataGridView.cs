@@ -64,7 +64,11 @@ namespace Zalnodor.Controls
 
         public IxdavoDataGridView()
         {
-            HorizontalScrollBar.Scroll += HorizontalScrollBar_Scroll;
+            // Monoのときだけ（.NET にはこの欄が無く、横スクロールも正しく動く）
+            if (FirstColumnIndexField != null)
+            {
+                HorizontalScrollBar.Scroll += HorizontalScrollBar_Scroll;
+            }
         }
 
         public DISPLAY_MODE DisplayMode { get; set; }
@@ -663,7 +667,7 @@ namespace Zalnodor.Controls
             int left = 0;
             foreach (DataGridViewColumn column in columns)
             {
-                if (FirstColumnIndexField != null && (e.NewValue >= HorizontalScrollBar.Value ? left >= e.NewValue : left + column.Width > e.NewValue))
+                if (e.NewValue >= HorizontalScrollBar.Value ? left >= e.NewValue : left + column.Width > e.NewValue)
                 {
                     FirstColumnIndexField.SetValue(this, column.DisplayIndex);
                     e.NewValue = Math.Min(left, e.NewValue);
