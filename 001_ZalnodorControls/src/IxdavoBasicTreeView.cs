@@ -416,6 +416,7 @@ namespace Zalnodor.Controls
             }
 
             EndUpdateTreeView();
+            OnAfterSelect(new TreeViewEventArgs(this.SelectedNode));
         }
         /// <summary>
         /// 選択ノードの見た目のイメージクローンを取得
@@ -897,7 +898,8 @@ namespace Zalnodor.Controls
 
                         // With a node selected, the base OnKeyUp is not called, so KeyUp handlers
                         // do not see F2. BeginEdit also goes through OnBeforeLabelEdit.
-                        this.SelectedNode.BeginEdit();
+                        if (this.LabelEdit)
+                            this.SelectedNode.BeginEdit();
                         break;
                     }
                     // 基本クラスのメソッドの呼び出し
