@@ -972,7 +972,7 @@ namespace Zalnodor.Controls
             foreach (TargetDeviceListInfo deviceInfo in this._tagetDeviceList) {
 
                 if (deviceInfo._initialized.Equals(false)) {
-                    if (deviceInfo._driveLetter.Equals(driveLetter)) {
+                    if (deviceInfo._driveLetter == driveLetter) {
                         RemoveDeviceInfo(deviceInfo, true);
                         ret = true;
                         break;
@@ -1582,10 +1582,10 @@ namespace Zalnodor.Controls
         public bool ChangeTargetInfo(UInt32 targetId, String newTargetName, Image newIcon,object userData) {
             bool ret = false;
             foreach (TargetDeviceListInfo target in this._tagetDeviceList) {
-                // Every entry's guid is parsed here, including uninitialized ones, and only the
+                // Only initialized entries' guids are parsed here, and only the
                 // first match is changed. A null argument leaves that field unchanged, so no value
                 // can be cleared through this method.
-                if (Convert.ToUInt32(target._targetGuid) == targetId) {
+                if (target._initialized && Convert.ToUInt32(target._targetGuid) == targetId) {
                     if (newTargetName != null) target._targetText = newTargetName;
                     if (newIcon != null) target._iconImage = newIcon;
                     if (userData!=null)target._userData = userData;
