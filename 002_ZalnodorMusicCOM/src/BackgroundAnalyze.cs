@@ -229,6 +229,7 @@ namespace Zalnodor.Music.COM
                 // The state is set to Running before the thread starts, so a second call arriving
                 // at once does not create another thread.
                 AnalyzeState = BackgroundAnalyzeState.Running;
+                _keepAlive = true;
                 _backgroungThread.Start();
             }
             else if (AnalyzeState.Equals(BackgroundAnalyzeState.Ready))
@@ -254,7 +255,6 @@ namespace Zalnodor.Music.COM
                 int progressPercent = -1;
 
                 _analyzeCancel = false;
-                _keepAlive = true;
 
                 AnalysisFileStatus fileStatus = AnalysisFileStatus.NoAnalysisFile;
                 while (_keepAlive)
@@ -269,13 +269,20 @@ namespace Zalnodor.Music.COM
                         fileStatus = AnalysisFileStatus.NoAnalysisFile;
                         this.Suspend();
                     }
+                    else if (IsSusspend)
+                    {
+                        AnalyzeState = BackgroundAnalyzeState.Ready;
+                        ewh.WaitOne();
+                        continue;
+                    }
                    else
                     {
                        fileStatus = GetAnalyzeFile(ref fileInfo);
                     }
-                    // While suspended, a found file is not analysed. Only the NoAnalysisFile
-                    // branch waits, so a suspended worker that still finds files keeps polling.
-                    if (!IsSusspend && AnalysisFileStatus.FileFound == fileStatus)
+                    // While suspended, nothing is fetched and the worker waits on the handle, so
+                    // queued requests stay queued. A file fetched just before a suspend pauses in
+                    // the progress callback.
+                    if (AnalysisFileStatus.FileFound == fileStatus)
                     {
                         #region 解析ファイルあり
 
@@ -591,11 +598,10 @@ namespace Zalnodor.Music.COM
                     }
                     else if (fileStatus == AnalysisFileStatus.FileNotFound)
                     {
-                        // The lookup uses target 0, while the success and failure paths use
-                        // fileInfo.targetID.
+                        // The lookup uses fileInfo.targetID, as the success and failure paths do.
                         using (this._dbMaster.Lock())
                         {
-                            ISongInfo song = this._dbMaster.FindSongByID(0, fileInfo.songID);
+                            ISongInfo song = this._dbMaster.FindSongByID(fileInfo.targetID, fileInfo.songID);
                             if (song != null)
                             {
                                 _dbMaster.SetSongAtt(fileInfo.songID,
@@ -778,10 +784,10 @@ namespace Zalnodor.Music.COM
                 {
                     _analyzeRequestQueue.Enqueue(songId);
 
-                    // Start either wakes the idle worker or starts a new one. The cancel flag then
-                    // drops any song in progress so the request is handled next.
-                    this.Start();
+                    // The cancel flag drops any song in progress so the request is handled next.
+                    // Start then either wakes the idle worker or starts a new one.
                     this._analyzeCancel = true;
+                    this.Start();
                 }
             }
         }
@@ -794,6 +800,7 @@ namespace Zalnodor.Music.COM
                 if (_analyzeRequestQueue.Count > 0)
                 {
                     result = _analyzeRequestQueue.Dequeue();
+                    _analyzeCancel = false;
                 }
             }
             return result;
@@ -838,6 +845,7 @@ namespace Zalnodor.Music.COM
                             fileInfo.sampligRate = (uint)song.SAMPLE_RATE;
                             fileInfo.targetID = targetID;
                             fileInfo.masterSongID = path.UniqueID;
+                            fileInfo.genreName = song.GENRE_NAME;
 
                             r = true;
 
