@@ -37,8 +37,8 @@ namespace Zalnodor.Music.COM
             for (int index = 0; index < vals.Length; index = index + 2)
             {
                 Int16 pcm = BitConverter.ToInt16(vals, index);
-                // Math.Abs on Int16.MinValue (-32768) throws OverflowException.
-                int pcmABS = Math.Abs(pcm);
+                // Widened to int first: Math.Abs on Int16.MinValue (-32768) throws OverflowException.
+                int pcmABS = Math.Abs((int)pcm);
 
                 _sumPeak = _sumPeak + pcmABS;
                 _sumAverage = _sumAverage + pcmABS;
