@@ -97,7 +97,11 @@ namespace Zalnodor.Music.Database
 					if (count < outputTable.Rows.Count) {
 						outputTable.Rows.RemoveAt(outputTable.Rows.Count - 1);
 					} else {
+						int before = outputTable.Rows.Count;
 						insViewToTable(outputTable, inputView, outputTable.Rows.Count);
+						if (outputTable.Rows.Count == before) {
+							break;
+						}
 					}
 				}
 			}
@@ -133,7 +137,11 @@ namespace Zalnodor.Music.Database
 				// as long as the view has more rows.
 				outputTable.Rows.RemoveAt(pos);
 				while (outputTable.Rows.Count < count) {
+					int before = outputTable.Rows.Count;
 					insViewToTable(outputTable, inputView, outputTable.Rows.Count);
+					if (outputTable.Rows.Count == before) {
+						break;
+					}
 				}
 			}
 
