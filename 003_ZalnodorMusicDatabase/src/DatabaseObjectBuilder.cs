@@ -88,8 +88,8 @@ namespace Zalnodor.Music.Database
                 {
                     throw;
                 }
-                // Only a missing file is created; other open errors are swallowed when forceCreate
-                // is true and the unopened db is returned.
+                // Only a missing file is created; other open errors are rethrown even when
+                // forceCreate is true.
                 if (ex.errorType == MusicDatabaseException.ErrorType.FileNotFound)
                 {
                     try
@@ -103,6 +103,10 @@ namespace Zalnodor.Music.Database
                         // path and the cause.
                         throw new MusicDatabaseException(dev.DatabaseFile.ManagedPath, MusicDatabaseException.ErrorType.CannotOpen, inner.Message, inner);
                     }
+                }
+                else
+                {
+                    throw;
                 }
             }
             return db;
