@@ -281,7 +281,11 @@ namespace Zalnodor.Tests
                 using (DbCommand cmd = conn.CreateCommand())
                 {
                     cmd.CommandText = "DROP TABLE T_INFO; CREATE TABLE T_SONG_TARGET (SONG_ID text); CREATE TABLE T_TARGETPICT (PICT_ID text);"
-                        + "UPDATE T_DBATT SET STR_VALUE1 = '2.0';";
+                        + "UPDATE T_DBATT SET STR_VALUE1 = '2.0';"
+                        // an ordinary and a device playlist with an attribute each, and an attribute of no song
+                        + "INSERT INTO T_PLAYLIST (PLAYLIST_ID, TARGET_ID) VALUES ('mine', 0), ('device', 5);"
+                        + "INSERT INTO T_PLAYLISTATT (PLAYLIST_ID, TARGET_ID, ATT_ID, ATT_SUB_ID) VALUES ('mine', 0, 1, 0), ('device', 5, 1, 0);"
+                        + "INSERT INTO T_SONGATT (SONG_ID, ATT_ID, ATT_SUB_ID) VALUES ('gone', 1, 0);";
                     cmd.ExecuteNonQuery();
                 }
             }
@@ -298,6 +302,17 @@ namespace Zalnodor.Tests
                 Assert.Equal("One", db.FindSongByID(0, song).SONG_NAME);
                 Assert.Single(db.GetSongAttTable().Select(string.Format("SONG_ID='{0}' and ATT_ID=1004 and ATT_SUB_ID=1", song)));
                 Assert.Empty(db.GetInfoTable().Select());
+                Assert.Empty(db.GetSongAttTable().Select("SONG_ID='gone'"));
+            }
+            using (DbConnection conn = DatabaseObjectBuilder.GetProviderFactory().CreateConnection())
+            {
+                conn.ConnectionString = "data source=" + newPath;
+                conn.Open();
+                using (DbCommand cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = "SELECT group_concat(PLAYLIST_ID) FROM T_PLAYLISTATT";
+                    Assert.Equal("mine", cmd.ExecuteScalar());
+                }
             }
         }
     }

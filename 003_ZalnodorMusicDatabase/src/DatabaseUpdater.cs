@@ -52,14 +52,14 @@ namespace Zalnodor.Music.Database
                         // itself is cleared after its songs.
                         string[] sqls = new string[]
                         {
-                            "delete from T_SONGATT where not exists(select * from T_SONG_MASTER m where m.SONG_ID = SONG_ID) ;",
+                            "delete from T_SONGATT where not exists(select * from T_SONG_MASTER m where m.SONG_ID = T_SONGATT.SONG_ID) ;",
                             "delete from T_SONG_TARGET ;",
-                            "delete from T_PLAYLISTATT where exists(select * from T_PLAYLIST p where p.TARGET_ID <> 0 and p.PLAYLIST_ID = PLAYLIST_ID) ;",
+                            "delete from T_PLAYLISTATT where exists(select * from T_PLAYLIST p where p.TARGET_ID <> 0 and p.PLAYLIST_ID = T_PLAYLISTATT.PLAYLIST_ID) ;",
                             "delete from T_PLAYLIST_SONG where TARGET_ID <> 0 ;",
                             "delete from T_PLAYLIST where TARGET_ID <> 0 ;",
                             "delete from T_TARGET ;",
                             "delete from T_TARGETPICT ;",
-                            "delete from T_PICT where not exists(select * from T_SONG_MASTER m where m.PICT_ID = PICT_ID) ;",
+                            "delete from T_PICT where not exists(select * from T_SONG_MASTER m where m.PICT_ID = T_PICT.PICT_ID) ;",
                             "insert into T_SONGATT (SONG_ID, ATT_ID, ATT_SUB_ID,   INT_VALUE1, INT_VALUE2, INT_VALUE3, INT_VALUE4, INT_VALUE5,   STR_VALUE1, STR_VALUE2, STR_VALUE3, STR_VALUE4, STR_VALUE5)select SONG_ID, 1004, 1,  0, 0, 0, 0, 0, '', '', '','','' from T_SONG_MASTER where not exists(select * from T_SONGATT where SONG_ID=T_SONG_MASTER.SONG_ID and ATT_ID=1004 and ATT_SUB_ID=1) ;",
                         };
                         using (DbCommand cmd = conn.CreateCommand())
@@ -152,10 +152,10 @@ namespace Zalnodor.Music.Database
                     {
                         string[] sqls = new string[]
                         {
-                            "delete from T_SONGATT where not exists(select * from T_SONG_MASTER m where m.SONG_ID = SONG_ID) ;",
+                            "delete from T_SONGATT where not exists(select * from T_SONG_MASTER m where m.SONG_ID = T_SONGATT.SONG_ID) ;",
                             "delete from T_SONG_TARGET ;",
                             "delete from T_TARGETPICT ;",
-                            "delete from T_PICT where not exists(select * from T_SONG_MASTER m where m.PICT_ID = PICT_ID) ;",
+                            "delete from T_PICT where not exists(select * from T_SONG_MASTER m where m.PICT_ID = T_PICT.PICT_ID) ;",
                             "insert into T_SONGATT (SONG_ID, ATT_ID, ATT_SUB_ID,   INT_VALUE1, INT_VALUE2, INT_VALUE3, INT_VALUE4, INT_VALUE5,   STR_VALUE1, STR_VALUE2, STR_VALUE3, STR_VALUE4, STR_VALUE5)select SONG_ID, 1001, 0,  0, 0, 0, 0, 0, '', '', '','','' from T_SONG_MASTER where not exists(select * from T_SONGATT where SONG_ID=T_SONG_MASTER.SONG_ID and ATT_ID=1001 and ATT_SUB_ID=0) ;",
                         };
                         using (DbCommand cmd = conn.CreateCommand())
