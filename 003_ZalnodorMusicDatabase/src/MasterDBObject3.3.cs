@@ -949,9 +949,6 @@ namespace Zalnodor.Music.Database
                         deleteNoUsePicture(strPictIDOld);
                     }
                 }
-                catch
-                {
-                }
                 finally
                 {
                     // 高速化のためにループ内で毎回Updateしない
