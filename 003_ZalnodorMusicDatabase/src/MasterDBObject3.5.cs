@@ -195,8 +195,14 @@ namespace Zalnodor.Music.Database {
 								// names already exist are skipped.
 								idx = htFiles[strFile];		// 1以上のはず
 								htFiles[strFile] = htFiles[strFile] + 1;	// +1しておく
-								strFileNext = string.Format("{0}({1}){2}", strNoExt, idx, strExt);
+								string strSuffix = string.Format("({0})", idx);
+								string strBase = strNoExt;
+								if(nLimitFileName < strBase.Length + strSuffix.Length + strExt.Length) {
+									strBase = strBase.Substring(0, Math.Max(0, nLimitFileName - strSuffix.Length - strExt.Length));
+								}
+								strFileNext = strBase + strSuffix + strExt;
 							} while(htFiles.ContainsKey(strFileNext)); // 存在しない番号を使う
+							htFiles.Add(strFileNext, 1);
 							dic.Add(id, strFileNext);
 						}
 						#endregion
@@ -337,7 +343,7 @@ namespace Zalnodor.Music.Database {
 											Dictionary<string, string> ht = new Dictionary<string, string>(cmp);
 											_files.Add(s, ht);
 											break;
-										} else if(_files[s].Count < LIMIT_FILES) {
+										} else if(_files[s].Count < LIMIT_FILES && !_files[s].ContainsKey(strTgtFile)) {
 											break;
 										}
 										i++;
