@@ -193,11 +193,12 @@ namespace Zalnodor.Music.Database
                     {
                         throw new InvalidOperationException("TableNameを設定しないとこの操作はできません");
                     }
-                    _table = _createTable(_tableName);
+                    DataTable table = _createTable(_tableName);
                     lock (Connection)
                     {
-                        _getAdapter().Fill(_table);
+                        _getAdapter().Fill(table);
                     }
+                    _table = table;
                 }
                 return _table;
             }
