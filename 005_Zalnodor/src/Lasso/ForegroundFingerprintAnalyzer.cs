@@ -682,7 +682,7 @@ namespace Zalnodor.Lasso
                 {
                     string songID = this.requestQueue.Dequeue();
                     // A song that cannot be started has already been reported as failed inside
-                    // AddTrackRequest.
+                    // AddTrackRequest, or is still pending from an earlier request.
                     if (!this.AddTrackRequest(songID))
                     {
                         return false;
@@ -694,12 +694,12 @@ namespace Zalnodor.Lasso
         }
 
         /// <summary>
-        /// Only one composer id is dequeued per call; the rest are started one by one from the
-        /// progress callback.
+        /// Only one composer lookup is started per call, skipping ids already registered; the rest
+        /// are started one by one from the progress callback.
         /// </summary>
         private bool NextComposerRequest()
         {
-            if (this.requestQueueComposer.Count > 0)
+            while (this.requestQueueComposer.Count > 0)
             {
                 string composerId = this.requestQueueComposer.Dequeue();
                 if (this.ExecuteComposerRequest(composerId))
@@ -717,7 +717,11 @@ namespace Zalnodor.Lasso
                 return false;
             }
             // A response slot is created before the song lookup so that failure can be recorded in
-            // it. Dictionary.Add throws if the same song id is already pending.
+            // it. A song id that is already pending is not started again.
+            if (this.dictTrackAlbum.ContainsKey(songID))
+            {
+                return false;
+            }
             this.dictTrackAlbum.Add(songID, new ForegroungFingerprintResponse());
             ISongInfo info;
             ISongFile file;
@@ -743,8 +747,9 @@ namespace Zalnodor.Lasso
                     this.DesiredLangugaeSettingMethod.Invoke(), composerId);
                 int artistTaskId = this.taskManComposer.AddRequest(new TaskMethodHandler(artistTask.Exec), artistTask);
                 this.composerRequestIds.Add(artistTaskId);
+                return true;
             }
-            return true;
+            return false;
         }
 
         private void ProgressReports(string songId, ForegroundFingerprintAnalysisPhase phase, TaskState state, AmgLassoResponseState result)
