@@ -614,7 +614,10 @@ namespace Zalnodor {
                         this.fileListDataGridView.Rows[e.RowIndex].Selected = true;
                         // A right click on an unselected row selects only that row, so the menu
                         // acts on the row under the cursor.
-                        this.fileListDataGridView.CurrentCell = this.fileListDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
+                        if (e.ColumnIndex >= 0)
+                        {
+                            this.fileListDataGridView.CurrentCell = this.fileListDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
+                        }
                     }
 
                     // The context menu opens only after a right click on a data row. A right click
@@ -708,7 +711,7 @@ namespace Zalnodor {
             {
                 // A null or empty sync time means the song was never synchronized, so a status
                 // message is shown instead of a date.
-                if (string.IsNullOrEmpty((string)e.Value))
+                if (string.IsNullOrEmpty(e.Value as string))
                 {
                     e.Value = Zalnodor.Properties.Resources.String_Status_NotSynchronizedSong;
                 }
