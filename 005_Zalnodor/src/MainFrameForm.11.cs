@@ -400,7 +400,7 @@ namespace Zalnodor
                                     if (ReadTocRequest(sTargetFolder) != null)
                                     {
                                         IxdavoLibraryTargetTreeNode node = libraryTargetTreeView.GetTargetNode(uint.Parse(sVolumeSerial));
-                                        if (node.IsFlashUpdateNode)
+                                        if (node != null && node.IsFlashUpdateNode)
                                         {
                                             targetImage = Zalnodor.Properties.CommonImageResource.FlashUpdateDevice;
                                         }
