@@ -177,7 +177,7 @@ namespace Zalnodor
                     // The timestamp is taken in UTC. In this format string T and Z are not format
                     // specifiers, so they appear as literal characters, for example
                     // 2012-03-04T05:06:07Z.
-                    sw.Write("&Timestamp={0}", AmazonUrlEncode(System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ")));
+                    sw.Write("&Timestamp={0}", AmazonUrlEncode(System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture)));
 
                     // Flushing is not strictly needed for a StringWriter, but it keeps the full
                     // query in the buffer before ToString reads it.
