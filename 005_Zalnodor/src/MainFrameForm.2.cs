@@ -123,13 +123,22 @@ namespace Zalnodor
 			// 同期処理に成功した場合はSyncStatを"成功":2にセットする。
 			if (true.Equals(e.Result))
 			{
-				ITargetDevice device = _dbMaster.TargetDevices[_dbMaster.TargetDevice];
-				TargetExtendInfo extend = GetTargetExtendInfo(device);
-				extend.Sync_Store(Assembly.GetExecutingAssembly().GetName().Version, 2);
-				SetTargetExtendInfo(device, extend);
-				string mountPath = _managedPathContext.GetRealPath(device.TargetFolder);
-				_dbMaster.UpdateDevice(device);
-				WriteOnlyTargetDeviceConfigSetting(mountPath, device);
+				try
+				{
+					ITargetDevice device = _dbMaster.TargetDevices[_dbMaster.TargetDevice];
+					TargetExtendInfo extend = GetTargetExtendInfo(device);
+					extend.Sync_Store(Assembly.GetExecutingAssembly().GetName().Version, 2);
+					SetTargetExtendInfo(device, extend);
+					string mountPath = _managedPathContext.GetRealPath(device.TargetFolder);
+					_dbMaster.UpdateDevice(device);
+					WriteOnlyTargetDeviceConfigSetting(mountPath, device);
+				}
+				catch (Exception ex)
+				{
+					System.Diagnostics.Trace.WriteLine(ex.StackTrace);
+					SyncIOExceptionError(ex.Message);
+					e.Result = false;
+				}
 			}
 		}
 		private void backgroundWorkerSync_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -577,14 +586,15 @@ namespace Zalnodor
 		/// </summary>
 		private void PeekTimerAndPaintMessage()
 		{
-			// Removes and dispatches only messages from 0x000F to 0x0113, keeping painting and
+			// Removes and dispatches only WM_PAINT and WM_TIMER messages, keeping painting and
 			// timers alive during a long UI-thread wait; input messages stay queued.
 			const int WM_PAINT = 0x000F;
 			const int WM_TIMER = 0x0113;
 			Win32API.MSG message = new Win32API.MSG();
 			while (true)
 			{
-				if (Win32API.PeekMessage(ref message, 0, WM_PAINT, WM_TIMER, Win32API.PeekMsgOption.Remove) == false)
+				if (Win32API.PeekMessage(ref message, 0, WM_PAINT, WM_PAINT, Win32API.PeekMsgOption.Remove) == false &&
+					Win32API.PeekMessage(ref message, 0, WM_TIMER, WM_TIMER, Win32API.PeekMsgOption.Remove) == false)
 				{
 					break;
 				}
