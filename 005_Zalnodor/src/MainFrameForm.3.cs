@@ -899,8 +899,12 @@ namespace Zalnodor
             DataGridView dataGridView = this.fileListDataGridView;
             if (Item.Owner.Name == this.contextMenu_ArtistAlbum.Name)
             {
-                // From the artist/album menu the album is taken from the first grid row, which
-                // throws when the grid has no rows.
+                // From the artist/album menu the album is taken from the first grid row; nothing
+                // is searched when the grid has no rows.
+                if (dataGridView.Rows.Count <= 0)
+                {
+                    return;
+                }
                 DataGridViewRow row = dataGridView.Rows[0];
                 albumName = (string)row.Cells["ALBUM_NAME"].Value;
                 // An artist name is passed only for a single non-All artist selection; otherwise
