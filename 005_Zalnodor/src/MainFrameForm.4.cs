@@ -691,6 +691,11 @@ namespace Zalnodor
 
             // The value and maximum are written only when they change, which avoids needless
             // redraws of the custom bar.
+            if (this.analysisProgressBar.ProgressMaximumValue < max)
+            {
+                this.analysisProgressBar.ProgressMaximumValue = max;
+            }
+
             if (this.analysisProgressBar.ProgressValue != now)
             {
                 this.analysisProgressBar.ProgressValue = now;
