@@ -685,15 +685,13 @@ namespace Zalnodor
 
                         frmSelect.webSearchWikipediaToolStripMenuItem.Click += delegate(object sender, EventArgs e)
                         {
-                            WebBrowser wb = new WebBrowser();
-                            wb.Url = new Uri(Properties.Resources.String_Wikipedia +
+                            System.Diagnostics.Process.Start(Properties.Resources.String_Wikipedia +
                                 HttpUtility.UrlEncode(frmSelect.lblAlbumTitle.Text,Encoding.UTF8));
                         };
 
                         frmSelect.webSearchAmazonToolStripMenuItem.Click += delegate(object sender, EventArgs e)
                         {
-                            WebBrowser wb = new WebBrowser();
-                            wb.Url = new Uri(Properties.Resources.String_Amazon +
+                            System.Diagnostics.Process.Start(Properties.Resources.String_Amazon +
                                 HttpUtility.UrlEncode(frmSelect.lblAlbumTitle.Text, Encoding.UTF8));
                         };
 
@@ -879,23 +877,30 @@ namespace Zalnodor
                                         // The cover is fetched from the URL in the response and
                                         // re-encoded as PNG. It is attached only to the first TOC
                                         // of that album, replacing the jacket chosen in the grid.
-                                        // A download error is not caught on this thread.
-                                        System.Net.WebRequest request = System.Net.WebRequest.Create(urlJacket);
-                                        using (System.Net.WebResponse wr = request.GetResponse())
-                                        using (Stream stream = wr.GetResponseStream())
-                                        using (Bitmap image = new Bitmap(stream))
-                                        using (MemoryStream s = new MemoryStream())
+                                        // A download error is logged and the cover is skipped.
+                                        try
                                         {
-                                            image.Save(s, ImageFormat.Png);
+                                            System.Net.WebRequest request = System.Net.WebRequest.Create(urlJacket);
+                                            using (System.Net.WebResponse wr = request.GetResponse())
+                                            using (Stream stream = wr.GetResponseStream())
+                                            using (Bitmap image = new Bitmap(stream))
+                                            using (MemoryStream s = new MemoryStream())
+                                            {
+                                                image.Save(s, ImageFormat.Png);
 
-                                            DateInformation timeinfo = new DateInformation();
+                                                DateInformation timeinfo = new DateInformation();
 
-                                            BinaryData data = new BinaryData();
-                                            data.Value = s.ToArray();
-                                            data.ServerUpdated = timeinfo;
-                                            data.ClientUpdated = timeinfo;
+                                                BinaryData data = new BinaryData();
+                                                data.Value = s.ToArray();
+                                                data.ServerUpdated = timeinfo;
+                                                data.ClientUpdated = timeinfo;
 
-                                            tocs2write[lookupItems[lstTocAlbum[i]].Tocs[0]].JacketImage = data;// Jacket_update_20141114
+                                                tocs2write[lookupItems[lstTocAlbum[i]].Tocs[0]].JacketImage = data;// Jacket_update_20141114
+                                            }
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            ExceptionLog.Write(ex, "FlushUpdate");
                                         }
                                     }
 
