@@ -817,6 +817,7 @@ namespace Zalnodor
                 }
                 break;
             case PlayState.SetOk:
+            case PlayState.Stopped:
                 if(playerPanel_ButtonZapPlaybackChange.Checked == true) {
                     _musicPlayer.ZapPlay(PlayerPanelInfo.ZapTime, PlayerPanelInfo.ZapPlayTime);
                 } else {
