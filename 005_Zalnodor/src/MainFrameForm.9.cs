@@ -811,8 +811,7 @@ namespace Zalnodor
 		/// </summary>
 		void PlaybackSuspendBeforeSynchronization()
 		{
-			if ( PlayState.Playing == _musicPlayer.PlayState || 
-				 PlayState.Pause == _musicPlayer.PlayState )
+			if ( PlayState.Playing == _musicPlayer.PlayState )
 			{
 				// 再開指示を有効にしてから一時停止する
 				_resumePlayback = true;
