@@ -375,6 +375,11 @@ namespace Zalnodor
 				return;
 			}
 
+			if (this.CheckTargetFolder(targetId).Equals(false))
+			{
+				return;
+			}
+
 			// Lassoバックルント解析停止
 			BackgroundAnalyzeSuspend();
 			backgroundFP.Suspend();
@@ -407,11 +412,6 @@ namespace Zalnodor
 
 			SyncProcWorkerThreadArgs args;
 			args.TargetId = targetId;
-
-			if (this.CheckTargetFolder(args.TargetId).Equals(false))
-			{
-				return;
-			}
 
 			// OnConfirmOverwriteShowDialogの再登録チェック
 			if (this.OnConfirmOverwriteShowDialog == null)
