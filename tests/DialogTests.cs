@@ -179,6 +179,18 @@ public class DialogTests : IDisposable
             Assert.Equal("Beatles", Find<TextBox>(f, "textBoxSecondKeyString").Text);
             Assert.Equal(SmartPlaylistTarget.Artist, Find<ComboBox>(f, "comboBoxFirstKey").SelectedValue);
         }
+
+        // a date rule picked by its "before" label keeps the dates before the value
+        var dated = new SmartPlaylistProperty();
+        using (var f = new SmartPlaylistForm(AutoplaylistEditMode.New, dated))
+        {
+            f.Show();
+            Find<ComboBox>(f, "comboBoxFirstKey").SelectedValue = SmartPlaylistTarget.RegistDate;
+            ComboBox operators = Find<ComboBox>(f, "comboBoxThirdKey");
+            operators.SelectedIndex = operators.FindStringExact(Zalnodor.Properties.Resources.String_SmartPlaylistRule3_Before);
+            Find<Button>(f, "buttonOk").PerformClick();
+        }
+        Assert.Equal(SmartPlaylistOperatorType.Before, dated.Rules[0].Operator);
     }
 
     [Fact]

@@ -442,8 +442,8 @@ namespace Zalnodor
 				case SmartPlaylistTarget.Synchronized:
 					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.Equal, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_Is));
 					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.NotEqual, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_IsNot));
-					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.After, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_Before));
-					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.Before, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_After));
+					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.Before, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_Before));
+					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.After, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_After));
 					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.InDate, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_InTheLast));
 					secondeKeyList.Add(new KeyValuePair<SmartPlaylistOperatorType, string>(SmartPlaylistOperatorType.NotInDate, Zalnodor.Properties.Resources.String_SmartPlaylistRule3_NotInTheLast));
 					break;
@@ -653,11 +653,8 @@ namespace Zalnodor
 							break;
 						case SmartPlaylistOperatorType.Equal:
 						case SmartPlaylistOperatorType.NotEqual:
-							this.textBoxSecondKeyString.Visible = true;
-							if (keyId == SmartPlaylistTarget.Synchronized)
-							{
-								this.comboBoxSecondKey.Visible = true;
-							}
+							this.textBoxSecondKeyString.Visible = keyId != SmartPlaylistTarget.Synchronized;
+							this.comboBoxSecondKey.Visible = keyId == SmartPlaylistTarget.Synchronized;
 							break;
 						default:
 							this.textBoxSecondKeyString.Visible = true;
