@@ -10,7 +10,7 @@ using Zalnodor.Music.Player;
 namespace Zalnodor.Tests
 {
     /// <summary>
-    /// MusicPlayer driven as the main window drives it (MainFrameForm.8.cs): its clock events come
+    /// MusicPlayer driven as the main window drives it (MainFrameForm.PlayerPanel.cs): its clock events come
     /// through the message loop, which the tests pump.
     /// </summary>
     public class PlayerTests : IDisposable
