@@ -141,7 +141,7 @@ public class MainWindowToolsDeviceLookupTests
     public void BackgroundLookupGivesFoundSongsTheirDataAndStopsOnSecondClick()
     {
         MainWindow w = new MainWindow();
-        // As in issue 21: songs without tags, two of them in the catalogue (in two albums), one not.
+        // Songs without tags, two of them in the catalogue (in two albums), one not.
         string dir = Path.Combine(w.Home, "music"), one = MainWindow.ToneSong(Path.Combine(dir, "one.wav"), 1), two = MainWindow.ToneSong(Path.Combine(dir, "two.wav"), 2);
         MainWindow.ToneSong(Path.Combine(dir, "three.wav"), 3);
         File.WriteAllText(Path.Combine(w.Home, "catalogue.xml"), "<catalogue><performer id='P1' name='Sora Band' /><performer id='P2' name='Kaze Trio' /><performer id='P3' name='Hana' />" +
