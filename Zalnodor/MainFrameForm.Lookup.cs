@@ -868,7 +868,7 @@ namespace Zalnodor
                                 if ((doc != null) && (doc.DocumentElement != null))
                                 {
                                     // ジャケット画像取得
-                                    // TOCファイルにジャケット画像が無いので、Lassoでとって、ここで埋め込む。// Jacket_update_20141114
+                                    // TOCファイルにジャケット画像が無いので、Lassoでとって、ここで埋め込む。
                                     XmlNode nodeJacket = doc.SelectSingleNode("/dmrResponse/cover/URL");
                                     if (nodeJacket != null)
                                     {
@@ -895,7 +895,7 @@ namespace Zalnodor
                                                 data.ServerUpdated = timeinfo;
                                                 data.ClientUpdated = timeinfo;
 
-                                                tocs2write[lookupItems[lstTocAlbum[i]].Tocs[0]].JacketImage = data;// Jacket_update_20141114
+                                                tocs2write[lookupItems[lstTocAlbum[i]].Tocs[0]].JacketImage = data;
                                             }
                                         }
                                         catch (Exception ex)

@@ -120,7 +120,7 @@ namespace Zalnodor {
             if (checkBoxSetting_IntroScan.Enabled)
                 extInfo.EnableSabiIntroScan = checkBoxSetting_IntroScan.Checked;
 
-            // Feature #16228 TagInfo 情報更新
+            // TagInfo 情報更新
             if (checkBoxSetting_WriteTagInfo.Enabled)
                 extInfo.EnableUpdateTag = checkBoxSetting_WriteTagInfo.Checked;
 
@@ -358,7 +358,7 @@ namespace Zalnodor {
             }
         }
         #endregion
-        #region Feature #17889 Flash Updateの３項目チェック。
+        #region Flash Updateの３項目チェック。
         private bool IsIncludedFlashUpdateInfo()
         {
             IxdavoLibraryTargetTreeNode node = this.libraryTargetTreeView.GetSelectedNode();
@@ -386,7 +386,7 @@ namespace Zalnodor {
         }
         #endregion
 
-        #region Feature#17880
+        #region
         private void UpdateFlashUpdateTargetAfterRemoveDeviceMesage(string driveLetter)
         {
             int nodeCount = this.libraryTargetTreeView.Nodes.Count;
@@ -410,7 +410,7 @@ namespace Zalnodor {
                 }
             }
         }
-        #endregion #region Feature#17880
+        #endregion
         #endregion
         // ===========================================
         // ファイルリスト
@@ -935,7 +935,6 @@ namespace Zalnodor {
         {
             if (this.fileListDataGridView.IsAcceptedDragDropFromExplore(e) == true)
             {
-                // Feature #17184 2012/08/20
                 e.Effect = DragDropEffects.Copy;
             }
         }
@@ -1094,7 +1093,6 @@ namespace Zalnodor {
             DialogResult result = DialogResult.None;
             try
             {
-                // Feature #18348
                 BackgroundAnalyzeSuspend();
 
                 this.backgroundFP.Suspend();
@@ -1153,7 +1151,6 @@ namespace Zalnodor {
                 }
                 else
                 {
-                    // Feature #18348
                     this.BackgroundAnalyzeResume();
                 }
 

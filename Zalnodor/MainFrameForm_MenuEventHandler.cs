@@ -63,7 +63,7 @@ namespace Zalnodor
                             // the database is told about the change.
                             SetTargetExtendInfo(targetDev, extInfo);
 
-                            // 更新を通知 [#8]
+                            // 更新を通知
                             _dbMaster.UpdateDevice(targetDev);
                         }
                     }
