@@ -369,13 +369,13 @@ namespace Zalnodor
                         {
                             object[] args = new object[] 
                             {
-                                (FileSyncProblem)FileSyncProblem.Unknown, lastTableName , string.Empty, e1 
+                                FileSyncProblem.Unknown, lastTableName , string.Empty, e1 
                             };
                             target.Invoke(handler, args);
                         }
                         else
                         {
-                            handler.DynamicInvoke((FileSyncProblem)FileSyncProblem.Unknown, lastTableName, string.Empty, e1);
+                            handler.DynamicInvoke(FileSyncProblem.Unknown, lastTableName, string.Empty, e1);
                         }
                     }
                 }

@@ -186,7 +186,7 @@ namespace Zalnodor.Music.COM
             try
             {
                 // One second of samples across all channels: 88200 for stereo at 44100 Hz.
-                int bufSize = (int)sampleRate * (int)(channel);
+                int bufSize = sampleRate * (int)(channel);
                 // Stereo gives blocks of 172 samples for peak and 86 for average.
                 NormalizeCalcurator normalize = new NormalizeCalcurator(bufSize / 512, bufSize / 1024);
 
@@ -201,7 +201,7 @@ namespace Zalnodor.Music.COM
 
                 // Two bytes per 16-bit sample, so each read holds about one second of audio
                 // (176400 bytes in stereo).
-                int bufLen = (int)(sampleRate * (int)channel * 2);
+                int bufLen = sampleRate * (int)channel * 2;
                 ptrBuf = Marshal.AllocHGlobal(bufLen);
                 buf = new byte[bufLen];
 

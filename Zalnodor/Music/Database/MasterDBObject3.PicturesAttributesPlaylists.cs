@@ -501,7 +501,7 @@ namespace Zalnodor.Music.Database
 				{
 					return (string)dv[0]["PLAYLIST_NAME"];
 				}
-				return (string)"";
+				return "";
 			}
 		}
 		/// <summary>
