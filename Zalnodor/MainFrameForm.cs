@@ -292,8 +292,7 @@ namespace Zalnodor
 		{
 			// Integer division over twice the maximum, so now == max yields 50. For example, 3 of
 			// 4 gives 300 / 8 = 37. A max of 0 throws DivideByZeroException.
-			int ret = (100 * now) / (max * 2);
-			return ret;
+			return (100 * now) / (max * 2);
 		}
 
 		/// <summary>

@@ -282,8 +282,7 @@ namespace Zalnodor
             bool bLibraryAcitivate)
         {
             // This always returns false. No keyword is added.
-            bool result = false;
-            return result;
+            return false;
         }
 
         /// <summary>
