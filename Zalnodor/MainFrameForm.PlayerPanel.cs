@@ -13,6 +13,7 @@ using Zalnodor.Controls;
 using Zalnodor.Win32;
 using Zalnodor.Music.COM;
 using Zalnodor.Music.Database.DAP;
+using Zalnodor.Common;
 
 namespace Zalnodor
 {
@@ -29,8 +30,8 @@ namespace Zalnodor
         {
             int volume = _userSettingAccesser.Volume;
             playerPanel_Volume.NowVolumeValue = volume;
-            playerPanel_TimeBar.MaximumIntroSkipPlaybackTime = 60;
-            playerPanel_TimeBar.MinimumIntroSkipPlaybackTime = 5;
+            playerPanel_TimeBar.MaximumIntroSkipPlaybackTime = IntroSkipDefines.MaximumIntroSkipPlaybackTime;
+            playerPanel_TimeBar.MinimumIntroSkipPlaybackTime = IntroSkipDefines.MinimumIntroSkipPlaybackTime;
 
             // The play button's check state, tooltip and grid status icon follow the player's
             // state. Zap states are shown the same as the matching normal states.
@@ -245,8 +246,8 @@ namespace Zalnodor
         {
             // Resetting the length to 30 seconds must match the default used when the song is
             // loaded.
-            PlayerPanelInfo.ZapPlayTime = 30;
-            playerPanel_TimeBar.TimeClimaxPalyback = 30;
+            PlayerPanelInfo.ZapPlayTime = IntroSkipDefines.DefaultIntroSkipPlaybackTime;
+            playerPanel_TimeBar.TimeClimaxPalyback = IntroSkipDefines.DefaultIntroSkipPlaybackTime;
 
             // Writing -1 clears the user's stored length for this song.
             SetUserZapPlaybackTimeToDataBase(PlayerPanelInfo.SongID, -1);
@@ -267,7 +268,7 @@ namespace Zalnodor
             // silently disables this check.
             foreach(ToolStripMenuItem item in contextMenu_IntroSkipTime.Items) {
                 if(item.Name == "contextMenu_IntroSkipTime_Undo") {
-                    if(PlayerPanelInfo.ZapPlayTime != 30) {
+                    if(PlayerPanelInfo.ZapPlayTime != IntroSkipDefines.DefaultIntroSkipPlaybackTime) {
                         item.Enabled = true;
                     } else {
                         item.Enabled = false;
@@ -494,7 +495,7 @@ namespace Zalnodor
                             // 30 seconds is the default highlight length. The IntroSkip Undo
                             // handler and its Opening check compare against this same value, so
                             // all three must change together.
-                            PlayerPanelInfo.ZapPlayTime = 30;
+                            PlayerPanelInfo.ZapPlayTime = IntroSkipDefines.DefaultIntroSkipPlaybackTime;
                         }
 
                         playerPanel_TimeBar.TimeEnd = duration;
@@ -649,7 +650,7 @@ namespace Zalnodor
                 if(GetZapPlaybackTime(songID, out playbackTimeSec)) {
                     PlayerPanelInfo.ZapPlayTime = playbackTimeSec;
                 } else {
-                    PlayerPanelInfo.ZapPlayTime = 30;
+                    PlayerPanelInfo.ZapPlayTime = IntroSkipDefines.DefaultIntroSkipPlaybackTime;
                 }
 
                 // The time bar's highlight marker moves only when no user start is set. Without
