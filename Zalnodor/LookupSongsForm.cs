@@ -170,7 +170,7 @@ namespace Zalnodor
             LookupSongSettingInfo lookupSettingInfo = _userSetting.LoadLookupSongSettingInfo();
             // The saved mask decides which columns may be replaced; it is reloaded after the
             // options dialog.
-            this.dataGridViewReplaceList.AmgReplaceDataFlags = (AmgReplaceDataFlags)(int)lookupSettingInfo.MaskFlag;
+            this.dataGridViewReplaceList.AmgReplaceDataFlags = (AmgReplaceDataFlags)lookupSettingInfo.MaskFlag;
 
             this.dataGridViewReplaceList.GetLookupStateStringMethod = GetLookupStateString;
 
@@ -372,7 +372,7 @@ namespace Zalnodor
                 {
 
                     LookupSongSettingInfo lookupSettingInfo = _userSetting.LoadLookupSongSettingInfo();
-                    this.dataGridViewReplaceList.AmgReplaceDataFlags = (AmgReplaceDataFlags)(int)lookupSettingInfo.MaskFlag;
+                    this.dataGridViewReplaceList.AmgReplaceDataFlags = (AmgReplaceDataFlags)lookupSettingInfo.MaskFlag;
                     this.dataGridViewReplaceList.UpdateStateIcon();
 
                     // Only a change of the two-letter language makes earlier results obsolete; if

@@ -395,7 +395,7 @@ namespace Zalnodor {
                 IxdavoLibraryTargetTreeNode node = (IxdavoLibraryTargetTreeNode)this.libraryTargetTreeView.Nodes[ctr];
                 if (node.Type == IxdavoLibraryTargetTreeViewNodeType.Target)
                 {
-                    ITargetDevice targetDevice = this._dbMaster.TargetDevices[((IxdavoLibraryTargetTreeNode)node).TargetID];
+                    ITargetDevice targetDevice = this._dbMaster.TargetDevices[node.TargetID];
                     string managedFolderPath = this._managedPathContext.GetRealPath(targetDevice.TargetFolder);
                     // Only Flash Update nodes whose device folder no longer resolves are redrawn.
                     // A null name leaves the node's name unchanged.
@@ -862,7 +862,7 @@ namespace Zalnodor {
 
                     // A targetId of 0 means the library playlist is being edited rather than a
                     // device playlist.
-                    uint targetId = this._dbMaster.IsTargetSelected ? (uint)this._dbMaster.TargetDevice : 0;
+                    uint targetId = this._dbMaster.IsTargetSelected ? this._dbMaster.TargetDevice : 0;
                     string playlistName = (targetId == 0u) ? this._dbMaster.PlaylistName : this._dbMaster.TargetPlaylistName;
                     this._dbMaster.ReplacePlaylistSong(targetId, playlistName, listSongIdsByNewOrder);
                     

@@ -402,8 +402,8 @@ namespace Zalnodor
             analyzingSongID = e.SongId;
 
             // The value of 101 set on completion lies above any real percentage.
-            fileListDataGridView.SetAnalyzingStatus(e.SongId, (int)e.Percentage);
-            this.UpdateAnalysisFileName(e.FilePath, (int)e.Percentage);
+            fileListDataGridView.SetAnalyzingStatus(e.SongId, e.Percentage);
+            this.UpdateAnalysisFileName(e.FilePath, e.Percentage);
 
             // Gray means paused, so a status update from a running analysis switches the bar back
             // to the running colour.

@@ -12,7 +12,7 @@ namespace Zalnodor.Lasso
             UserSettingAccesser accesser = new UserSettingAccesser();
             LookupSongSettingInfo lookupInfo = accesser.LoadLookupSongSettingInfo();
             // Read once at construction; settings saved later are not seen by this instance.
-            this.flags = (AmgReplaceDataFlags)(int)lookupInfo.MaskFlag;
+            this.flags = (AmgReplaceDataFlags)lookupInfo.MaskFlag;
         }
 
         /// <summary>

@@ -191,7 +191,7 @@ namespace Zalnodor.Music.Database
 						//編集する内容がなければ、何もしない。
 						bool bEditValue = false;
 						{
-							DataRow songAttRow2 = (DataRow)songAttRow;
+							DataRow songAttRow2 = songAttRow;
 							// Each row has 5 INT and 5 STR slots. Slots beyond the supplied list
 							// count as changed when they are not null, so a shorter list clears
 							// the trailing slots. Values past index 4 are never compared.
@@ -620,7 +620,7 @@ namespace Zalnodor.Music.Database
                         //編集する内容がなければ、何もしない。
                         bool bEditValue = false;
                         {
-                            DataRow songAttRow2 = (DataRow)playlistAttRow;
+                            DataRow songAttRow2 = playlistAttRow;
                             // Same 5-slot comparison as for song attributes. Missing list entries
                             // must be null in the row, or the row is rewritten.
                             for (int p = 0; p < 5; p++)

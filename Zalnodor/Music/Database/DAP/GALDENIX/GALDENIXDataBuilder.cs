@@ -436,7 +436,7 @@ namespace Zalnodor.Music.Database.DAP.GALDENIX
                     }
                     // A song with no attribute row keeps empty IDs. It is still written, but it
                     // joins no album, artist or track.
-                    int iRow = (int)viewAttSrc.Find(songID);
+                    int iRow = viewAttSrc.Find(songID);
                     if (0 <= iRow)
                     {
                         DataRowView rowAttSrc = viewAttSrc[iRow];
