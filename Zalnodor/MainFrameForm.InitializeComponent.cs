@@ -947,7 +947,7 @@ namespace Zalnodor
             buttonShowSong.CheckedNormalImage = null;
             buttonShowSong.CheckedPressImage = null;
             buttonShowSong.IconImage = null;
-            buttonShowSong.MinimumSize = new Size(C_DELETE_PROGRESS_ITEM_MIN_COUNT, C_DELETE_PROGRESS_ITEM_MIN_COUNT);
+            buttonShowSong.MinimumSize = new Size(10, 10);
             buttonShowSong.Name = "buttonShowSong";
             buttonShowSong.RegionStyle = IxdavoImageButton.ButtonRegionStyles.Ellipse;
             buttonShowSong.TabStop = false;
@@ -994,7 +994,7 @@ namespace Zalnodor
             playerPanel_ButtonForward.CheckedPressImage = null;
             playerPanel_ButtonForward.IconImage = null;
             resources.ApplyResources(playerPanel_ButtonForward, "playerPanel_ButtonForward");
-            playerPanel_ButtonForward.MinimumSize = new Size(C_DELETE_PROGRESS_ITEM_MIN_COUNT, C_DELETE_PROGRESS_ITEM_MIN_COUNT);
+            playerPanel_ButtonForward.MinimumSize = new Size(10, 10);
             playerPanel_ButtonForward.Name = "playerPanel_ButtonForward";
             playerPanel_ButtonForward.RegionStyle = IxdavoImageButton.ButtonRegionStyles.Ellipse;
             playerPanel_ButtonForward.TabStop = false;
@@ -1018,7 +1018,7 @@ namespace Zalnodor
             playerPanel_ButtonBackward.CheckedPressImage = null;
             playerPanel_ButtonBackward.IconImage = null;
             resources.ApplyResources(playerPanel_ButtonBackward, "playerPanel_ButtonBackward");
-            playerPanel_ButtonBackward.MinimumSize = new Size(C_DELETE_PROGRESS_ITEM_MIN_COUNT, C_DELETE_PROGRESS_ITEM_MIN_COUNT);
+            playerPanel_ButtonBackward.MinimumSize = new Size(10, 10);
             playerPanel_ButtonBackward.Name = "playerPanel_ButtonBackward";
             playerPanel_ButtonBackward.RegionStyle = IxdavoImageButton.ButtonRegionStyles.Ellipse;
             playerPanel_ButtonBackward.TabStop = false;
@@ -1074,7 +1074,7 @@ namespace Zalnodor
             syncExcuteButton.ButtonNormalImage = (Image)resources.GetObject("syncExcuteButton.ButtonNormalImage");
             syncExcuteButton.ButtonPressedImage = (Image)resources.GetObject("syncExcuteButton.ButtonPressedImage");
             resources.ApplyResources(syncExcuteButton, "syncExcuteButton");
-            syncExcuteButton.MinimumSize = new Size(C_DELETE_PROGRESS_ITEM_MIN_COUNT, C_DELETE_PROGRESS_ITEM_MIN_COUNT);
+            syncExcuteButton.MinimumSize = new Size(10, 10);
             syncExcuteButton.Name = "syncExcuteButton";
             syncExcuteButton.Percentage = 0;
             syncExcuteButton.ProgressImage01 = (Image)resources.GetObject("syncExcuteButton.ProgressImage01");
@@ -1269,7 +1269,7 @@ namespace Zalnodor
             playerPanel_Volume.VolumeBarEndX = 143;
             playerPanel_Volume.VolumeBarImage = (Image)resources.GetObject("playerPanel_Volume.VolumeBarImage");
             playerPanel_Volume.VolumeBarMuteImage = (Image)resources.GetObject("playerPanel_Volume.VolumeBarMuteImage");
-            playerPanel_Volume.VolumeBarStartX = C_DELETE_PROGRESS_ITEM_MIN_COUNT;
+            playerPanel_Volume.VolumeBarStartX = 10;
             playerPanel_Volume.VolumeControlToolTipText = null;
             playerPanel_Volume.VolumeMute = false;
             playerPanel_Volume.OnVolumeChanged += new IxdavoVolume.VolumeChangedEventHandler(playerPanel_Volume_OnVolumeChanged);
@@ -1370,7 +1370,7 @@ namespace Zalnodor
             playerPanel_ArtistName.MinimumSize = new Size(100, 26);
             playerPanel_ArtistName.Name = "playerPanel_ArtistName";
             playerPanel_ArtistName.TabStop = false;
-            playerPanel_ArtistName.TextChnageIntervalTimeSec = C_DELETE_PROGRESS_ITEM_MIN_COUNT;
+            playerPanel_ArtistName.TextChnageIntervalTimeSec = 10;
             // 
             // playerPanel_AlbumArt
             // 
