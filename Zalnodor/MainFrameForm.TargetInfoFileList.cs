@@ -386,7 +386,7 @@ namespace Zalnodor {
         }
         #endregion
 
-        #region
+        #region UpdateFlashUpdateTargetAfterRemoveDeviceMesage
         private void UpdateFlashUpdateTargetAfterRemoveDeviceMesage(string driveLetter)
         {
             int nodeCount = this.libraryTargetTreeView.Nodes.Count;

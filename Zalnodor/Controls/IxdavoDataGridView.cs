@@ -663,6 +663,7 @@ namespace Zalnodor.Controls
             {
                 if (column.Visible) columns.Add(column);
             }
+            // 表示順に並べる（Monoの Columns.GetFirstColumn/GetNextColumn ではこの順にならず、列が動かない）
             columns.Sort((a, b) => a.DisplayIndex - b.DisplayIndex);
             int left = 0;
             foreach (DataGridViewColumn column in columns)
