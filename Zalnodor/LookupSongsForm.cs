@@ -1899,6 +1899,11 @@ namespace Zalnodor
                     // The saved IDs come from the candidate picked for this song (SelectedKeyID),
                     // looked up in its group's table.
                     LookupSongInfo item = this.GetTrackInfoByKeyID(trackInfo.GroupID, trackInfo.SelectedKeyID);
+                    // A row ticked by hand without a picked candidate has no IDs to save.
+                    if (item == null)
+                    {
+                        continue;
+                    }
 
                     ForegroundFingerprintAnalyzer.ArtistResultInfo artsitResult = null;
 
@@ -2990,13 +2995,13 @@ namespace Zalnodor
         }
 
         /// <summary>
-        /// Returns null when the key is not in the group's table.
+        /// Returns null when the group has no table or the key is not in it.
         /// </summary>
         private LookupSongInfo GetTrackInfoByKeyID(int groupId, string keyId)
         {
             LookupSongInfo trackInfo = null;
             DataRow[] rows = this.GetCandidateDataRow(groupId, keyId);
-            if (rows.Length > 0)
+            if (rows != null && rows.Length > 0)
             {
                 trackInfo = this.CreateTrackInfo(rows[0]);
             }

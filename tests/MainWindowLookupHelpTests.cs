@@ -48,10 +48,13 @@ public class MainWindowLookupHelpTests
         MainWindow w = new MainWindow();
         try
         {
-            MainWindow.Library(ToneSongInCatalogue(w.Home, "00009600041A"));
+            // and a song that the catalogue doesn't know
+            string unknown = Path.Combine(w.Home, "music", "rain.wav");
+            MainWindow.ToneSong(unknown, 7);
+            MainWindow.Library(ToneSongInCatalogue(w.Home, "00009600041A"), unknown);
             // the user has chosen in the options to take the titles and composers found
             new Zalnodor.DataManager.UserSettingAccesser().SaveLookupSongSettingInfo(new Zalnodor.DataManager.LookupSongSettingInfo { MaskFlag = (int)(Zalnodor.Controls.AmgReplaceDataFlags.Title | Zalnodor.Controls.AmgReplaceDataFlags.Composer) });
-            bool applied = false;
+            bool applied = false, leftOpen = false;
             DateTime okAt = DateTime.Now;
             w.OnDialog = d =>
             {
@@ -59,17 +62,21 @@ public class MainWindowLookupHelpTests
                 if (d is GeneralProgressForm) return DateTime.Now < okAt.AddSeconds(10);
                 if (!(d is LookupSongsForm)) return false;
                 Button ok = Get<Button>(d, "buttonOk");
-                if (ok.Enabled && !applied) { applied = true; okAt = DateTime.Now; ok.BeginInvoke((Action)ok.PerformClick); }
-                return !applied || DateTime.Now < okAt.AddSeconds(20);
+                // the user ticks the unknown song's row too: it has no candidate and is left out
+                if (ok.Enabled && !applied) { foreach (DataGridViewRow r in Get<DataGridView>(d, "dataGridViewReplaceList").Rows) r.Cells["CheckBox"].Value = true; applied = true; okAt = DateTime.Now; ok.BeginInvoke((Action)ok.PerformClick); }
+                leftOpen = applied && DateTime.Now >= okAt.AddSeconds(20);
+                return !leftOpen;
             };
             using (w.Start())
             {
                 DataGridView grid = w.Field<DataGridView>("fileListDataGridView");
-                w.Do(f => { grid.ClearSelection(); grid.Rows[0].Selected = true; });
+                w.Do(f => { grid.ClearSelection(); grid.Rows[0].Selected = true; grid.Rows[1].Selected = true; });
                 w.Call("fileListContext_LookupSong_Click", null, EventArgs.Empty);
                 Assert.True(applied);
-                Assert.Equal("Blue Lake", w.Do(f => Convert.ToString(grid.Rows[0].Cells["SONG_NAME"].Value)));
-                Assert.Equal("Hana Composer", w.Do(f => Convert.ToString(grid.Rows[0].Cells["COMPOSER_NAME"].Value)));
+                Assert.False(leftOpen, "OK did not close the dialog");
+                Assert.Equal("Blue Lake", w.Do(f => Convert.ToString(grid.Rows[1].Cells["SONG_NAME"].Value)));
+                Assert.Equal("Hana Composer", w.Do(f => Convert.ToString(grid.Rows[1].Cells["COMPOSER_NAME"].Value)));
+                Assert.Equal("rain", w.Do(f => Convert.ToString(grid.Rows[0].Cells["SONG_NAME"].Value)));
             }
         }
         finally
