@@ -632,9 +632,9 @@ namespace Zalnodor
 							{
 								trans.Commit();
 								trans.Dispose();
-								trans = this._dbMaster.BeginTrans();
 								bach = 1;
 							}
+							trans = this._dbMaster.BeginTrans();
 
 							// No collection before anything has been imported.
 							if ( this._importedFileCount > 0 )
