@@ -149,6 +149,19 @@ namespace Zalnodor.Tests
                 Assert.Equal("New", read.SONG_NAME);
                 Assert.Equal(4, read.USER_RATING);
                 Assert.Equal("X", read.ALBUM_NAME);
+
+                // another program holds the library's write lock: the failed write is reported, not taken as done
+                using (var other = new System.Data.SQLite.SQLiteConnection("data source=" + Path.Combine(_dir, "library.db")))
+                {
+                    other.Open();
+                    using (DbCommand cmd = other.CreateCommand())
+                    {
+                        cmd.CommandText = "BEGIN IMMEDIATE";
+                        cmd.ExecuteNonQuery();
+                    }
+                    info.USER_RATING = 1;
+                    Assert.ThrowsAny<DbException>(() => db.UpdateSong(0, info, UpdateSongsMask.USER_RATING));
+                }
             }
         }
 

@@ -954,19 +954,12 @@ namespace Zalnodor.Music.Database
                     // 高速化のためにループ内で毎回Updateしない
                     using (IDbTransaction tx = BeginTrans())
                     {
-                        try
-                        {
-                            // The tables are resumed in order: songs first, then pictures, then
-                            // attributes.
-                            accTable.ResumeUpdate(true);
-                            T_PICT.ResumeUpdate(true);
-                            T_SONGATT.ResumeUpdate(true);
-                        }
-                        catch
-                        {
-                        }
+                        // The tables are resumed in order: songs first, then pictures, then
+                        // attributes. A failed write reaches the caller and nothing is committed.
+                        accTable.ResumeUpdate(true);
+                        T_PICT.ResumeUpdate(true);
+                        T_SONGATT.ResumeUpdate(true);
 
-                        // トランザクションを成功させることが大事なので
                         tx.Commit();
                     }
                 }
